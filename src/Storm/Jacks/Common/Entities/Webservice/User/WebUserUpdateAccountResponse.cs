@@ -1,0 +1,13 @@
+namespace Storm.Jacks.Common.Entities.Webservice.User
+{
+    public class WebUserUpdateAccountResponse
+    {
+        /// <summary>
+        /// A reply missing Success deserializes as false.
+        /// </summary>
+        public bool Success {
+            get;
+            set;
+        }
+    }
+}
