@@ -154,7 +154,7 @@ public class CellAchievementRepeatable : CellAchievement
         if (WebErrorHandler.ResponseHasError(response, ex, out errorMessage))
         {
             DialogError.Instance.ShowMessageWithCancelRetry(errorMessage ?? ConstantText.DIALOG_ERROR_NETWORK,
-                                                            onRetry: SkipPressed);
+                                                            retryPressedAction: SkipPressed);
             return;
         }
 
@@ -162,7 +162,7 @@ public class CellAchievementRepeatable : CellAchievement
         Storm.Jacks.Achievement.AchievementManagerClient.Instance().CoinsSpent(skipAmount);
 
         int category = (int) Analytics.CategoryType.ACHIEVEMENTS;
-        int actionType = (int) Analytics.ActionType.SKIPMATCH;
+        int actionType = (int) Analytics.ActionType.ACHIEVEMENT_SKIPPED;
         string label = Achievement.AchievementId.ToString();
         long value = 0;        
         Analytics.RegisterEvent((Analytics.CategoryType) category, (Analytics.ActionType) actionType, label, value);

@@ -1,11 +1,9 @@
 using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservices;
 using Storm.Jacks.Common.Entities.Webservices.Game;
-using Storm.Jacks.Constants;
 using Storm.Jacks.Logging;
 using UnityEngine;
 using Storm.Jacks.Common.Entities.Webservice;
-using ConstantText = Storm.Jacks.Constants.ConstantText;
 
 /// <summary>
 /// Class defining a cell in the list of games awaiting moves

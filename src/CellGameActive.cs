@@ -1,13 +1,11 @@
 using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservices;
 using Storm.Jacks.Common.Entities.Webservices.Game;
-using Storm.Jacks.Constants;
 using Storm.Jacks.Logging;
 using UnityEngine;
 using System;
 using Storm.Jacks.Common.Entities.Webservice;
 using Storm.Jacks.Common.Entities.Invitations;
-using ConstantText=Storm.Jacks.Constants.ConstantText;
 
 /// <summary>
 /// Class defining an active game in the list of all active games
@@ -196,7 +194,7 @@ public class CellGameActive : MonoBehaviour
 				var request = new WebUpdateLevelForGameRequest { GameId = GameStatus.GameId };
 				CreateGameHelper.SelectLevel(request);
 			} else {
-				SceneStack.PushScene(SceneIdentifier.GAME_SUMMARY, true);
+				SceneStack.PushScene(Constants.SceneIdentifier.GAME_SUMMARY, true);
 			}
 		}        
 	}

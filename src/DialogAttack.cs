@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Storm.Jacks.Achievement;
 using Storm.Jacks.Common.Entities.Webservice.Game;
-using Storm.Jacks.Common.Entities.Webservice.Game.Round;
 using Storm.Jacks.Common.Entities.Webservices.Currency;
 using Storm.Jacks.Common.Modifiers;
 using Storm.Jacks.Logging;

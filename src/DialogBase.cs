@@ -1,5 +1,4 @@
 using UnityEngine;
-using Storm.Jacks.Audio;
 
 /// <summary>
 /// Base class for all dialogs

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Storm.Jacks.Common.Entities.Webservices.Store;
 using Storm.Jacks.Logging;
-using Storm.Jacks.IAP;
 
 /// <summary>
 /// object holding insufficient funds information, contained by DialogInsufficientFunds

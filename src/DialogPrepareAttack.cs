@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Storm.Jacks.Achievement;
 using UnityEngine;
 using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservices.Currency;

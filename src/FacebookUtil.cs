@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using System.Text;
-using Facebook.MiniJSON;
 using Storm.Jacks.Logging;
-using Storm.Jacks.Challenge.Common;
 using LanvoDor.Simplex.Serialization;
 
 /// <summary>
@@ -177,10 +175,10 @@ public class FacebookUtil
     {
         LoggingUtils.Log("FacebookEvent: InviteFriendsLoginCallback: " + ((result == null) ? "res_null" : result.Error));
 
-        Storm.Jacks.Challenge.Common.FacebookGameInvitation invitation = new FacebookGameInvitation();
+        FacebookGameInvitation invitation = new FacebookGameInvitation();
         // This needs a current player. Its id travels in the request's data field so the receiver
         // can tell who invited them.
-        invitation.InvitingPlayerId = Storm.Jacks.Common.Player.Player.CurrentPlayer.CurrentPlayer.PlayerId;
+        invitation.InvitingPlayerId = Player.CurrentPlayer.CurrentPlayer.PlayerId;
 
         // The serialized bytes go into the request as UTF-8 text.
         string data = Encoding.UTF8.GetString(SerializationHelper.Serialize(invitation, null));

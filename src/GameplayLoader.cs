@@ -9,10 +9,10 @@ using Storm.Jacks.Common.Entities.Webservices.Game;
 public class GameplayLoader
 {
 	/// <summary>
-	/// PVP needs an existing game; without one an error dialog is shown and nothing loads.
+	/// NORMAL needs an existing game; without one an error dialog is shown and nothing loads.
 	/// </summary>
 	public static void LoadGame(Level.GameModeType gameModeType, WebGameStatus existingGame = null){
-		if (gameModeType == Level.GameModeType.PVP) {
+		if (gameModeType == Level.GameModeType.NORMAL) {
 			if (existingGame == null) {
 				DialogError.Instance.ShowMessageWithOK ("Sorry we dropped the ball! Try again.", null);
 				return;

@@ -7,4 +7,8 @@ public static class IntExtensions
     public static string ToCommaString(this long val) {
         return string.Format("{0:n0}", val);
     }
+
+    public static string ToCommaString(this int val) {
+        return ((long)val).ToCommaString();
+    }
 }

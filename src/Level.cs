@@ -2,16 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Storm.Jacks.Achievement;
-using Storm.Jacks.Common.Conversion;
 using Storm.Jacks.Common.Entities.Achievements;
-using Storm.Jacks.Common.Entities.Base;
 using Storm.Jacks.Common.Entities.Webservice;
 using Storm.Jacks.Common.Entities.Webservice.Game;
-using Storm.Jacks.Common.Entities.Webservice.Users;
 using Storm.Jacks.Common.Entities.Webservices.Game;
 using Storm.Jacks.Logging;
 using Storm.Jacks.Modifiers;
-using Storm.Jacks.Webservice.WebServices;
 using PathologicalGames;
 using UnityEngine;
 

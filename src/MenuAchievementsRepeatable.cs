@@ -1,20 +1,13 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Storm.Jacks.Achievement;
-using Storm.Jacks.Analytics;
 using Storm.Jacks.Common;
 using Storm.Jacks.Common.Achievement;
-using Storm.Jacks.Common.Entities.QuavaVel;
 using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservices;
 using Storm.Jacks.Common.Entities.Webservices.Game;
 using Storm.Jacks.Common.Utilities;
-using Storm.Jacks.Constants;
-using Storm.Jacks.IAP;
 using Storm.Jacks.Logging;
-using Storm.Jacks.ScreenLayout;
-using Storm.Jacks.Analytics;
-using ConstantText=Storm.Jacks.Constants.ConstantText;
 
 /// <summary>
 /// Handles the showing of achievements
@@ -24,10 +17,6 @@ using ConstantText=Storm.Jacks.Constants.ConstantText;
 /// It also handles calculating achievements when they can be seen.
 /// </remarks>
 public class MenuAchievementsRepeatable : MonoBehaviour {
-	private struct AchievementSwitch {
-		public Storm.Jacks.Common.Achievement.WebAchievement first;
-		public Storm.Jacks.Common.Achievement.WebAchievement second;
-	}
 
 	[SerializeField]
 	private CellAchievementRepeatable Achievement1;

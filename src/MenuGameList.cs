@@ -264,9 +264,9 @@ public class MenuGameList : Menu
             return;
         }
 
-        // A NEW login type means there is no account yet, so even a successful result goes to the
+        // A NONE login type means there is no account yet, so even a successful result goes to the
         // login choice.
-        if (success && loginType != CredentialsManager.LoginType.NEW)
+        if (success && loginType != CredentialsManager.LoginType.NONE)
         {
             LoadGames();
         }

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Storm.Jacks.Achievement;
-using Storm.Jacks.Android;
 using Storm.Jacks.Common;
 using Storm.Jacks.Common.Entities.Invitations;
 using Storm.Jacks.Common.Entities.Webservice;

@@ -1,4 +1,3 @@
-using Storm.Jacks.Android;
 using Storm.Jacks.Common.Entities.Webservices.User;
 using Storm.Jacks.Logging;
 using UnityEngine;

@@ -1,5 +1,4 @@
 using System;
-using Storm.Jacks.Android;
 using Storm.Jacks.Common.Entities.Webservices.Player;
 using Storm.Jacks.Common.Entities.Webservices.User;
 using Storm.Jacks.Common.Entities.Webservice;

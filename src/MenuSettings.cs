@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Storm.Jacks.Common.Entities.Webservices.Store;
 using Storm.Jacks.Common.Entities.Webservices.Player;
-using Storm.Jacks.Common.Entities.Webservice.Store;
 using Storm.Jacks.Common.Entities.Webservices.User;
 using Storm.Jacks.Common.Entities.Webservices;
 using Storm.Jacks.Common.Entities.Webservice.User;

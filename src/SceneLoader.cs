@@ -1,6 +1,6 @@
 using UnityEngine;
 
-using Constants;
+using static Constants;
 
 public class SceneLoader : MonoBehaviour
 {

@@ -3,7 +3,6 @@ using System.Collections;
 using Storm.Jacks.Logging;
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.Internal;
 
 /// <summary>
 /// Static cache of materials keyed by texture path. Every texture and material it creates lives

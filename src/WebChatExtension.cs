@@ -1,4 +1,3 @@
-using RestSharp;
 using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservices.Game;
 

@@ -8,7 +8,7 @@ public static class WebErrorHandler
     /// Returns false only when there is no exception, the response is non-null and it has no Error.
     /// Otherwise it logs and returns true.
     /// </summary>
-    public static bool ResponseHasError<T>(WebWrapper<T> response, Exception ex, out string displayErrorMessage)
+    public static bool ResponseHasError<T>(this WebWrapper<T> response, Exception ex, out string displayErrorMessage)
     {
         displayErrorMessage = null;
         if (ex == null && response != null && response.Error == null)

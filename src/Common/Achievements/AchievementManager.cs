@@ -5,8 +5,9 @@ using Storm.Jacks.Common.Achievement;
 using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservices.Game;
 using Storm.Jacks.Common.Entities.Achievements;
-using Storm.Jacks.Common.Achievements.AchievementCategory;
-using Storm.Jacks.Common.Achievements.AchievementCategory.Extras;
+using Storm.Jacks.Common.Achievements;
+using static Storm.Jacks.Common.Achievements.AchievementCategory;
+using static Storm.Jacks.Common.Achievements.AchievementCategory.Extras;
 using Storm.Jacks.Common.Serialization;
 using Storm.Jacks.Common.Entities.Game;
 using Storm.Jacks.Common.Modifiers;
@@ -242,7 +243,7 @@ namespace Common.Achievements
         /// </summary>
         protected virtual void AddProgress(WebAchievement achievement, float amount)
         {
-            SetProgress(achievement, achievement.Progress + amount);
+            SetProgress(achievement, (float)achievement.Progress + amount);
         }
 
         /// <summary>

@@ -3,7 +3,6 @@ using LanvoDor.Simplex.Serialization;
 using Storm.Jacks.Logging;
 using UnityEngine;
 using System.Collections;
-using RestSharp;
 
 namespace LanvoDor.Simplex
 {

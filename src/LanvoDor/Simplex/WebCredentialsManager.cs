@@ -2,7 +2,6 @@ namespace LanvoDor.Simplex
 {
     using System;
     using System.Text;
-    using LanvoDor.SyrotecJackpotEngine;
     using Storm.Jacks.Logging;
     using UnityEngine;
 
@@ -50,16 +49,16 @@ namespace LanvoDor.Simplex
         /// Basic credentials win over the Facebook token when both are set. Returns null when
         /// neither is set, so callers must check before reading the pair.
         /// </summary>
-        public static Tuple<string, string> GetCredentialsHeader()
+        public static global::Tuple<string, string> GetCredentialsHeader()
         {
             if (BasicAuthCredentialsHeader != null)
             {
-                return new Tuple<string, string>("Authorization", BasicAuthCredentialsHeader);
+                return new global::Tuple<string, string>("Authorization", BasicAuthCredentialsHeader);
             }
 
             if (FacebookAuthCredentialsHeader != null)
             {
-                return new Tuple<string, string>("facebook_auth", FacebookAuthCredentialsHeader);
+                return new global::Tuple<string, string>("facebook_auth", FacebookAuthCredentialsHeader);
             }
 
             return null;

@@ -3,7 +3,6 @@ namespace LanvoDor.Simplex
     using System;
     using System.Collections;
     using System.Text;
-    using LanvoDor.SyrotecJackpotEngine;
     using LanvoDor.Simplex.Serialization;
     using Common.Entities;
     using Storm.Jacks.Logging;
@@ -130,7 +129,7 @@ namespace LanvoDor.Simplex
                 {
                     // The header is fetched a second time, so it could differ from the value just
                     // checked. Logging header.First sits outside the null check.
-                    Tuple<string, string> header = WebCredentialsManager.GetCredentialsHeader();
+                    global::Tuple<string, string> header = WebCredentialsManager.GetCredentialsHeader();
                     if (header != null)
                     {
                         headers.Add(header.First, header.Second);

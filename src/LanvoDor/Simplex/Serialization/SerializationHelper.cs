@@ -17,12 +17,12 @@ namespace LanvoDor.Simplex.Serialization
         /// <summary>
         /// The object is written as JSON text and then encoded to bytes with the Latin-1 encoding.
         /// </summary>
-        public static byte[] Serialize(object content, Encoding contentEncoding=null)
+        public static byte[] Serialize(this object content, Encoding contentEncoding=null)
         {
             return DefaultContentEncoding.GetBytes(JsonConvert.SerializeObject(content));
         }
         
-        public static TResult Deserialize<TResult>(string data)
+        public static TResult Deserialize<TResult>(this string data)
         {
             return JsonConvert.DeserializeObject<TResult>(data);
         }

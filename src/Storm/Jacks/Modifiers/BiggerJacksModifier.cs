@@ -2,7 +2,6 @@ using UnityEngine;
 
 using Storm.Jacks.Common.Modifiers;
 using Storm.Jacks.Modifiers;
-using Holoville.HOTween;
 
 namespace Storm.Jacks.Modifiers
 {

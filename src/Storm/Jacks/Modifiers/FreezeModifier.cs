@@ -4,7 +4,6 @@ using System.Collections;
 
 using Storm.Jacks.Common.Modifiers;
 using Storm.Jacks.Logging;
-using Holoville.HOTween;
 using Storm.Jacks.Modifiers;
 
 namespace Storm.Jacks.Modifiers

@@ -20,7 +20,8 @@ namespace Storm.Jacks.Common.Entities.Webservices.Store
             BALL,
             COINS,
             MODIFIER_BUNDLE,
-            ADS
+            ADS,
+            UNKNOWN
         }
 
         public int StoreItemId { get; set; }

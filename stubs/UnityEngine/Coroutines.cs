@@ -1,0 +1,230 @@
+// Stand-in for the game engine's coroutines and yield instructions (not the real engine): iterators
+// stepped frame by frame by the stand-in's frame loop.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class YieldInstruction
+    {
+    }
+
+    public sealed class WaitForSeconds : YieldInstruction
+    {
+        internal readonly float seconds;
+
+        public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+
+    public sealed class WaitForEndOfFrame : YieldInstruction
+    {
+    }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+
+    /// <summary>A running coroutine; yielding it waits until it has finished.</summary>
+    public sealed class Coroutine : YieldInstruction
+    {
+        internal MonoBehaviour owner;
+        internal IEnumerator root;
+        internal string methodName;
+        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal Wait wait;
+        internal object waitOn;
+        internal float resumeAt;
+        internal int yieldFrame;
+        internal long yieldTick;
+        internal bool done;
+    }
+
+    internal enum Wait { Frame, Seconds, EndOfFrame, Fixed, Until }
+
+    internal static class Coroutines
+    {
+        static readonly List<Coroutine> running = new List<Coroutine>();
+        static readonly List<Invocation> invokes = new List<Invocation>();
+
+        sealed class Invocation
+        {
+            public MonoBehaviour owner;
+            public string name;
+            public float at, repeat;
+            public int frame;
+        }
+
+        internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
+        {
+            if (routine == null) throw new NullReferenceException("routine is null");
+            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            co.stack.Push(routine);
+            if (owner.destroyed || owner.go.destroyed || !owner.go.activeInHierarchy || owner.go.IsAsset)
+            {
+                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                co.done = true;
+                return co;
+            }
+            running.Add(co);
+            Step(co);
+            return co;
+        }
+
+        /// <summary>Runs the coroutine up to its next yield and records what it waits for.</summary>
+        static void Step(Coroutine co)
+        {
+            while (!co.done)
+            {
+                if (co.stack.Count == 0)
+                {
+                    co.done = true;
+                    return;
+                }
+                IEnumerator top = co.stack.Peek();
+                bool moved;
+                try
+                {
+                    moved = top.MoveNext();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                    co.done = true;
+                    return;
+                }
+                if (co.done) return;
+                if (!moved)
+                {
+                    co.stack.Pop();
+                    continue;
+                }
+                object y = top.Current;
+                co.waitOn = y;
+                co.yieldFrame = Engine.CurrentFrame;
+                co.yieldTick = Engine.tick;
+                switch (y)
+                {
+                    case WaitForSeconds w:
+                        co.wait = Wait.Seconds;
+                        co.resumeAt = Time.time + w.seconds;
+                        return;
+                    case WaitForEndOfFrame _:
+                        co.wait = Wait.EndOfFrame;
+                        return;
+                    case WaitForFixedUpdate _:
+                        co.wait = Wait.Fixed;
+                        return;
+                    case Coroutine _:
+                    case WWW _:
+                    case AsyncOperation _:
+                        co.wait = Wait.Until;
+                        return;
+                    case IEnumerator nested:
+                        co.stack.Push(nested);
+                        continue;
+                    default:
+                        co.wait = Wait.Frame;
+                        return;
+                }
+            }
+        }
+
+        static bool Ready(Coroutine co, Wait phase)
+        {
+            switch (co.wait)
+            {
+                case Wait.Frame:
+                    return phase == Wait.Frame && Engine.frameCount > co.yieldFrame;
+                case Wait.Seconds:
+                    return phase == Wait.Frame && Engine.frameCount > co.yieldFrame && Time.time >= co.resumeAt;
+                case Wait.EndOfFrame:
+                    return phase == Wait.EndOfFrame && co.yieldTick < Engine.tick;
+                case Wait.Fixed:
+                    return phase == Wait.Fixed && co.yieldTick < Engine.tick;
+                default:
+                    if (phase != Wait.Frame || co.yieldTick >= Engine.tick) return false;
+                    switch (co.waitOn)
+                    {
+                        case Coroutine c: return c.done;
+                        case WWW w: return w.isDone;
+                        case AsyncOperation a: return a.isDone;
+                        default: return true;
+                    }
+            }
+        }
+
+        internal static void Resume(Wait phase)
+        {
+            foreach (Coroutine co in running.ToList())
+            {
+                if (co.done) continue;
+                if (co.owner.destroyed || !co.owner.go.activeInHierarchy)
+                {
+                    co.done = true;
+                    continue;
+                }
+                if (Ready(co, phase)) Step(co);
+            }
+            if (phase == Wait.Frame) RunInvokes();
+            running.RemoveAll(c => c.done);
+        }
+
+        internal static void Stop(MonoBehaviour owner, Func<Coroutine, bool> which)
+        {
+            foreach (Coroutine co in running.ToList())
+            {
+                if (ReferenceEquals(co.owner, owner) && which(co)) co.done = true;
+            }
+        }
+
+        internal static void StopAll(MonoBehaviour owner) => Stop(owner, c => true);
+
+        internal static void AddInvoke(MonoBehaviour owner, string name, float delay, float repeat)
+        {
+            invokes.Add(new Invocation { owner = owner, name = name, at = Time.time + delay, repeat = repeat, frame = Engine.CurrentFrame });
+        }
+
+        internal static void CancelInvoke(MonoBehaviour owner, string name)
+        {
+            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
+        }
+
+        internal static bool IsInvoking(MonoBehaviour owner, string name)
+        {
+            return invokes.Any(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
+        }
+
+        static void RunInvokes()
+        {
+            foreach (Invocation i in invokes.ToList())
+            {
+                if (i.owner.destroyed)
+                {
+                    invokes.Remove(i);
+                    continue;
+                }
+                if (Engine.frameCount <= i.frame || Time.time < i.at || !invokes.Contains(i)) continue;
+                if (i.repeat > 0f)
+                {
+                    i.at += i.repeat;
+                }
+                else
+                {
+                    invokes.Remove(i);
+                }
+                Engine.CallByName(i.owner, i.name, null, false);
+            }
+        }
+
+        internal static void Clear()
+        {
+            running.Clear();
+            invokes.Clear();
+        }
+    }
+}
