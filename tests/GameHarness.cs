@@ -1,0 +1,104 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Host;
+using Microsoft.AspNetCore.Builder;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game as the host does, against one server stand-in on a free 127.0.0.1 port for the
+/// whole run, and drives frames and the host's commands.
+/// </summary>
+public sealed class GameHarness
+{
+    private static readonly Lazy<string> Server = new Lazy<string>(() =>
+    {
+        WebApplication app = GameServer.GameServerApp.Start("http://127.0.0.1:0", null);
+        return app.Urls.First();
+    });
+
+    private static int sDevices;
+
+    public readonly HostCommands Commands = new HostCommands(TextWriter.Null, false);
+
+    public readonly string PlayerPrefsFile = Path.Combine(Path.GetTempPath(), "jacks-tests-" + Guid.NewGuid() + ".json");
+
+    /// <summary>
+    /// A new device: its own id and an empty PlayerPrefs file.
+    /// </summary>
+    public GameHarness()
+    {
+        EngineHost.Log = line => { };
+        EngineHost.DeviceId = "test-device-" + Environment.ProcessId + "-" + Interlocked.Increment(ref sDevices);
+    }
+
+    /// <summary>
+    /// Starts the game, or starts it again as a new process would: the engine and every static of
+    /// the game are back at their first values, PlayerPrefs are read from the file.
+    /// </summary>
+    public GameHarness Launch()
+    {
+        string device = EngineHost.DeviceId;
+        EngineHost.Reset();
+        EngineHost.DeviceId = device;
+        ResetStatics(typeof(MenuGameList).Assembly);
+        Program.Start(Server.Value, PlayerPrefsFile);
+        return this;
+    }
+
+    private static void ResetStatics(Assembly assembly)
+    {
+        foreach (Type type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters && !t.Name.StartsWith("<")))
+        {
+            foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+            {
+                if (!field.IsLiteral && !field.IsInitOnly)
+                {
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
+                }
+            }
+            if (type.TypeInitializer != null)
+            {
+                type.TypeInitializer.Invoke(null, null);
+            }
+        }
+    }
+
+    public void Run(params string[] lines)
+    {
+        foreach (string line in lines)
+        {
+            Commands.Run(line);
+        }
+    }
+
+    /// <summary>
+    /// Runs frames until the condition holds, giving the server time to answer; false after 15 s.
+    /// </summary>
+    public bool Until(Func<bool> condition)
+    {
+        DateTime end = DateTime.UtcNow.AddSeconds(15);
+        while (!condition())
+        {
+            if (DateTime.UtcNow > end)
+            {
+                return false;
+            }
+            Commands.Frame();
+            Thread.Sleep(2);
+        }
+        return true;
+    }
+
+    public bool UntilShown(string text)
+    {
+        return Until(() => Show().Contains(text));
+    }
+
+    public string Show()
+    {
+        return HostCommands.Show();
+    }
+}
