@@ -37,6 +37,8 @@ namespace Host
                 }
             }
             Directory.CreateDirectory(data);
+            // The game's own log goes to standard error, the screen printed by show to standard output.
+            EngineHost.Log = Console.Error.WriteLine;
             WebApplication app = null;
             if (server == null)
             {
