@@ -105,13 +105,21 @@ namespace Host
             for (Type type = component.GetType(); method == null && type != null; type = type.BaseType)
             {
                 method = type.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-                    .FirstOrDefault(m => m.Name == name && m.GetParameters().Length == (text == null ? 0 : 1));
+                    .Where(m => m.Name == name && m.GetParameters().Length >= (text == null ? 0 : 1)
+                        && m.GetParameters().Skip(text == null ? 0 : 1).All(p => p.IsOptional))
+                    .OrderBy(m => m.GetParameters().Length).FirstOrDefault();
             }
             if (method == null)
             {
                 throw new MissingMethodException(component.GetType().Name, name);
             }
-            object[] arguments = text == null ? null : new[] { Convert.ChangeType(text, method.GetParameters()[0].ParameterType, CultureInfo.InvariantCulture) };
+            Type parameter = text == null ? null : method.GetParameters()[0].ParameterType;
+            // Optional parameters the command leaves out take their defaults.
+            object[] arguments = method.GetParameters().Select(p => (object)Type.Missing).ToArray();
+            if (text != null)
+            {
+                arguments[0] = parameter.IsEnum ? Enum.Parse(parameter, text, true) : Convert.ChangeType(text, parameter, CultureInfo.InvariantCulture);
+            }
             object result = method.Invoke(component, arguments);
             if (result is IEnumerator routine)
             {
@@ -154,21 +162,32 @@ namespace Host
         }
 
         /// <summary>
-        /// The live script of that type name, the one on the named object when "Object/Type" is given.
+        /// The live script of that type name, the one on the named object when "Object/Type" is given
+        /// (the n-th of several objects of that name with "Object#n/Type").
         /// </summary>
         private static Component Find(string target)
         {
             string objectName = null;
+            int nth = 1;
             int slash = target.IndexOf('/');
             if (slash >= 0)
             {
                 objectName = target.Substring(0, slash);
                 target = target.Substring(slash + 1);
+                // "Name#n": the n-th live object of that name (list rows share their prefab's name).
+                int hash = objectName.LastIndexOf('#');
+                if (hash >= 0)
+                {
+                    nth = int.Parse(objectName.Substring(hash + 1), CultureInfo.InvariantCulture);
+                    objectName = objectName.Substring(0, hash);
+                }
             }
             Component found = EngineHost.SceneObjects
                 .Where(g => g.activeInHierarchy && (objectName == null || g.name == objectName))
                 .SelectMany(g => g.GetComponents<Component>())
-                .FirstOrDefault(c => c.GetType().Name == target);
+                .Where(c => c.GetType().Name == target)
+                .Skip(nth - 1)
+                .FirstOrDefault();
             if (found == null)
             {
                 throw new ArgumentException("no live " + target + (objectName == null ? "" : " on " + objectName));

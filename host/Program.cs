@@ -91,7 +91,8 @@ namespace Host
         {
             HttpClient.DefaultProxy = new WebProxy(server);
             EngineHost.PlayerPrefsPath = playerPrefsFile;
-            EngineHost.StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+            // A file URL, as the device gives it (the skins are read from it through WWW).
+            EngineHost.StreamingAssetsPath = new Uri(Path.Combine(AppContext.BaseDirectory, "StreamingAssets")).AbsoluteUri;
             SceneTable.Register();
             EngineHost.LoadScene(0);
         }

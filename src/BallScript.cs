@@ -32,6 +32,14 @@ public class BallScript : MonoBehaviour
     }
 
     /// <summary>
+    /// The ball's contacts reach the level as bounces; the level counts only those while falling.
+    /// </summary>
+    void OnCollisionEnter(Collision collision)
+    {
+        Level.getInstance().BallBounced();
+    }
+
+    /// <summary>
     /// Runs after the rotation in Update, so each frame the projector is put back to its start
     /// angle and offset.
     /// </summary>

@@ -298,6 +298,7 @@ public class CacheManager
         {
             NextAchievementUpdateId = 0;
         }
+        SaveAchievementProgressChangeList();
     }
 
     public static void AddAchievementUpdate(AchievementProgressChange progressChange, bool removePrevious)

@@ -27,6 +27,8 @@ public static class SettingsHelper
     {
         if (PlayerPrefs.GetInt(PREFS_KEY_DEFAULTS_SET, 0) == 1)
         {
+            // The sound manager does not keep the effects' mute across runs.
+            SoundManager.MuteSFX(!SFXSounds);
             return;
         }
         BackgroundMusic = true;
@@ -44,10 +46,17 @@ public static class SettingsHelper
         set { SetBool(PREFS_KEY_BACKGROUND_MUSIC, value); }
     }
 
+    /// <summary>
+    /// Also mutes or unmutes the sound effects.
+    /// </summary>
     public static bool SFXSounds
     {
         get { return GetBool(PREFS_KEY_SFX_SOUNDS); }
-        set { SetBool(PREFS_KEY_SFX_SOUNDS, value); }
+        set
+        {
+            SetBool(PREFS_KEY_SFX_SOUNDS, value);
+            SoundManager.MuteSFX(!value);
+        }
     }
 
     /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Reflection.Emit;
 using System.Threading;
 using Host;
 using Microsoft.AspNetCore.Builder;
@@ -61,7 +62,12 @@ public sealed class GameHarness
             }
             if (type.TypeInitializer != null)
             {
-                type.TypeInitializer.Invoke(null, null);
+                // Invoking the initializer by reflection does not run it twice; a call from IL does.
+                DynamicMethod initializer = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
+                ILGenerator il = initializer.GetILGenerator();
+                il.Emit(OpCodes.Call, type.TypeInitializer);
+                il.Emit(OpCodes.Ret);
+                ((Action)initializer.CreateDelegate(typeof(Action)))();
             }
         }
     }

@@ -41,45 +41,18 @@ namespace UnityEngine
                 a == null ? "null" : a is string s ? "\"" + s + "\"" : Convert.ToString(a, CultureInfo.InvariantCulture)));
         }
 
-        internal virtual string Target => description;
-
-        static T Answer<T>(string from)
-        {
-            if (typeof(T) == typeof(AndroidJavaObject)) return (T)(object)new AndroidJavaObject(from, from, true);
-            return default(T);
-        }
+        string Target => description;
 
         public void Call(string methodName, params object[] args) => Record(Target + "." + methodName + "(" + Args(args) + ")");
-
-        public T Call<T>(string methodName, params object[] args)
-        {
-            Call(methodName, args);
-            return Answer<T>(Target + "." + methodName + "()");
-        }
-
         public void CallStatic(string methodName, params object[] args) => Record(className + "." + methodName + "(" + Args(args) + ")");
 
-        public T CallStatic<T>(string methodName, params object[] args)
-        {
-            CallStatic(methodName, args);
-            return Answer<T>(className + "." + methodName + "()");
-        }
-
-        public T Get<T>(string fieldName)
-        {
-            Record("get " + Target + "." + fieldName);
-            return Answer<T>(Target + "." + fieldName);
-        }
-
-        public void Set<T>(string fieldName, T val) => Record("set " + Target + "." + fieldName + " = " + Args(new object[] { val }));
-
+        /// <summary>An AndroidJavaObject answer is a blank object named after the field; anything else is default.</summary>
         public T GetStatic<T>(string fieldName)
         {
             Record("get " + className + "." + fieldName);
-            return Answer<T>(className + "." + fieldName);
+            string from = className + "." + fieldName;
+            return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(from, from, true) : default(T);
         }
-
-        public void SetStatic<T>(string fieldName, T val) => Record("set " + className + "." + fieldName + " = " + Args(new object[] { val }));
 
         public void Dispose()
         {

@@ -1,8 +1,6 @@
 // Stand-in for the game engine's application-level statics (not the real engine): Application, Time,
 // Input, Screen, SystemInfo, QualitySettings, Handheld, Resources, Debug.
 using System;
-using System.IO;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -18,7 +16,6 @@ namespace UnityEngine
         public bool isDone => done;
         public float progress => done ? 1f : 0f;
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public static class Application
@@ -26,35 +23,24 @@ namespace UnityEngine
         public static int loadedLevel => Engine.loadedLevel;
         public static string loadedLevelName => Engine.loadedLevelName;
         public static bool isLoadingLevel => Engine.LoadPending;
-        public static int levelCount => Engine.scenes.Count;
 
         /// <summary>The load happens at the start of the next frame.</summary>
         public static void LoadLevel(int index) => Engine.QueueLoad(index, false, null);
-        public static void LoadLevel(string name) => LoadLevel(IndexOf(name));
         public static void LoadLevelAdditive(int index) => Engine.QueueLoad(index, true, null);
-        public static void LoadLevelAdditive(string name) => LoadLevelAdditive(IndexOf(name));
-        public static AsyncOperation LoadLevelAsync(int index) => Queue(index, false);
-        public static AsyncOperation LoadLevelAsync(string name) => Queue(IndexOf(name), false);
-        public static AsyncOperation LoadLevelAdditiveAsync(int index) => Queue(index, true);
 
-        static AsyncOperation Queue(int index, bool additive)
+        /// <summary>Done at the start of the next frame, when the scene is built.</summary>
+        public static AsyncOperation LoadLevelAsync(int index)
         {
             var op = new AsyncOperation();
-            Engine.QueueLoad(index, additive, op);
+            Engine.QueueLoad(index, false, op);
             return op;
         }
 
-        static int IndexOf(string name) => Engine.scenes.Where(s => s.Value.Key == name).Select(s => s.Key).DefaultIfEmpty(-1).First();
-
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static string streamingAssetsPath => EngineHost.StreamingAssetsPath;
-        public static string persistentDataPath => Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
         public static RuntimePlatform platform => RuntimePlatform.Android;
         public static bool isEditor => false;
-        public static bool isPlaying => true;
-        public static bool isMobilePlatform => true;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
 
         public static void OpenURL(string url) => Engine.Write("Application.OpenURL " + url);
 
@@ -69,13 +55,11 @@ namespace UnityEngine
     {
         public static float time => Engine.inFixed ? Engine.fixedTime : Engine.time;
         public static float deltaTime => Engine.inFixed ? Engine.fixedDeltaTime : Engine.deltaTime;
-        public static float smoothDeltaTime => deltaTime;
         public static float unscaledTime => Engine.unscaledTime;
         public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
         public static float fixedTime => Engine.fixedTime;
         public static float timeSinceLevelLoad => Engine.time - Engine.levelLoadTime;
         public static int frameCount => Engine.frameCount;
-        public static float maximumDeltaTime { get; set; } = 1f / 3f;
 
         /// <summary>Wall-clock seconds since start (or since EngineHost.Reset).</summary>
         public static float realtimeSinceStartup => (float)Engine.clock.Elapsed.TotalSeconds;
@@ -93,51 +77,28 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode
-    {
-        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
-        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Delete = 127, UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
-        Menu = 319, Mouse0 = 323, Mouse1 = 324, Mouse2 = 325
-    }
+    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319 }
 
     /// <summary>Keys come from EngineHost.PressKey: down (and up) during the one next frame. No pointer.</summary>
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
         public static bool GetKey(KeyCode key) => Engine.keysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => Engine.keysDown.Contains(key);
-        public static bool anyKey => Engine.keysDown.Count > 0;
         public static bool anyKeyDown => Engine.keysDown.Count > 0;
         public static Vector3 mousePosition => Vector3.zero;
-        public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
         public static int touchCount => 0;
-        public static bool multiTouchEnabled { get; set; } = true;
-        public static float GetAxis(string axisName) => 0f;
-    }
-
-    public static class SleepTimeout
-    {
-        public const int NeverSleep = -1;
-        public const int SystemSetting = -2;
     }
 
     public static class Screen
     {
         public static int width { get; private set; } = 480;
         public static int height { get; private set; } = 800;
-        public static float dpi => 240f;
-        public static bool fullScreen { get; set; } = true;
-        public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
+        public static int sleepTimeout { get; set; } = -2;
 
-        public static void SetResolution(int w, int h, bool full)
+        public static void SetResolution(int w, int h, bool fullscreen)
         {
             width = w;
             height = h;
-            fullScreen = full;
         }
     }
 
@@ -145,8 +106,6 @@ namespace UnityEngine
     {
         public static string deviceUniqueIdentifier => EngineHost.DeviceId;
         public static string deviceModel => "stand-in device";
-        public static string deviceName => Environment.MachineName;
-        public static string operatingSystem => "Android OS (stand-in)";
     }
 
     public static class QualitySettings
@@ -167,7 +126,6 @@ namespace UnityEngine
     /// <summary>There are no bundled assets: Load finds nothing.</summary>
     public static class Resources
     {
-        public static Object Load(string path) => null;
         public static T Load<T>(string path) where T : Object => null;
 
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { done = true };
@@ -182,18 +140,11 @@ namespace UnityEngine
 
         public static void Log(object message) => Engine.Write(Text(message));
         public static void Log(object message, Object context) => Log(message);
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
         public static void LogWarning(object message) => Engine.Write("Warning: " + Text(message));
         public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
         public static void LogError(object message) => Engine.Write("Error: " + Text(message));
         public static void LogError(object message, Object context) => LogError(message);
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
         public static void LogException(Exception exception) => Engine.Write("Exception: " + exception);
         public static void LogException(Exception exception, Object context) => LogException(exception);
-        public static void DrawLine(Vector3 start, Vector3 end) { }
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-        public static void DrawRay(Vector3 start, Vector3 dir) { }
-        public static void Break() { }
     }
 }

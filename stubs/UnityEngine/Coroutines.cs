@@ -7,26 +7,18 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class YieldInstruction
-    {
-    }
+    public class YieldInstruction { }
 
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+
+    /// <summary>Game time: scaled by Time.timeScale.</summary>
     public sealed class WaitForSeconds : YieldInstruction
     {
         internal readonly float seconds;
 
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
+        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     /// <summary>A running coroutine; yielding it waits until it has finished.</summary>
@@ -66,7 +58,7 @@ namespace UnityEngine
             co.stack.Push(routine);
             if (owner.destroyed || owner.go.destroyed || !owner.go.activeInHierarchy || owner.go.IsAsset)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
+                Debug.LogError("Coroutine not started: the game object '" + owner.name + "' is inactive");
                 co.done = true;
                 return co;
             }

@@ -108,10 +108,8 @@ namespace UnityEngine
             {
                 foreach (RequireComponent req in concrete.GetCustomAttributes(typeof(RequireComponent), true))
                 {
-                    foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    {
-                        if (t != null && go.GetComponent(t) is null && Concrete(t) != null) AddComponent(go, Concrete(t));
-                    }
+                    Type t = req.required;
+                    if (go.GetComponent(t) is null && Concrete(t) != null) AddComponent(go, Concrete(t));
                 }
             }
             Component c;

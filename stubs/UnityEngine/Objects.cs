@@ -65,10 +65,7 @@ namespace UnityEngine
         public static T FindObjectOfType<T>() where T : Object => Engine.FindComponents<T>(false).FirstOrDefault();
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.FindComponents<T>(false).ToArray();
         public static Object FindObjectOfType(Type type) => FindObjectsOfType(type).FirstOrDefault();
-        public static Object[] FindObjectsOfType(Type type)
-        {
-            return Engine.FindComponents<Object>(false).Where(type.IsInstanceOfType).ToArray();
-        }
+        public static Object[] FindObjectsOfType(Type type) => Engine.FindComponents<Object>(false).Where(type.IsInstanceOfType).ToArray();
     }
 
     public sealed class GameObject : Object
@@ -101,7 +98,6 @@ namespace UnityEngine
         public Transform transform => transformField;
         public GameObject gameObject => this;
         public int layer { get; set; }
-        public bool isStatic { get; set; }
 
         public string tag
         {
@@ -195,8 +191,6 @@ namespace UnityEngine
         public Rigidbody rigidbody => GetComponent<Rigidbody>();
         public Collider collider => GetComponent<Collider>();
         public Renderer renderer => GetComponent<Renderer>();
-        public Camera camera => GetComponent<Camera>();
-        public AudioSource audio => GetComponent<AudioSource>();
 
         public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
@@ -212,46 +206,11 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = false;
-            foreach (Transform t in Engine.Subtree(transformField).ToList())
-            {
-                if (t.gameObject.activeInHierarchy)
-                {
-                    received |= Engine.Message(t.gameObject, methodName, parameter, parameter != null);
-                }
-            }
-            if (!received && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-            }
-        }
-
         public static GameObject FindGameObjectWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
 
         public static GameObject[] FindGameObjectsWithTag(string tag)
         {
             return Engine.LiveSceneObjects().Where(g => g.tagField == tag && g.activeInHierarchy).ToArray();
-        }
-
-        /// <summary>An active object by name, or by a path such as "Root/Child".</summary>
-        public static GameObject Find(string name)
-        {
-            string[] parts = name.TrimStart('/').Split('/');
-            foreach (GameObject g in Engine.LiveSceneObjects())
-            {
-                if (g.name != parts[0] || !g.activeInHierarchy) continue;
-                if (parts.Length == 1) return g;
-                if (name.StartsWith("/") && !(g.transformField.parentField is null)) continue;
-                Transform found = g.transformField.Find(string.Join("/", parts.Skip(1)));
-                if (!(found is null) && found.gameObject.activeInHierarchy) return found.gameObject;
-            }
-            return null;
         }
     }
 
@@ -288,8 +247,6 @@ namespace UnityEngine
         public Rigidbody rigidbody => go.GetComponent<Rigidbody>();
         public Collider collider => go.GetComponent<Collider>();
         public Renderer renderer => go.GetComponent<Renderer>();
-        public Camera camera => go.GetComponent<Camera>();
-        public AudioSource audio => go.GetComponent<AudioSource>();
 
         public T GetComponent<T>() => go.GetComponent<T>();
         public Component GetComponent(Type type) => go.GetComponent(type);
@@ -305,9 +262,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) => go.SendMessage(methodName, value);
         public void SendMessage(string methodName, SendMessageOptions options) => go.SendMessage(methodName, options);
         public void SendMessage(string methodName, object value, SendMessageOptions options) => go.SendMessage(methodName, value, options);
-        public void BroadcastMessage(string methodName) => go.BroadcastMessage(methodName);
-        public void BroadcastMessage(string methodName, object parameter) => go.BroadcastMessage(methodName, parameter);
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) => go.BroadcastMessage(methodName, parameter, options);
     }
 
     public class Behaviour : Component
@@ -332,43 +286,15 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
 
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            var routine = Engine.CallByName(this, methodName, value, value != null) as IEnumerator;
-            return routine == null ? null : Coroutines.Start(this, routine, methodName);
-        }
-
         public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
         public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.root == routine);
-        public void StopCoroutine(string methodName) => Coroutines.Stop(this, c => c.methodName == methodName);
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => Coroutines.AddInvoke(this, methodName, time, -1f);
         public void InvokeRepeating(string methodName, float time, float repeatRate) => Coroutines.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
-        public bool IsInvoking() => Coroutines.IsInvoking(this, null);
         public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
-
-        public static void print(object message) => Debug.Log(message);
-    }
-
-    public class ScriptableObject : Object
-    {
-        public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-        public static ScriptableObject CreateInstance(Type type) => (ScriptableObject)Activator.CreateInstance(type, true);
-    }
-
-    public struct LayerMask
-    {
-        public int value;
-
-        public static implicit operator int(LayerMask m) => m.value;
-        public static implicit operator LayerMask(int v) => new LayerMask { value = v };
-        public static int NameToLayer(string layerName) => layerName == "Default" ? 0 : layerName == "UI" ? 5 : -1;
-        public static string LayerToName(int layer) => layer == 0 ? "Default" : layer == 5 ? "UI" : "";
     }
 
     /// <summary>Position, rotation and scale in a parent-child hierarchy; enumerating it gives the children.</summary>
@@ -399,7 +325,20 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
+        public Matrix4x4 worldToLocalMatrix
+        {
+            get
+            {
+                Quaternion inv = Quaternion.Inverse(localRot);
+                Matrix4x4 m = Matrix4x4.TRS(inv * -localPos, inv, Vector3.one);
+                for (int i = 0; i < 3; i++)
+                {
+                    float s = Math.Abs(localScl[i]) < 1e-12f ? 0f : 1f / localScl[i];
+                    for (int j = 0; j < 4; j++) m[i, j] *= s;
+                }
+                return parentField is null ? m : m * parentField.worldToLocalMatrix;
+            }
+        }
 
         public Vector3 position
         {
@@ -413,29 +352,13 @@ namespace UnityEngine
             set { localRot = parentField is null ? value : Quaternion.Inverse(parentField.rotation) * value; }
         }
 
-        public Vector3 eulerAngles
-        {
-            get { return rotation.eulerAngles; }
-            set { rotation = Quaternion.Euler(value); }
-        }
-
         public Vector3 lossyScale => parentField is null ? localScl : Vector3.Scale(parentField.lossyScale, localScl);
-
-        public Vector3 forward => rotation * Vector3.forward;
-        public Vector3 up => rotation * Vector3.up;
-        public Vector3 right => rotation * Vector3.right;
 
         public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
         public Vector3 InverseTransformPoint(Vector3 p) => worldToLocalMatrix.MultiplyPoint3x4(p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
-        public Vector3 InverseTransformDirection(Vector3 d) => Quaternion.Inverse(rotation) * d;
-
-        public void Translate(Vector3 v) => Translate(v, Space.Self);
-        public void Translate(Vector3 v, Space relativeTo) => position += relativeTo == Space.Self ? TransformDirection(v) : v;
 
         public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space relativeTo) => Rotate(new Vector3(x, y, z), relativeTo);
 
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
@@ -498,17 +421,6 @@ namespace UnityEngine
 
         public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
-        public int GetSiblingIndex() => parentField is null ? 0 : parentField.children.IndexOf(this);
-
-        public void SetSiblingIndex(int index)
-        {
-            if (parentField is null) return;
-            parentField.children.Remove(this);
-            parentField.children.Insert(Mathf.Clamp(index, 0, parentField.children.Count), this);
-        }
-
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
 
         public bool IsChildOf(Transform p)
         {
@@ -517,14 +429,6 @@ namespace UnityEngine
                 if (ReferenceEquals(t, p)) return true;
             }
             return false;
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in children.ToArray())
-            {
-                c.SetParent(null);
-            }
         }
 
         /// <summary>A child by name, or a descendant by a path such as "A/B".</summary>
@@ -538,8 +442,6 @@ namespace UnityEngine
             }
             return t;
         }
-
-        public Transform FindChild(string path) => Find(path);
 
         /// <summary>Enumerates a copy of the children, so the loop may destroy or move them.</summary>
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();

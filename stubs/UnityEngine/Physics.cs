@@ -33,7 +33,6 @@ namespace UnityEngine
         public float drag { get; set; }
         public float angularDrag { get; set; } = 0.05f;
         public bool useGravity { get; set; } = true;
-        public bool detectCollisions { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
 
         public bool isKinematic
@@ -66,7 +65,6 @@ namespace UnityEngine
             set { transform.rotation = value; }
         }
 
-        public void MovePosition(Vector3 p) => position = p;
         public void MoveRotation(Quaternion q) => rotation = q;
 
         /// <summary>Stays still (no gravity) until a force, a velocity or WakeUp wakes it.</summary>
@@ -78,10 +76,6 @@ namespace UnityEngine
         }
 
         public void WakeUp() => sleeping = false;
-        public bool IsSleeping() => sleeping;
-
-        public void AddForce(float x, float y, float z) => AddForce(new Vector3(x, y, z), ForceMode.Force);
-        public void AddForce(float x, float y, float z, ForceMode mode) => AddForce(new Vector3(x, y, z), mode);
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 
         /// <summary>Changes the velocity at once: Force and Acceleration over one fixed step, Impulse and VelocityChange whole.</summary>
@@ -89,15 +83,6 @@ namespace UnityEngine
         {
             if (kinematic) return;
             velocity = velocityField + Change(force, mode);
-            sleeping = false;
-        }
-
-        public void AddTorque(Vector3 torque) => AddTorque(torque, ForceMode.Force);
-
-        public void AddTorque(Vector3 torque, ForceMode mode)
-        {
-            if (kinematic) return;
-            angularVelocity = angularVelocityField + Change(torque, mode);
             sleeping = false;
         }
 
@@ -113,18 +98,8 @@ namespace UnityEngine
             }
         }
 
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-        }
-
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-        {
-            AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
-        }
-
         /// <summary>Pushes away from the point, weaker with distance, nothing beyond the radius (0 = no limit).</summary>
-        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
+        public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier = 0f, ForceMode mode = ForceMode.Force)
         {
             Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
             Vector3 d = position - from;
@@ -158,9 +133,8 @@ namespace UnityEngine
         }
 
         /// <summary>Bounce off a static collider along the axis of least penetration.</summary>
-        internal void Resolve(Bounds a, Bounds b, out Vector3 normal)
+        internal void Resolve(Bounds a, Bounds b)
         {
-            normal = Vector3.zero;
             int axis = -1;
             float best = float.MaxValue;
             for (int i = 0; i < 3; i++)
@@ -175,8 +149,9 @@ namespace UnityEngine
             }
             if (axis < 0) return;
             float sign = a.center[axis] < b.center[axis] ? -1f : 1f;
-            normal[axis] = sign;
-            if (best > 0f) transform.position += normal * best;
+            var push = new Vector3();
+            push[axis] = sign * Math.Max(0f, best);
+            transform.position += push;
             Vector3 v = velocityField;
             if (v[axis] * sign < 0f)
             {
@@ -248,24 +223,6 @@ namespace UnityEngine
         }
     }
 
-    public class CapsuleCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
-
-        public override Bounds bounds
-        {
-            get
-            {
-                Vector3 size = Vector3.one * (2f * radius);
-                size[Mathf.Clamp(direction, 0, 2)] = Math.Max(height, 2f * radius);
-                return Box(transform, center, size);
-            }
-        }
-    }
-
     /// <summary>Bounds of the object's renderer when it has one, else a unit box.</summary>
     public class MeshCollider : Collider
     {
@@ -281,15 +238,7 @@ namespace UnityEngine
         }
     }
 
-    public struct ContactPoint
-    {
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
-        public Collider thisCollider { get; internal set; }
-        public Collider otherCollider { get; internal set; }
-    }
-
-    /// <summary>What OnCollisionEnter/Exit receive: the other side of the contact.</summary>
+    /// <summary>What OnCollisionEnter receives: the other side of the contact.</summary>
     public class Collision
     {
         public GameObject gameObject { get; internal set; }
@@ -297,7 +246,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get; internal set; }
         public Transform transform => gameObject?.transform;
         public Vector3 relativeVelocity { get; internal set; }
-        public ContactPoint[] contacts { get; internal set; }
     }
 
     public static class Physics
@@ -347,34 +295,27 @@ namespace UnityEngine
             var staticBounds = statics.ToDictionary(c => c, c => c.bounds);
 
             var now = new HashSet<(Collider, Collider)>();
-            var entered = new List<(Collider, Collider, Vector3, Vector3)>();
+            var entered = new List<(Collider, Collider, Vector3)>();
             foreach (Collider c in live)
             {
                 Rigidbody rb = attached[c];
-                if (c.isTrigger || rb is null || rb.isKinematic || !rb.detectCollisions || rb.sleeping) continue;
+                if (c.isTrigger || rb is null || rb.isKinematic || rb.sleeping) continue;
                 foreach (Collider s in statics)
                 {
                     if (ReferenceEquals(attached[s], rb)) continue;
                     Bounds a = c.bounds, b = staticBounds[s];
                     if (!Touch(a, b)) continue;
                     Vector3 before = rb.velocity;
-                    rb.Resolve(a, b, out Vector3 normal);
+                    rb.Resolve(a, b);
                     now.Add((c, s));
-                    if (!contacts.Contains((c, s))) entered.Add((c, s, before, normal));
+                    if (!contacts.Contains((c, s))) entered.Add((c, s, before));
                 }
             }
-            List<(Collider, Collider)> exited = contacts.Where(p => !now.Contains(p) && p.Item1.Live && p.Item2.Live).ToList();
             contacts = now;
-            foreach ((Collider c, Collider s, Vector3 v, Vector3 n) in entered)
+            foreach ((Collider c, Collider s, Vector3 v) in entered)
             {
-                Vector3 point = c.bounds.ClosestPoint(staticBounds[s].center);
-                SendCollision(c, s, "OnCollisionEnter", v, point, n, attached);
-                SendCollision(s, c, "OnCollisionEnter", -v, point, -n, attached);
-            }
-            foreach ((Collider c, Collider s) in exited)
-            {
-                SendCollision(c, s, "OnCollisionExit", Vector3.zero, Vector3.zero, Vector3.zero, attached);
-                SendCollision(s, c, "OnCollisionExit", Vector3.zero, Vector3.zero, Vector3.zero, attached);
+                SendCollision(c, s, v, attached);
+                SendCollision(s, c, -v, attached);
             }
 
             var allBounds = live.ToDictionary(c => c, c => c.bounds);
@@ -405,18 +346,10 @@ namespace UnityEngine
             }
         }
 
-        static void SendCollision(Collider self, Collider other, string message, Vector3 v, Vector3 point, Vector3 normal, Dictionary<Collider, Rigidbody> attached)
+        static void SendCollision(Collider self, Collider other, Vector3 v, Dictionary<Collider, Rigidbody> attached)
         {
-            attached.TryGetValue(other, out Rigidbody orb);
-            var info = new Collision
-            {
-                gameObject = other.gameObject,
-                collider = other,
-                rigidbody = orb,
-                relativeVelocity = v,
-                contacts = new[] { new ContactPoint { point = point, normal = normal, thisCollider = self, otherCollider = other } }
-            };
-            Send(self, message, info);
+            var info = new Collision { gameObject = other.gameObject, collider = other, rigidbody = attached[other], relativeVelocity = v };
+            Send(self, "OnCollisionEnter", info);
         }
 
         /// <summary>To the collider's object and, when it differs, the object of its rigidbody.</summary>

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Http.Headers;
@@ -25,12 +24,10 @@ namespace UnityEngine
         volatile bool done;
         string errorField;
         byte[] data;
-        Dictionary<string, string> headersIn = new Dictionary<string, string>();
 
         public WWW(string url) : this(url, null, (IDictionary)null) { }
         public WWW(string url, byte[] postData) : this(url, postData, (IDictionary)null) { }
         public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, (IDictionary)headers) { }
-        public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, (IDictionary)headers) { }
 
         WWW(string url, byte[] postData, IDictionary headers)
         {
@@ -47,14 +44,12 @@ namespace UnityEngine
         public string url { get; }
         public bool isDone => done;
         public float progress => done ? 1f : 0.5f;
-        public float uploadProgress => done ? 1f : 0.5f;
 
         /// <summary>Null on success; "401 Unauthorized" and the like for an error status (text then holds the body).</summary>
         public string error => done ? errorField : null;
 
         public byte[] bytes => done && data != null ? data : new byte[0];
         public string text => Encoding.UTF8.GetString(bytes);
-        public Dictionary<string, string> responseHeaders => done ? headersIn : new Dictionary<string, string>();
 
         public Texture2D texture
         {
@@ -75,9 +70,6 @@ namespace UnityEngine
         {
             if (!done) cancel.Cancel();
         }
-
-        public static string EscapeURL(string s) => Uri.EscapeDataString(s);
-        public static string UnEscapeURL(string s) => Uri.UnescapeDataString(s);
 
         /// <summary>A client per HttpClient.DefaultProxy value, so a proxy set by the host applies.</summary>
         static HttpClient Client()
@@ -134,13 +126,6 @@ namespace UnityEngine
                 using (HttpResponseMessage resp = await Client().SendAsync(req, cancel.Token))
                 {
                     data = await resp.Content.ReadAsByteArrayAsync();
-                    var hs = new Dictionary<string, string>();
-                    foreach (KeyValuePair<string, IEnumerable<string>> h in resp.Headers.Concat(resp.Content.Headers))
-                    {
-                        hs[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-                    }
-                    hs["STATUS"] = "HTTP/" + resp.Version + " " + (int)resp.StatusCode + " " + resp.ReasonPhrase;
-                    headersIn = hs;
                     if (!resp.IsSuccessStatusCode) errorField = (int)resp.StatusCode + " " + resp.ReasonPhrase;
                 }
             }

@@ -31,6 +31,8 @@ public static class FB
     public static string StandInUserId = Environment.GetEnvironmentVariable("FACEBOOK_USER_ID") ?? "100000000000001";
     /// <summary>Setting: the stand-in user's token (FACEBOOK_ACCESS_TOKEN, else "stand-in-token-" + id).</summary>
     public static string StandInAccessToken = Environment.GetEnvironmentVariable("FACEBOOK_ACCESS_TOKEN") ?? "stand-in-token-" + StandInUserId;
+    /// <summary>Setting: the friends' ids the player picks in the request dialog when the caller names none (FACEBOOK_FRIENDS, comma separated; else none).</summary>
+    public static string[] StandInFriends = (Environment.GetEnvironmentVariable("FACEBOOK_FRIENDS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
     /// <summary>Setting: the URL the app was opened with, given by GetDeepLink ("" = not opened from a link).</summary>
     public static string StandInDeepLink = "";
 
@@ -61,11 +63,11 @@ public static class FB
         sAccessToken = null;
     }
 
-    /// <summary>The request dialog: answers {"request":"<new request id>","to":[the ids given, or none]}.</summary>
+    /// <summary>The request dialog: answers {"request":"<new request id>","to":[the ids given, or the friends picked]}.</summary>
     public static void AppRequest(string message, string[] to, List<object> filters, string[] excludeIds, int? maxRecipients,
         string data, string title, Facebook.FacebookDelegate callback)
     {
-        Answer(callback, new Dictionary<string, object> { { "request", NewId() }, { "to", to ?? new string[0] } });
+        Answer(callback, new Dictionary<string, object> { { "request", NewId() }, { "to", to ?? StandInFriends } });
     }
 
     /// <summary>The feed dialog: answers {"id":"<user or toId>_<new post id>"}.</summary>

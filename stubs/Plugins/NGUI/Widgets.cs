@@ -70,6 +70,8 @@ public class UIToggle : MonoBehaviour
     public static UIToggle current;
 
     public List<EventDelegate> onChange = new List<EventDelegate>();
+    /// <summary>Toggles of one group other than 0 are radio buttons: one is on, turning it on turns the others off, and it cannot be turned off itself.</summary>
+    public int group;
     private bool mValue;
 
     /// <summary>Setting a new value runs onChange with current set to this toggle.</summary>
@@ -78,13 +80,25 @@ public class UIToggle : MonoBehaviour
         get { return mValue; }
         set
         {
-            if (mValue == value) return;
-            mValue = value;
-            UIToggle previous = current;
-            current = this;
-            try { EventDelegate.Execute(onChange); }
-            finally { current = previous; }
+            if (mValue == value || (!value && group != 0)) return;
+            if (value && group != 0)
+            {
+                foreach (UIToggle other in FindObjectsOfType<UIToggle>())
+                {
+                    if (other != this && other.group == group && other.mValue) other.Set(false);
+                }
+            }
+            Set(value);
         }
+    }
+
+    private void Set(bool value)
+    {
+        mValue = value;
+        UIToggle previous = current;
+        current = this;
+        try { EventDelegate.Execute(onChange); }
+        finally { current = previous; }
     }
 
     /// <summary>A click (or SendMessage("OnClick")) flips the value.</summary>

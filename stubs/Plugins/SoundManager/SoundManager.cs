@@ -1,14 +1,17 @@
 // Stand-in for SoundManagerPro's SoundManager (audio plug-in): a small replacement written for this
 // project, not the real library. There is no audio device: playing records the clip name and hands
-// back an AudioSource on a child object named after the clip (one per clip, reused); nothing sounds.
+// back an AudioSource on a child object named after the clip (one per clip, reused) with the volume
+// asked for; nothing sounds. MuteSFX mutes the effects.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class SoundManager
 {
-    /// <summary>Host side: the names of the clips played, in order.</summary>
+    /// <summary>Host side: the names of the clips played, in order (not those played while muted).</summary>
     public static readonly List<string> Played = new List<string>();
+
+    private static bool sMutedSFX;
 
     private static GameObject sHolder;
     private static readonly Dictionary<string, AudioSource> sSources = new Dictionary<string, AudioSource>();
@@ -21,8 +24,21 @@ public static class SoundManager
     public static AudioSource PlaySFX(string clipName, bool looping, float delay, float volume, float pitch, Vector3 location,
         Action<AudioSource> runOnEndFunction, SoundDuckingSetting duckingSetting, float duckVolume, float unduckTime)
     {
-        Played.Add(clipName);
-        return SourceFor(clipName);
+        AudioSource source = SourceFor(clipName);
+        source.volume = volume;
+        source.mute = sMutedSFX;
+        if (!sMutedSFX) Played.Add(clipName);
+        return source;
+    }
+
+    /// <summary>Mutes (true) or unmutes every effect, those playing and those to come.</summary>
+    public static void MuteSFX(bool toggle)
+    {
+        sMutedSFX = toggle;
+        foreach (AudioSource source in sSources.Values)
+        {
+            if (source != null) source.mute = toggle;
+        }
     }
 
     /// <summary>Stops every effect's AudioSource.</summary>

@@ -38,7 +38,7 @@ public class PurchaseEvent
 
 public static class Unibiller
 {
-    /// <summary>The store's products (Constants.PURCHASE_KEY_*: remove ads and coin packs) with their prices.</summary>
+    /// <summary>The store's products (Constants.PURCHASE_KEY_*: remove ads and coin packs; the seed's money-priced jack, ball and bundle) with their prices.</summary>
     private static readonly PurchasableItem[] Catalog =
     {
         new PurchasableItem("com.caldaro.jacks.remove_ads", "$1.99"),
@@ -46,13 +46,15 @@ public static class Unibiller
         new PurchasableItem("com.caldaro.jacks.coins_2500", "$1.99"),
         new PurchasableItem("com.caldaro.jacks.coins_6000", "$3.99"),
         new PurchasableItem("com.caldaro.jacks.coins_12500", "$7.99"),
+        new PurchasableItem("com.caldaro.jacks.jack_pirate", "$0.99"),
+        new PurchasableItem("com.caldaro.jacks.ball_disco", "$0.99"),
+        new PurchasableItem("com.caldaro.jacks.bundle_attack", "$1.99"),
     };
 
     /// <summary>Tests only (through InternalsVisibleTo): when true, a purchase answers paid with a receipt.</summary>
     internal static bool AnswerPaid;
 
     private static bool sReady;
-    private static int sReceipts;
 
     public static event Action<UnibillState> onBillerReady;
     public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
@@ -84,9 +86,9 @@ public static class Unibiller
         if (item == null) throw new ArgumentNullException("item");
         if (AnswerPaid)
         {
-            sReceipts++;
+            // Unique across runs, as a store's transaction ids are: the server takes each one once.
             Action<PurchaseEvent> complete = onPurchaseCompleteEvent;
-            if (complete != null) complete(new PurchaseEvent(item, "stand-in-receipt-" + sReceipts + "-" + item.Id));
+            if (complete != null) complete(new PurchaseEvent(item, "stand-in-receipt-" + Guid.NewGuid().ToString("N") + "-" + item.Id));
         }
         else
         {

@@ -1,0 +1,495 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using LanvoDor.Simplex;
+using Storm.Jacks.Common.Entities.Achievements;
+using Storm.Jacks.Common.Entities.Game;
+using Storm.Jacks.Common.Entities.Webservice;
+using Storm.Jacks.Common.Entities.Webservice.Game;
+using Storm.Jacks.Common.Entities.Webservice.Player;
+using Storm.Jacks.Common.Entities.Webservice.Status;
+using Storm.Jacks.Common.Entities.Webservices.Player;
+using Storm.Jacks.Common.Entities.Webservices.Game;
+using Storm.Jacks.Common.Modifiers;
+using Storm.Jacks.Modifiers;
+using PathologicalGames;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Playing a turn in the level scenes (J29–J37) and the tutorial (J50), on the stand-in engine's
+/// frames and physics, and the rules of the level and the modifiers.
+/// </summary>
+[Collection("engine")]
+public class LevelJobTests
+{
+    private GameHarness game;
+    private string myName;
+    private string myPassword;
+
+    private Level Level
+    {
+        get { return Level.getInstance(); }
+    }
+
+    private static object Field(object owner, string name)
+    {
+        for (Type type = owner.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (field != null)
+            {
+                return field.GetValue(owner);
+            }
+        }
+        throw new MissingFieldException(owner.GetType().Name, name);
+    }
+
+    private static bool Active(string name)
+    {
+        return EngineHost.SceneObjects.Any(g => g.name == name && g.activeInHierarchy);
+    }
+
+    /// <summary>
+    /// A new device signed in through Skip, on the game list; returns its name and password.
+    /// </summary>
+    private static string[] SignIn(GameHarness device)
+    {
+        device.Launch();
+        Assert.True(device.UntilShown("scene: LOGIN_CHOICE"));
+        device.Run("press MenuLoginChoice.SkipPressed");
+        Assert.True(device.UntilShown("Their Turn"), device.Show());
+        return new[] { Player.CurrentPlayer.CurrentPlayer.DisplayName, EngineHost.DeviceId };
+    }
+
+    /// <summary>
+    /// That player's call run to its answer, which must succeed.
+    /// </summary>
+    private T As<T>(string[] who, Func<Action<WebWrapper<T>, object, Exception>, IEnumerator> call)
+    {
+        WebCredentialsManager.SetCredentials(who[0], who[1]);
+        WebWrapper<T> reply = null;
+        DialogContainer.Instance.StartCoroutine(call((r, o, e) => reply = r));
+        Assert.True(game.Until(() => reply != null));
+        WebCredentialsManager.SetCredentials(myName, myPassword);
+        Assert.True(reply.Error == null, reply.Error?.ErrorMessage);
+        return reply.ResponseObject;
+    }
+
+    private void Me()
+    {
+        string[] me = SignIn(game = new GameHarness());
+        myName = me[0];
+        myPassword = me[1];
+    }
+
+    /// <summary>
+    /// Practice from the start-game screen, at the prepare dialog.
+    /// </summary>
+    private void Practice()
+    {
+        Me();
+        game.Run("press ButtonStartGame/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: START_GAME"));
+        game.Run("press MenuStartGame.StartPracticeClicked");
+        Assert.True(game.Until(() => Active("PrepareDialog")), game.Show());
+    }
+
+    /// <summary>
+    /// A game of mine against a player who signed in before, opened from its summary; the
+    /// repeatable-achievements panel is up.
+    /// </summary>
+    private string[] Normal()
+    {
+        string[] other = SignIn(new GameHarness());
+        Me();
+        WebGameStatus created = As<WebGameStatus>(new[] { myName, myPassword }, cb => WebServices.Game.CreateGame(new WebCreateGameRequest
+        {
+            MaxRounds = 10,
+            InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = other[0] } },
+            SelectedScene = LevelEnum.PIRATE
+        }, cb));
+        game.Run("press MenuGameList.LoadGames");
+        Assert.True(game.Until(() => EngineHost.FindObjectsOfType<CellGameActive>().Any(c => c.GameStatus.GameId == created.GameId)));
+        game.Run("press " + EngineHost.FindObjectsOfType<CellGameActive>().First(c => c.GameStatus.GameId == created.GameId).name + "/CellGameActive.OnClick");
+        Assert.True(game.UntilShown("scene: GAME_SUMMARY"));
+        game.Run("press MenuGameSummary.ButtonPositivePressed");
+        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+        return other;
+    }
+
+    /// <summary>
+    /// Throws, picks up that many jacks while the ball flies, and waits for the catch window (or
+    /// the failed throw).
+    /// </summary>
+    private void Throw(int jacks)
+    {
+        game.Run("press Level.ThrowPowerChosen");
+        for (int i = 0; i < jacks; i++)
+        {
+            game.Run("press JackScript.HandleClick");
+        }
+        Assert.True(game.Until(() => Active("BallCatchIndicator") || Active("ThrowTransitionTextFail")), game.Show());
+    }
+
+    private Level.FailReason Failed
+    {
+        get { return (Level.FailReason)Field(Level, "GameFailedReason"); }
+    }
+
+    [Fact]
+    public void J29_PrepareDialogChoosesBoostsPaysForThemAndSpawnsTheJacks()
+    {
+        Normal();
+        game.Run("press Level.HideContinuousAchievementDialog");
+        Assert.Contains("PrepareDialog/CoinBalance: 250", game.Show());
+        game.Run("set SelfModifierBigJacks/DialogPrepareAttackItem.SelectedToggle true", "set SelfModifierFreeze/DialogPrepareAttackItem.SelectedToggle true");
+
+        game.Run("press DialogPrepare.PlayPressed");
+        Assert.Equal(250 - 15 - 30, Player.CurrentPlayer.Balance.CurrencyBalance.CurrencyBalance);
+        Assert.Equal(10, Level.LevelSpawnPool.Count(t => t.tag == "Jacks"));
+        Assert.Equal(new List<int> { (int)ModifierType.big_jacks, (int)ModifierType.freeze }, MenuGameList.sSelectedGame.Turns.Last().Rounds[0].ModifiersInvolved);
+        Assert.Contains("Pick up 1", game.Show());
+    }
+
+    [Fact]
+    public void J30_ThrowSendsTheBallUpAndItBouncesOnTheFloor()
+    {
+        Practice();
+        game.Run("press DialogPrepare.PlayPressed");
+        Rigidbody ball = Level.ball.rigidbody;
+        float start = ball.position.y;
+        float top = start;
+        game.Run("press Level.ThrowPowerChosen");
+        Assert.True(game.Until(() =>
+        {
+            top = Math.Max(top, ball.position.y);
+            return Level.LevelState == Level.GameState.BallBouncedOnce;
+        }));
+        Assert.True(top > start + 0.3f, "top " + top);
+        Assert.True(ball.position.y < 0.3f && ball.velocity.y > 0f);
+    }
+
+    [Fact]
+    public void J31_TappingJacksInFlightCollectsThemAndTooManyFails()
+    {
+        Practice();
+        game.Run("press DialogPrepare.PlayPressed", "press JackScript.HandleClick");
+        Assert.Equal(10, Level.LevelSpawnPool.Count(t => t.tag == "Jacks"));
+        game.Run("press Level.ThrowPowerChosen", "press JackScript.HandleClick");
+        Assert.Equal(9, Level.LevelSpawnPool.Count(t => t.tag == "Jacks"));
+        Assert.Contains("JacksCollectedActualLabel: 1", game.Show());
+        game.Run("press JackScript.HandleClick");
+        Assert.Equal(Level.FailReason.TOO_MANY_JACKS_PICKED_UP, Failed);
+        Assert.True(game.UntilShown("ThrowTransitionTextFail"));
+    }
+
+    [Fact]
+    public void J32_CatchingAfterOneBounceGoesOnAndMissingFails()
+    {
+        Practice();
+        game.Run("press DialogPrepare.PlayPressed");
+        Throw(1);
+        Assert.Equal(0.1f, Time.timeScale, 3);
+        game.Run("press Level.CollectBall");
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(game.Until(() => Active("ThrowTransitionPrepare")), game.Show());
+        Assert.Contains("Pick up 1", game.Show());
+
+        Throw(1);
+        game.Run("press Level.CollectBallFail");
+        Assert.Equal(Level.FailReason.CATCH_ATTEMPT_MISS, Failed);
+        Assert.True(game.Until(() => Active("PrepareDialog")));
+
+        // Not picking up enough fails at the catch; letting the ball bounce again fails too.
+        game.Run("press DialogPrepare.PlayPressed");
+        Throw(0);
+        Assert.True(game.Until(() => Failed == Level.FailReason.NOT_ENOUGH_JACKS_PICKED_UP));
+        Assert.True(game.Until(() => Active("PrepareDialog")));
+        game.Run("wait 0.2", "press DialogPrepare.PlayPressed");
+        Throw(1);
+        Assert.True(game.Until(() => Failed == Level.FailReason.BALL_BOUNCED_TWICE));
+    }
+
+    [Fact]
+    public void J33_BoostsAndAttacksActOnThePlay()
+    {
+        string[] other = SignIn(new GameHarness());
+        Me();
+        string[] me = { myName, myPassword };
+        int id = As<WebGameStatus>(other, cb => WebServices.Game.CreateGame(new WebCreateGameRequest
+        {
+            MaxRounds = 10,
+            InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = myName } },
+            SelectedScene = LevelEnum.PIRATE
+        }, cb)).GameId;
+        int attacks = (int)(ModifierType.bomb | ModifierType.earthquake | ModifierType.wacky_ball);
+        As<WebPerformTurnResponse>(other, cb => WebServices.Game.PerformTurn(new WebPerformTurnRequest
+        {
+            GameId = id,
+            CurrentRound = 1,
+            Turn = new WebTurn { Rounds = new List<WebRound>(), NegativeModsPlayed = attacks }
+        }, cb));
+        GameplayLoader.LoadGame(Level.GameModeType.NORMAL, As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(id, cb)));
+        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+        game.Run("press Level.HideContinuousAchievementDialog");
+        Assert.True(((GameObject)Field(EngineHost.FindObjectOfType<DialogPrepare>(), "OpponentModifierBomb")).GetComponent<UIToggle>().value);
+
+        // Boosts: bigger jacks and freeze; the opponent's bomb shows and earthquake shakes.
+        game.Run("set SelfModifierBigJacks/DialogPrepareAttackItem.SelectedToggle true", "set SelfModifierFreeze/DialogPrepareAttackItem.SelectedToggle true", "press DialogPrepare.PlayPressed", "wait 1");
+        Transform bomb = Level.LevelSpawnPool.First(t => t.name.StartsWith("bomb"));
+        Assert.True(bomb.renderer.enabled);
+        Assert.All(Level.LevelSpawnPool.Where(t => t.tag == "Jacks"), j => Assert.Equal(0.14f, j.localScale.x, 3));
+        Vector3 camera = Camera.main.transform.position;
+        bool shook = false;
+        bool froze = false;
+        game.Run("press Level.ThrowPowerChosen");
+        Assert.True(game.Until(() =>
+        {
+            shook |= Camera.main.transform.position != camera;
+            froze |= Time.timeScale == FreezeModifier.AdjustedTimeScale;
+            return froze && Time.timeScale == 1f;
+        }));
+        Assert.True(shook);
+        game.Run("press BombScript.HandleClick");
+        Assert.Equal(Level.FailReason.BOMB_COLLECTED, Failed);
+        Assert.Contains("Handheld.Vibrate", string.Join("\n", EngineHost.Logged));
+        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")));
+        Assert.Equal(camera, Camera.main.transform.position);
+
+        // Free catch saves one miss, not two.
+        FreeCatchModifier freeCatch = new FreeCatchModifier();
+        Assert.True(freeCatch.ShouldSaveMissedCatch(Level));
+        Assert.False(freeCatch.ShouldSaveMissedCatch(Level));
+    }
+
+    [Fact]
+    public void J34_AttackDialogSendsTheTurnAndTheAttacks()
+    {
+        string[] other = Normal();
+        game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
+        Throw(0);
+        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")));
+        game.Run("press Level.HideContinuousAchievementDialog");
+        Assert.True(game.Until(() => Active("AttackDialog")));
+        game.Run("set SelfModifierBomb/DialogPrepareAttackItem.SelectedToggle true", "set SelfModifierWacky/DialogPrepareAttackItem.SelectedToggle true");
+        game.Run("press DialogAttack.AttackPressed");
+        Assert.True(game.UntilShown("scene: GAME_SUMMARY"), game.Show());
+        WebGameStatus sent = As<WebGameStatus>(other, cb => WebServices.Game.GetGameStatus(MenuGameList.sSelectedGame.GameId, cb));
+        int opponent = sent.Players.First(p => p.DisplayName == other[0]).PlayerId;
+        Assert.Equal(opponent, sent.PlayerTurn);
+        Assert.Equal((int)(ModifierType.bomb | ModifierType.wacky_ball), sent.NegativeModifiers);
+        WebTurn turn = sent.Turns.Single();
+        Assert.Equal(1, turn.CurrentRound);
+        Assert.Equal((int)Level.FailReason.NOT_ENOUGH_JACKS_PICKED_UP, turn.Rounds.Single().FailReason);
+        Assert.Equal(opponent, MenuGameList.sSelectedGame.PlayerTurn);
+        Assert.Equal(250 - 25 - 20, As<WebPlayerStatus>(new[] { myName, myPassword }, cb => WebServices.Player.GetPlayerStatus(new WebPlayerStatusRequest(), cb)).Balance.CurrencyBalance.CurrencyBalance);
+    }
+
+    [Fact]
+    public void ATurnThatCannotBeSentOffersRetryAndCancelKeepsItForLater()
+    {
+        Normal();
+        game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
+        Throw(0);
+        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")));
+        game.Run("press Level.HideContinuousAchievementDialog");
+        Assert.True(game.Until(() => Active("AttackDialog")));
+        MenuGameList.sSelectedGame.GameId = -5;
+        game.Run("press DialogAttack.AttackPressed");
+        Assert.True(game.UntilShown("dialog DialogError"), game.Show());
+        game.Run("press DialogError.NegativeActionPressed");
+        Assert.Equal(-5, CacheManager.GetTurnRequest().GameId);
+        Assert.Contains("dialog DialogError", game.Show());
+        game.Run("press DialogError.PositiveActionPressed");
+        Assert.True(game.UntilShown("Trying to send data from last time"), game.Show());
+    }
+
+    [Fact]
+    public void J35_RepeatablesPanelShowsTheGoalsAndContinuesToTheRound()
+    {
+        Normal();
+        MenuAchievementsRepeatable panel = EngineHost.FindObjectOfType<MenuAchievementsRepeatable>();
+        Assert.True(game.Until(() => ((CellAchievementRepeatable)Field(panel, "Achievement3")).Achievement != null));
+        Assert.Contains("ContinuousAchievementListGameObject/RoundLabel: Prepare for round 1", game.Show());
+        game.Run("press Level.HideContinuousAchievementDialog");
+        Assert.False(Active("ContinuousAchievementListGameObject"));
+        Assert.True(Active("PrepareDialog"));
+    }
+
+    [Fact]
+    public void J36_HelpFromThePrepareDialogOpensOverTheLevelAndCloses()
+    {
+        Practice();
+        game.Run("press DialogPrepare.HelpPressed");
+        Assert.True(game.Until(() => EngineHost.FindObjectOfType<MenuHelp>() != null));
+        Assert.False(Level.gameObject.activeSelf);
+        Assert.Equal("TORTUGA", Application.loadedLevelName);
+        game.Run("press MenuHelp.BackPressed");
+        Assert.True(Level.gameObject.activeSelf);
+        game.Run("press DialogPrepare.PlayPressed");
+        Assert.Contains("Pick up 1", game.Show());
+    }
+
+    [Fact]
+    public void J37_AnAchievementCompletedInPlayShowsItsToastAndPays()
+    {
+        Normal();
+        game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
+
+        // This player has collected 99 jacks: the next one completes the achievement.
+        IDictionary groups = (IDictionary)typeof(Common.Achievements.AchievementManager).GetProperty("AchievementsDictionary", BindingFlags.Instance | BindingFlags.NonPublic)
+            .GetValue(Storm.Jacks.Achievement.AchievementManagerClient.Instance());
+        Storm.Jacks.Common.Achievement.WebAchievement jacks = ((List<Storm.Jacks.Common.Achievement.WebAchievement>)groups[Storm.Jacks.Common.Achievements.AchievementCategory.AchievementCategoryType.COLLECT_X_JACKS]).Single();
+        jacks.Progress = jacks.MaxProgress - 1;
+        int coins = Player.CurrentPlayer.Balance.CurrencyBalance.CurrencyBalance;
+        game.Run("press Level.ThrowPowerChosen", "press JackScript.HandleClick");
+        Assert.Contains("InGameAchievement/TitleLabel: Collect 100 jacks", game.Show());
+        Assert.Contains("InGameAchievement/RewardLabel: 50", game.Show());
+        Assert.Equal(coins + 50, Player.CurrentPlayer.Balance.CurrencyBalance.CurrencyBalance);
+    }
+
+    [Fact]
+    public void J50_TutorialOfferedOnTheListStepsOnEventsAndCanBeLeft()
+    {
+        Me();
+        Assert.Contains("Would you like to view the tutorial?", game.Show());
+        game.Run("press DialogConfirm.PositiveActionPressed");
+        Assert.True(game.Until(() => TutorialScript.Instance != null && TutorialScript.Instance.CurrentTutorialState == TutorialScript.TutorialState.A1), game.Show());
+        game.Run("press a1/TutorialStep.ContinuePressed");
+        Assert.Equal(TutorialScript.TutorialState.A2, TutorialScript.Instance.CurrentTutorialState);
+        game.Run("press Level.ThrowPowerChosen");
+        Assert.True(game.Until(() => TutorialScript.Instance.CurrentTutorialState == TutorialScript.TutorialState.A3));
+        Assert.Equal(0f, Time.timeScale);
+        game.Run("press a3/TutorialStep.ContinuePressed");
+        for (int i = 0; i < 4; i++)
+        {
+            game.Run("press JackScript.HandleClick");
+        }
+        Assert.Equal(1f, Time.timeScale);
+        Assert.True(game.Until(() => TutorialScript.Instance.CurrentTutorialState == TutorialScript.TutorialState.A4), game.Show());
+
+        // A missed catch offers the retry, which can leave the tutorial.
+        game.Run("press Level.CollectBallFail");
+        Assert.True(game.UntilShown("Let's try that again."), game.Show());
+        Assert.False(SettingsHelper.TutorialCompleted);
+        game.Run("press TutorialStepC1B.ExitTutorial");
+        Assert.True(game.UntilShown("Their Turn"));
+        Assert.True(SettingsHelper.TutorialCompleted);
+        Assert.DoesNotContain("Would you like to view the tutorial?", game.Show());
+    }
+
+    [Fact]
+    public void ModifierMasksListsAndCostsRoundTrip()
+    {
+        ModifierType all = ModifierType.big_jacks | ModifierType.bomb | ModifierType.earthquake | ModifierType.free_catch | ModifierType.freeze | ModifierType.wacky_ball;
+        List<ModifierType> list = ModifierHelper.GetModifierListFromInt((int)(ModifierType.wacky_ball | ModifierType.big_jacks) | 64);
+        Assert.Equal(new List<ModifierType> { ModifierType.big_jacks, ModifierType.wacky_ball }, list);
+        Assert.Equal(ModifierType.big_jacks | ModifierType.wacky_ball, ModifierHelper.GetIntFromModifierList(list.Concat(list).ToList()));
+        Assert.Equal(new[] { typeof(BiggerJacksModifier), typeof(BombModifier), typeof(EarthquakeModifier), typeof(FreeCatchModifier), typeof(FreezeModifier), typeof(WackyBallModifier) },
+            Modifier.CreateModifiers(all).Select(m => m.GetType()));
+        Assert.Empty(Modifier.CreateModifiers(ModifierType.none));
+        Assert.Null(Modifier.Create(ModifierType.bomb | ModifierType.freeze));
+
+        RoundModifiers round = new RoundModifiers();
+        round.AddModifier(ModifierType.freeze);
+        round.AddModifier(ModifierType.freeze);
+        Assert.True(round.ToggleModifier(ModifierType.bomb));
+        Assert.Equal(2, round.RoundMods.Count);
+        Assert.Equal(50 + 70, round.GetTotalCost());
+        Assert.Equal((int)(ModifierType.freeze | ModifierType.bomb), round.GetCombinedEnum());
+        Assert.True(round.ContainsModifier(new BombModifier()));
+        Assert.False(round.ToggleModifier(ModifierType.bomb));
+        round.RemoveModifier(ModifierType.freeze);
+        Assert.Empty(round.RoundMods);
+
+        WebTurn turn = new WebTurn
+        {
+            NegativeModsPlayed = (int)(ModifierType.bomb | ModifierType.big_jacks),
+            Rounds = new List<WebRound>
+            {
+                new WebRound { ModifiersInvolved = new List<int> { (int)ModifierType.freeze, (int)ModifierType.earthquake } },
+                new WebRound { ModifiersInvolved = new List<int> { (int)ModifierType.freeze, (int)ModifierType.big_jacks } }
+            }
+        };
+        Assert.Equal(new[] { "freeze:2", "big_jacks:1", "big_jacks:1", "bomb:1" }, turn.ModifiersPlayed.Select(m => m.ModType + ":" + m.Balance));
+    }
+
+    [Fact]
+    public void ThrowSpawnInformationKeepsTheBombLastAndReadsGroupsOfTen()
+    {
+        ThrowSpawnInformation info = new ThrowSpawnInformation(1, 2, 3, 0, 0, 0, 1, 4, 5, 6, 7, 8, 9, 0, 0, 0, 1, 0, 0, 0, 99, 99);
+        Assert.Equal(new[] { new Vector3(1, 2, 3) }, info.JackSpawnPositions);
+        Assert.Equal(new Vector3(4, 5, 6), info.JackSpawnForces[0]);
+        Assert.Equal(new Vector3(7, 8, 9), info.BombSpawnPosition);
+        Assert.Equal(Vector3.zero, info.BombSpawnForce);
+        Assert.Throws<ArgumentOutOfRangeException>(() => new ThrowSpawnInformation().JackSpawnPositions);
+        ThrowSpawnInformation spread = SpawnOptions.GetRandomSpawnLocation(false, 10, Vector3.zero, 1);
+        Assert.Equal(10, spread.JackSpawnPositions.Count);
+        Assert.Equal(Vector3.zero, spread.BombSpawnPosition);
+    }
+
+    [Fact]
+    public void EachThrowTargetsTheRoundCappedByTheJacksLeftAndClearingTheBoardAllowsTheCatch()
+    {
+        Me();
+        game.Run("press ButtonStartGame/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: START_GAME"));
+        game.Run("press MenuStartGame.StartPracticeClicked");
+        MenuGameList.sSelectedGame.Players[0].PlayerProgress = 4;
+        Assert.True(game.Until(() => Active("PrepareDialog")), game.Show());
+        game.Run("press DialogPrepare.PlayPressed");
+        foreach (int target in new[] { 4, 4, 2 })
+        {
+            Assert.True(game.UntilShown("Pick up " + target), game.Show());
+            Throw(target);
+            Assert.True(Active("BallCatchIndicator"), game.Show());
+            game.Run("press Level.CollectBall");
+        }
+        Assert.True(game.UntilShown("RoundLabel: Round 5"), game.Show());
+    }
+
+    [Fact]
+    public void FinishingRoundTenOnTheFirstTurnGivesTheOpponentOneChanceToTieOrLose()
+    {
+        string[] other = SignIn(new GameHarness());
+        Me();
+        string[] me = { myName, myPassword };
+        int myId = Player.CurrentPlayer.CurrentPlayer.PlayerId;
+        foreach (bool tie in new[] { false, true })
+        {
+            int id = As<WebGameStatus>(me, cb => WebServices.Game.CreateGame(new WebCreateGameRequest
+            {
+                MaxRounds = 10,
+                InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = other[0] } },
+                SelectedScene = LevelEnum.PIRATE
+            }, cb)).GameId;
+            WebGameStatus status = As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(id, cb));
+            status.Players.First(p => p.DisplayName == myName).PlayerProgress = 10;
+            GameplayLoader.LoadGame(Level.GameModeType.NORMAL, status);
+            Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+            game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
+            Assert.Contains("Pick up 10", game.Show());
+            Throw(10);
+            game.Run("press Level.CollectBall");
+            Assert.True(game.UntilShown("chance to tie"), game.Show());
+            game.Run("press Level.HideContinuousAchievementDialog", "press DialogAttack.AttackPressed");
+            Assert.True(game.UntilShown("Their Turn"), game.Show());
+
+            WebGameStatus sent = As<WebGameStatus>(other, cb => WebServices.Game.GetGameStatus(id, cb));
+            Assert.False(sent.Finished);
+            Assert.Equal(11, sent.Players.First(p => p.DisplayName == myName).PlayerProgress);
+            As<WebPerformTurnResponse>(other, cb => WebServices.Game.PerformTurn(new WebPerformTurnRequest
+            {
+                GameId = id,
+                CurrentRound = (short)(tie ? 11 : 3),
+                Turn = new WebTurn { Rounds = new List<WebRound>() }
+            }, cb));
+            WebGameStatus over = As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(id, cb));
+            Assert.True(over.Finished);
+            Assert.Equal(tie ? -1 : myId, over.WinningPlayerId);
+        }
+    }
+}

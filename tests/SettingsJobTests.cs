@@ -1,0 +1,146 @@
+using System.Linq;
+using Common.Entities;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The settings, help and navigation jobs, run as the host runs them, and the rules they rest on:
+/// the back key's order and the sound settings with the clips AudioUtils chooses.
+/// </summary>
+public class SettingsJobTests
+{
+    /// <summary>
+    /// Signed in with Skip on a new device, the tutorial offer declined: the game list, no dialog.
+    /// </summary>
+    private static GameHarness OnGameList()
+    {
+        GameHarness game = AccountJobTests.SkipSignedIn();
+        game.Run("press DialogConfirm.NegativeActionPressed");
+        return game;
+    }
+
+    private static bool Toggle(string field)
+    {
+        return EngineHost.SceneObjects.First(g => g.name == field).GetComponent<UIToggle>().value;
+    }
+
+    [Fact]
+    public void J47_SoundAndNotificationTogglesAreKeptForTheNextStart()
+    {
+        GameHarness game = OnGameList();
+        game.Run("press ButtonSettings/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: SETTINGS"));
+        Assert.True(Toggle("Sounds") && Toggle("Vibrations") && Toggle("NotificationsGameplay") && Toggle("NotificationsAds"));
+        game.Run("set MenuSettings.Sounds false", "press MenuSettings.SoundsToggle",
+            "set MenuSettings.Vibrations false", "press MenuSettings.VibrationsToggle",
+            "set MenuSettings.NotificationsGameplay false", "press MenuSettings.NotificationGameplayToggle",
+            "set MenuSettings.NotificationsAds false", "press MenuSettings.NotificaitonsAdsToggle");
+        Assert.Contains(EngineHost.AndroidCalls, c => c.Contains("unsubscribe") && c.Contains(CommonConstants.PUSH_TAG_NOTIFICATIONS_GAMEPLAY));
+        Assert.Contains(EngineHost.AndroidCalls, c => c.Contains("unsubscribe") && c.Contains(CommonConstants.PUSH_TAG_NOTIFICATIONS_ADS));
+
+        AccountJobTests.Launch(game);
+        Assert.True(game.UntilShown("Their Turn"), game.Show());
+        game.Run("press ButtonSettings/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: SETTINGS"));
+        Assert.False(Toggle("Sounds") || Toggle("Vibrations") || Toggle("NotificationsGameplay") || Toggle("NotificationsAds"));
+        Assert.True(AudioUtils.PlaySFXSound(AudioUtils.SoundType.BUTTON_PRESS).mute);
+    }
+
+    [Fact]
+    public void J48_TermsOfServiceOpenTheCodesAddress()
+    {
+        GameHarness game = OnGameList();
+        game.Run("press ButtonSettings/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: SETTINGS"));
+        game.Run("press MenuSettings.LaunchTermsOfService");
+        Assert.Contains("Application.OpenURL http://terms.example/", EngineHost.Logged);
+    }
+
+    [Fact]
+    public void J49_HelpOpensFromTheGameListAndItsBackButtonReturns()
+    {
+        GameHarness game = OnGameList();
+        game.Run("press ButtonHelp/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: HELP"));
+        Assert.True(EngineHost.SceneObjects.Any(g => g.name == "TutorialButton" && g.activeInHierarchy));
+        game.Run("press MenuHelp.BackPressed");
+        Assert.True(game.UntilShown("Their Turn"), game.Show());
+    }
+
+    [Fact]
+    public void J51_GameListButtonsOpenTheirScreensAndBackReturns()
+    {
+        GameHarness game = OnGameList();
+        foreach (string scene in new[] { "START_GAME", "STORE", "ACHIEVEMENTS", "SETTINGS", "HELP" })
+        {
+            string button = "Button" + string.Concat(scene.Split('_').Select(w => w[0] + w.Substring(1).ToLowerInvariant()));
+            game.Run("press " + button + "/SceneLoader.LoadForward");
+            Assert.True(game.UntilShown("scene: " + scene), game.Show());
+            game.Run("key escape");
+            Assert.True(game.UntilShown("Their Turn"), scene + ": " + game.Show());
+        }
+
+        game.Run("press ButtonSettings/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: SETTINGS"));
+        game.Run("press ButtonBack/SceneLoader.LoadPrevious");
+        Assert.True(game.UntilShown("Their Turn"), game.Show());
+    }
+
+    [Fact]
+    public void BackKeyClosesTheDialogsInOrderThenTheMenusOwnCaseThenPops()
+    {
+        GameHarness game = AccountJobTests.SkipSignedIn();
+        Assert.True(DialogConfirm.Instance.Showing);
+        DialogError.Instance.ShowMessageWithOK("first");
+        DialogNewGameScript.Instance.ShowInvite("second");
+        game.Run("key escape");
+        Assert.False(DialogError.Instance.Showing);
+        Assert.True(DialogNewGameScript.Instance.Showing && DialogConfirm.Instance.Showing);
+        game.Run("key escape");
+        Assert.False(DialogNewGameScript.Instance.Showing);
+        Assert.True(DialogConfirm.Instance.Showing);
+        Assert.False(SettingsHelper.TutorialCompleted);
+        game.Run("key escape");
+        Assert.False(DialogConfirm.Instance.Showing);
+        Assert.True(SettingsHelper.TutorialCompleted);
+
+        game.Run("press ButtonSettings/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: SETTINGS"));
+        game.Run("key escape");
+        Assert.True(game.UntilShown("scene: GAME_LIST"));
+
+        SceneStack.PushScene(Constants.SceneIdentifier.LOGIN_CHOICE);
+        Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
+        game.Run("key escape");
+        Assert.True(EngineHost.QuitRequested);
+        Assert.Contains("scene: LOGIN_CHOICE", game.Show());
+    }
+
+    [Fact]
+    public void SoundEffectsPlayTheTypesClipOrARandomWinOrLoseOneUnlessTheSettingIsOff()
+    {
+        EngineHost.Reset();
+        AccountJobTests.FirstStatics();
+        SettingsHelper.SetDefaultsIfNeccessary();
+        AudioUtils.PlaySFXSound(AudioUtils.SoundType.JACK_COLLECT);
+        AudioUtils.PlaySFXSound(AudioUtils.SoundType.BUTTON_PRESS);
+        for (int i = 0; i < 20; i++)
+        {
+            AudioUtils.PlaySFXSound(AudioUtils.SoundType.WIN);
+            AudioUtils.PlaySFXSound(AudioUtils.SoundType.LOSE);
+        }
+        Assert.Equal(new[] { "jack_collect", "button_press" }, SoundManager.Played.Take(2));
+        string[] random = SoundManager.Played.Skip(2).ToArray();
+        Assert.All(random.Where((c, i) => i % 2 == 0), c => Assert.Matches("^win_(0[1-9]|1[0-4])$", c));
+        Assert.All(random.Where((c, i) => i % 2 == 1), c => Assert.Matches("^lose_(0[1-9]|1[0-4])$", c));
+        Assert.True(random.Distinct().Count() > 4);
+
+        SettingsHelper.SFXSounds = false;
+        SettingsHelper.BackgroundMusic = true;
+        Assert.True(AudioUtils.PlaySFXSound(AudioUtils.SoundType.JACK_COLLECT).mute);
+        Assert.Equal(42, SoundManager.Played.Count);
+        SettingsHelper.SFXSounds = true;
+        AudioUtils.PlaySFXSound(AudioUtils.SoundType.JACK_COLLECT);
+        Assert.Equal("jack_collect", SoundManager.Played.Last());
+    }
+}
