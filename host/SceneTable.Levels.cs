@@ -60,17 +60,12 @@ namespace Host
             bomb.transform.localScale = new Vector3(0.15f, 0.15f, 0.15f);
             pool.AddPrefab(bomb.transform);
 
-            // The power bar: its fill plays once from the start of the level.
-            GameObject bar = Carry(level, "PowerBar", typeof(BoxCollider));
+            // The power bar: its fill plays each time the bar is shown.
+            GameObject bar = Carry(level, "PowerBar", typeof(UISprite), typeof(TweenFill), typeof(AutoTweenScript), typeof(BoxCollider));
             bar.transform.position = new Vector3(0f, 10f, 10f);
             bar.GetComponent<BoxCollider>().isTrigger = true;
-            GameObject power = new GameObject("PowerAnimation");
-            power.transform.parent = bar.transform;
-            power.AddComponent<UISprite>();
-            TweenFill fill = power.AddComponent<TweenFill>();
-            Set(level, "PowerAnimation", fill);
-            OnFinished(power, level, "PowerBarTweenCompleted");
-            fill.PlayForward();
+            Set(level, "PowerAnimation", bar.GetComponent<TweenFill>());
+            OnFinished(bar, level, "PowerBarTweenCompleted");
 
             OnFinished(Hidden(level, "freezeSprite", typeof(UISprite), typeof(TweenAlpha)), level, "FreezeAnimationDone");
             OnFinished(Hidden(level, "VignetteSprite", typeof(UISprite), typeof(TweenAlpha)), level, "VignetteAnimationDone");

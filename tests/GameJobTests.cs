@@ -5,8 +5,6 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Reflection;
-using System.Reflection.Emit;
 using System.Threading;
 using LanvoDor.Simplex;
 using Microsoft.AspNetCore.Builder;
@@ -44,33 +42,11 @@ public class GameJobTests
     private Someone me;
 
     /// <summary>
-    /// GameHarness.Launch as a restart should be: on .NET 10 TypeInitializer.Invoke does not run a
-    /// static constructor again, so its reset leaves the static fields that have initializers
-    /// null; this runs those initializers again. To go once GameHarness does it itself.
-    /// </summary>
-    private static GameHarness Launch(GameHarness device)
-    {
-        device.Launch();
-        foreach (Type type in typeof(MenuGameList).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.ContainsGenericParameters && !t.Name.StartsWith("<")))
-        {
-            if (type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).Any(f => !f.IsLiteral && !f.IsInitOnly && f.GetValue(null) == null))
-            {
-                DynamicMethod rerun = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);
-                ILGenerator il = rerun.GetILGenerator();
-                il.Emit(OpCodes.Call, type.TypeInitializer);
-                il.Emit(OpCodes.Ret);
-                ((Action)rerun.CreateDelegate(typeof(Action)))();
-            }
-        }
-        return device;
-    }
-
-    /// <summary>
     /// A new device signed in through the login choice's Skip, on the game list (tutorial declined).
     /// </summary>
     private static Someone SignIn(GameHarness device)
     {
-        Launch(device);
+        device.Launch();
         Assert.True(device.UntilShown("scene: LOGIN_CHOICE"));
         device.Run("press MenuLoginChoice.SkipPressed");
         Assert.True(device.UntilShown("Their Turn"), device.Show());
@@ -166,11 +142,26 @@ public class GameJobTests
     }
 
     /// <summary>
-    /// A tap on the list's row of that game.
+    /// A tap on the list's row of that game, which opens that scene.
     /// </summary>
-    private void Open(int gameId)
+    private void Open(int gameId, Scene scene)
     {
         game.Run("press " + EngineHost.FindObjectsOfType<CellGameActive>().First(c => c.GameStatus.GameId == gameId).name + "/CellGameActive.OnClick");
+        UntilScene(scene);
+    }
+
+    /// <summary>
+    /// A level chosen in SCENE_SELECTION, which opens the game's summary.
+    /// </summary>
+    private void Pick(string level)
+    {
+        game.Run("press MenuSceneSelection." + level + "Selected");
+        UntilScene(Scene.GAME_SUMMARY);
+    }
+
+    private void Shown(string text)
+    {
+        Assert.True(game.UntilShown(text), game.Show());
     }
 
     private static bool Active(string name)
@@ -230,13 +221,13 @@ public class GameJobTests
         IWebProxy server = HttpClient.DefaultProxy;
         HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:1");
         game.Run("press MenuGameList.LoadGames");
-        Assert.True(game.UntilShown("dialog DialogError"), game.Show());
+        Shown("dialog DialogError");
         HttpClient.DefaultProxy = server;
         game.Run("press DialogError.PositiveActionPressed");
         Assert.True(game.Until(() => !game.Show().Contains("dialog DialogError") && game.Show().Contains("5_0000")), game.Show());
         WebCredentialsManager.SetCredentials(me.Name, "wrong");
         game.Run("wait 0.2", "press MenuGameList.LoadGames");
-        Assert.True(game.UntilShown("scene: LOGIN_CHOICE"), game.Show());
+        Shown("scene: LOGIN_CHOICE");
     }
 
     private static void SaveTurn(int gameId)
@@ -251,15 +242,15 @@ public class GameJobTests
         Someone b = Players()[0];
         int id = Invite(me, b);
         SaveTurn(int.MaxValue);
-        Launch(game);
-        Assert.True(game.UntilShown("Trying to send data from last time"), game.Show());
+        game.Launch();
+        Shown("Trying to send data from last time");
         game.Run("wait 0.5");
         Assert.DoesNotContain("My Turn", game.Show());
         Assert.True(CacheManager.HasTurnToSend());
 
         SaveTurn(id);
         game.Run("press DialogError.PositiveActionPressed");
-        Assert.True(game.UntilShown("5_0000/OpponentNameLabel: " + b.Name), game.Show());
+        Shown("5_0000/OpponentNameLabel: " + b.Name);
         Assert.False(CacheManager.HasTurnToSend());
         Assert.Equal(new[] { b.Id, 1 }, new[] { Status(id).PlayerTurn, Status(id).Turns.Count });
     }
@@ -272,11 +263,11 @@ public class GameJobTests
         string data = Path.Combine(Path.GetTempPath(), "jacks-status-" + Guid.NewGuid() + ".json");
         File.WriteAllText(data, JsonConvert.SerializeObject(new { SystemStatus = status }));
         WebApplication server = GameServer.GameServerApp.Start("http://127.0.0.1:0", data);
-        game = Launch(new GameHarness());
+        game = new GameHarness().Launch();
         HttpClient.DefaultProxy = new WebProxy(server.Urls.First());
-        Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
+        Shown("scene: LOGIN_CHOICE");
         game.Run("press MenuLoginChoice.SkipPressed");
-        Assert.True(game.UntilShown(text), game.Show());
+        Shown(text);
         game.Run("wait 0.5");
         Assert.Equal(listLoads, game.Show().Contains("Their Turn"));
         game.Run("press DialogError.PositiveActionPressed");
@@ -299,8 +290,8 @@ public class GameJobTests
         me = SignIn(game = new GameHarness());
         Assert.DoesNotContain(EngineHost.AndroidCalls, l => l.Contains("showRateDialog"));
         SettingsHelper.TurnsLeftUntilRateDialog = 0;
-        Launch(game);
-        Assert.True(game.UntilShown("Their Turn"));
+        game.Launch();
+        Shown("Their Turn");
         Assert.Contains(EngineHost.AndroidCalls, l => l.Contains("UIHelper.showRateDialog"));
         game.Run("press MenuGameList.RateLaterPressed");
         Assert.Equal(25, SettingsHelper.TurnsLeftUntilRateDialog);
@@ -308,8 +299,8 @@ public class GameJobTests
         Assert.Equal(-1, SettingsHelper.TurnsLeftUntilRateDialog);
         game.Run("press MenuGameList.RateNowPressed");
         Assert.Contains(EngineHost.Logged, l => l.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=com.caldaro.jacks"));
-        Launch(game);
-        Assert.True(game.UntilShown("Their Turn"));
+        game.Launch();
+        Shown("Their Turn");
         Assert.DoesNotContain(EngineHost.AndroidCalls, l => l.Contains("showRateDialog"));
     }
 
@@ -325,14 +316,12 @@ public class GameJobTests
         game.Run("press 1_0000/CellGameActive.OnClick");
         Contains("dialog DialogNewGameScript: " + string.Format(ConstantText.InvitationMessage, b.Name));
         game.Run("key escape");
-        Open(mine);
-        UntilScene(Scene.GAME_SUMMARY);
+        Open(mine, Scene.GAME_SUMMARY);
         Contains("OtherPlayerNameLabel: " + b.Name);
         game.Run("key escape");
         UntilScene(Scene.GAME_LIST);
         Reload();
-        Open(noLevel);
-        UntilScene(Scene.SCENE_SELECTION);
+        Open(noLevel, Scene.SCENE_SELECTION);
         Assert.Equal(noLevel, MenuSceneSelection.updateLevelRequest.GameId);
     }
 
@@ -349,7 +338,7 @@ public class GameJobTests
         Assert.True(game.Until(() => !Active("NudgeButton")));
         Assert.False(Status(theirs).CanSendNudge);
         game.Run("press 5_0000/CellGameActive.ActionButtonPressed");
-        Assert.True(game.UntilShown("You can't nudge in this game now."));
+        Shown("You can't nudge in this game now.");
     }
 
     /// <summary>
@@ -381,8 +370,7 @@ public class GameJobTests
         game.Run("press 1_0000/CellGameActive.OnClick", "press DialogNewGameScript.PositiveActionPressed");
         UntilScene(Scene.SCENE_SELECTION);
         Assert.False(CacheManager.HasPendingFacebookInvites());
-        game.Run("press MenuSceneSelection.PirateSelected");
-        UntilScene(Scene.GAME_SUMMARY);
+        Pick("Pirate");
         Contains("OtherPlayerNameLabel: " + b.Name);
         Assert.Equal(new[] { me.Id, b.Id }, MenuGameList.sSelectedGame.Players.Select(p => p.PlayerId));
         Assert.Null(Inviter("16_" + facebookUser));
@@ -449,8 +437,7 @@ public class GameJobTests
         StartGameScreen();
         game.Run("press MenuStartGame.StartRandomGameClicked");
         UntilScene(Scene.SCENE_SELECTION);
-        game.Run("press MenuSceneSelection.VegasSelected");
-        UntilScene(Scene.GAME_SUMMARY);
+        Pick("Vegas");
         Contains("OtherPlayerNameLabel: ???");
         Assert.Equal(GameCreateMethod.RANDOM, Status(MenuGameList.sSelectedGame.GameId).CreateMethod);
     }
@@ -464,12 +451,11 @@ public class GameJobTests
         game.Run("set MenuStartGameUsername.UsernameInput " + me.Name, "press MenuStartGameUsername.CreateGameClicked");
         Contains("You can't start a game with yourself.");
         game.Run("press DialogError.PositiveActionPressed", "set MenuStartGameUsername.UsernameInput " + unknown, "press MenuStartGameUsername.CreateGameClicked");
-        Assert.True(game.UntilShown("Are you sure? " + unknown + " was not found."), game.Show());
+        Shown("Are you sure? " + unknown + " was not found.");
 
         game.Run("press DialogError.PositiveActionPressed", "set MenuStartGameUsername.UsernameInput " + bc[0].Name + ", " + bc[1].Name, "press MenuStartGameUsername.CreateGameClicked");
         UntilScene(Scene.SCENE_SELECTION);
-        game.Run("press MenuSceneSelection.MilitarySelected");
-        UntilScene(Scene.GAME_SUMMARY);
+        Pick("Military");
         WebGameStatus made = Status(MenuGameList.sSelectedGame.GameId);
         Assert.Equal(new[] { me.Id, bc[0].Id, bc[1].Id }, made.Players.Select(p => p.PlayerId));
         Assert.Equal((int)Scene.BARRACKS, made.SceneId);
@@ -486,8 +472,7 @@ public class GameJobTests
         game.Run("press 1_0001/CellRecent.StartGameWithOpponent");
         UntilScene(Scene.SCENE_SELECTION);
         Assert.Equal(withB, MenuSceneSelection.createGameRematchRequest.GameId);
-        game.Run("press MenuSceneSelection.GoldRushSelected");
-        UntilScene(Scene.GAME_SUMMARY);
+        Pick("GoldRush");
         WebGameStatus made = Status(MenuGameList.sSelectedGame.GameId);
         Assert.Equal(GameCreateMethod.REMATCH, made.CreateMethod);
         Assert.Equal(new[] { me.Id, bc[0].Id }, made.Players.Select(p => p.PlayerId));
@@ -503,7 +488,7 @@ public class GameJobTests
         StartGameScreen();
         FB.StandInFriends = new[] { "fb-nobody-" + Guid.NewGuid() };
         game.Run("press MenuStartGame.InviteFacebookFriendClicked");
-        Assert.True(game.UntilShown("Whenever your friend accepts, a game will be started."), game.Show());
+        Shown("Whenever your friend accepts, a game will be started.");
 
         FB.StandInFriends = new[] { friend };
         game.Run("press MenuStartGame.InviteFacebookFriendClicked");
@@ -520,13 +505,11 @@ public class GameJobTests
         int over = Invite(me, b);
         Decline(b, over);
         Reload();
-        Open(over);
-        UntilScene(Scene.GAME_SUMMARY);
+        Open(over, Scene.GAME_SUMMARY);
         Assert.True(Active("RematchSprite"));
         game.Run("press MenuGameSummary.ButtonPositivePressed");
         UntilScene(Scene.SCENE_SELECTION);
-        game.Run("press MenuSceneSelection.PirateSelected");
-        UntilScene(Scene.GAME_SUMMARY);
+        Pick("Pirate");
         Assert.NotEqual(over, MenuGameList.sSelectedGame.GameId);
         Assert.Equal(GameCreateMethod.REMATCH, Status(MenuGameList.sSelectedGame.GameId).CreateMethod);
         Contains("OtherPlayerNameLabel: " + b.Name);
@@ -538,10 +521,8 @@ public class GameJobTests
         Someone b = Players()[0];
         int id = FacebookInvite(me, "24", FacebookUser(b))[0];
         Reload();
-        Open(id);
-        UntilScene(Scene.SCENE_SELECTION);
-        game.Run("press MenuSceneSelection.VegasSelected");
-        UntilScene(Scene.GAME_SUMMARY);
+        Open(id, Scene.SCENE_SELECTION);
+        Pick("Vegas");
         WebGameStatus chosen = Status(id);
         Assert.Equal(id, MenuGameList.sSelectedGame.GameId);
         Assert.Equal(LevelEnum.VEGAS, chosen.LevelId);
@@ -574,8 +555,7 @@ public class GameJobTests
         Chat(b, id, "third");
         Reload();
         Contains("/ChatNumberLabel: 2");
-        Open(id);
-        UntilScene(Scene.GAME_SUMMARY);
+        Open(id, Scene.GAME_SUMMARY);
         Contains("MyPlayerNameLabel: " + me.Name, "OtherPlayerNameLabel: " + b.Name, "MyPlayerScore: 1", "OtherPlayerScore: ?", "MyFameLabel: 0",
             "Table/0000/Message: first", "Table/0001/Message: second", "Table/0002/Message: third");
         Assert.Equal(new[] { true, false, false, false }, Active("ContinueSprite", "RematchSprite", "MyWinnerSprite", "OtherWinnerSprite"));
@@ -597,8 +577,7 @@ public class GameJobTests
         Someone b = Players()[0];
         int id = Invite(me, b);
         Reload();
-        Open(id);
-        UntilScene(Scene.GAME_SUMMARY);
+        Open(id, Scene.GAME_SUMMARY);
         game.Run("press MenuGameSummary.ButtonPositivePressed");
         Assert.Equal((int)Scene.LOADING_SCREEN, Application.loadedLevel);
         game.Run("wait 0.3");
@@ -624,11 +603,10 @@ public class GameJobTests
         int id = Invite(me, b);
         Chat(b, id, "hello");
         Reload();
-        Open(id);
-        UntilScene(Scene.GAME_SUMMARY);
+        Open(id, Scene.GAME_SUMMARY);
         Thread.Sleep(1100);
         game.Run("set MenuGameSummary.ChatInput [b]hi[/b] [ff0000]there", "press MenuGameSummary.OnChatSubmit");
-        Assert.True(game.UntilShown("Table/0001/Message: hi there"), game.Show());
+        Shown("Table/0001/Message: hi there");
         Contains("input MenuGameSummary/ChatInput: " + Environment.NewLine);
         Assert.Equal(new[] { "hello", "hi there" }, Status(id).ChatMessages.Select(c => c.Message));
         game.Run("set MenuGameSummary.ChatInput [b][/b]", "press MenuGameSummary.OnChatSubmit", "wait 0.5");
@@ -692,7 +670,7 @@ public class GameJobTests
     [Fact]
     public void CacheManagerKeepsTheTurnTheNumberedAchievementQueueAndEachFacebookInviteOnce()
     {
-        game = Launch(new GameHarness());
+        game = new GameHarness().Launch();
         CacheManager.SaveTurnRequest(new WebPerformTurnRequest { GameId = 7, Turn = new WebTurn { Rounds = new List<WebRound>() } });
         QueueAchievement(10);
         QueueAchievement(11);
@@ -707,7 +685,7 @@ public class GameJobTests
         QueueInvite("b");
 
         // What a restart reads back.
-        Launch(game);
+        game.Launch();
         Assert.Equal(7, CacheManager.GetTurnRequest().GameId);
         Assert.Equal(new[] { 3 }, CacheManager.GetAchievementUpdatesToSend(out last).Select(c => c.AchievementUpdateId));
         Assert.Equal(new[] { "a", "b" }, CacheManager.GetPendingFacebookInvites().Select(i => i.RequestId));
@@ -718,7 +696,7 @@ public class GameJobTests
         CacheManager.SaveTurnRequest(null);
         CacheManager.RemoveRequest("a");
         CacheManager.RemoveRequest("b");
-        Launch(game);
+        game.Launch();
         Assert.False(CacheManager.HasTurnToSend());
         Assert.False(CacheManager.HasPendingFacebookInvites());
     }
@@ -733,7 +711,7 @@ public class GameJobTests
         UntilScene(Scene.SCENE_SELECTION);
         MenuSceneSelection.createGameRandomRequest = new WebCreateGameRandomRequest { MaxPlayers = 2, MaxRounds = 10 };
         game.Run("press MenuSceneSelection.PirateSelected");
-        Assert.True(game.UntilShown("This game was not found."), game.Show());
+        Shown("This game was not found.");
         Assert.NotNull(MenuSceneSelection.createGameRematchRequest);
 
         GameplayLoader.LoadGame(Level.GameModeType.NORMAL);

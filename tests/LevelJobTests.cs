@@ -134,6 +134,16 @@ public class LevelJobTests
         Assert.True(game.Until(() => Active("BallCatchIndicator") || Active("ThrowTransitionTextFail")), game.Show());
     }
 
+    private TutorialScript.TutorialState Step
+    {
+        get { return TutorialScript.Instance.CurrentTutorialState; }
+    }
+
+    private void UntilStep(TutorialScript.TutorialState step)
+    {
+        Assert.True(game.Until(() => TutorialScript.Instance != null && Step == step), step + " not reached:\n" + game.Show());
+    }
+
     private Level.FailReason Failed
     {
         get { return (Level.FailReason)Field(Level, "GameFailedReason"); }
@@ -352,16 +362,16 @@ public class LevelJobTests
     }
 
     [Fact]
-    public void J50_TutorialOfferedOnTheListStepsOnEventsAndCanBeLeft()
+    public void TutorialOfferedOnTheListGivesARetryAfterAFailedThrowAndExitLeaves()
     {
         Me();
         Assert.Contains("Would you like to view the tutorial?", game.Show());
         game.Run("press DialogConfirm.PositiveActionPressed");
-        Assert.True(game.Until(() => TutorialScript.Instance != null && TutorialScript.Instance.CurrentTutorialState == TutorialScript.TutorialState.A1), game.Show());
+        UntilStep(TutorialScript.TutorialState.A1);
         game.Run("press a1/TutorialStep.ContinuePressed");
-        Assert.Equal(TutorialScript.TutorialState.A2, TutorialScript.Instance.CurrentTutorialState);
+        Assert.Equal(TutorialScript.TutorialState.A2, Step);
         game.Run("press Level.ThrowPowerChosen");
-        Assert.True(game.Until(() => TutorialScript.Instance.CurrentTutorialState == TutorialScript.TutorialState.A3));
+        UntilStep(TutorialScript.TutorialState.A3);
         Assert.Equal(0f, Time.timeScale);
         game.Run("press a3/TutorialStep.ContinuePressed");
         for (int i = 0; i < 4; i++)
@@ -369,7 +379,7 @@ public class LevelJobTests
             game.Run("press JackScript.HandleClick");
         }
         Assert.Equal(1f, Time.timeScale);
-        Assert.True(game.Until(() => TutorialScript.Instance.CurrentTutorialState == TutorialScript.TutorialState.A4), game.Show());
+        UntilStep(TutorialScript.TutorialState.A4);
 
         // A missed catch offers the retry, which can leave the tutorial.
         game.Run("press Level.CollectBallFail");
@@ -491,5 +501,47 @@ public class LevelJobTests
             Assert.True(over.Finished);
             Assert.Equal(tie ? -1 : myId, over.WinningPlayerId);
         }
+    }
+
+    [Fact]
+    public void J50_TutorialPlaysThroughItsStepsToTheAttackAndIsCompleted()
+    {
+        Me();
+        game.Run("press DialogConfirm.PositiveActionPressed");
+        UntilStep(TutorialScript.TutorialState.A2);
+        game.Run("press Level.ThrowPowerChosen");
+        UntilStep(TutorialScript.TutorialState.A3);
+        game.Run("press a3/TutorialStep.ContinuePressed");
+        for (int i = 0; i < 4; i++)
+        {
+            game.Run("press JackScript.HandleClick");
+        }
+        UntilStep(TutorialScript.TutorialState.A4);
+        game.Run("press Level.CollectBall");
+        UntilStep(TutorialScript.TutorialState.B1);
+        game.Run("press b1/TutorialStep.ContinuePressed");
+        Assert.Equal(TutorialScript.TutorialState.B2, Step);
+        game.Run("set SelfModifierFreeCatch/DialogPrepareAttackItem.SelectedToggle true");
+        Assert.Equal(TutorialScript.TutorialState.B3, Step);
+        game.Run("press DialogPrepare.PlayPressed");
+        UntilStep(TutorialScript.TutorialState.B4);
+        game.Run("press Level.ThrowPowerChosen");
+        UntilStep(TutorialScript.TutorialState.B5);
+        game.Run("press b5/TutorialStep.ContinuePressed");
+        for (int i = 0; i < 4; i++)
+        {
+            game.Run("press JackScript.HandleClick");
+        }
+        UntilStep(TutorialScript.TutorialState.B6);
+        UntilStep(TutorialScript.TutorialState.C1);
+        game.Run("press c1/TutorialStep.ContinuePressed");
+        Throw(2);
+        game.Run("press Level.CollectBall");
+        UntilStep(TutorialScript.TutorialState.C2);
+        game.Run("set SelfModifierQuake/DialogPrepareAttackItem.SelectedToggle true");
+        Assert.Equal(TutorialScript.TutorialState.C3, Step);
+        game.Run("press DialogAttack.AttackPressed");
+        Assert.True(SettingsHelper.TutorialCompleted);
+        Assert.True(game.UntilShown("Their Turn"), game.Show());
     }
 }

@@ -6,7 +6,8 @@
 //   from. Players: the creator first (InvitationStatus INVITOR), then the invited players (PENDING,
 //   then ACCEPTED or DECLINED); PlayerProgress is the round the player is at (1 at the start).
 //   PlayerTurn is the player to move: the creator at the start, 0 while a random game waits for its
-//   opponent (JoinExistingRandomGame gives the turn to the joining player then); NextPlayer(game, id)
+//   opponent (JoinExistingRandomGame gives the turn to the joining player then) and once the game
+//   is over (PerformTurn, GameServer.Turns.cs); NextPlayer(game, id)
 //   names the one after a player (0 when there is none yet). SceneId null = level not chosen yet;
 //   otherwise SceneId = TORTUGA + (int)LevelId (13..17). Finished with WinningPlayerId: a player id,
 //   -1 a tie, -2 an invitation declined. Turns and ChatMessages are never null; a chat message's

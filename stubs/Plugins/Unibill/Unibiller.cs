@@ -56,6 +56,34 @@ public static class Unibiller
 
     private static bool sReady;
 
+    /// <summary>
+    /// The receipts given in this process. They are the store's, not the game's: kept beside the
+    /// game's statics, so a restart of the game in the same process does not forget them.
+    /// </summary>
+    private static HashSet<string> Receipts
+    {
+        get
+        {
+            lock (typeof(AppDomain))
+            {
+                HashSet<string> receipts = AppDomain.CurrentDomain.GetData("Unibill stand-in receipts") as HashSet<string>;
+                if (receipts == null)
+                {
+                    receipts = new HashSet<string>();
+                    AppDomain.CurrentDomain.SetData("Unibill stand-in receipts", receipts);
+                }
+                return receipts;
+            }
+        }
+    }
+
+    /// <summary>Host side: whether this stand-in gave the receipt (in this process); the server stand-in asks it.</summary>
+    public static bool IssuedReceipt(string receipt)
+    {
+        HashSet<string> receipts = Receipts;
+        lock (receipts) return receipt != null && receipts.Contains(receipt);
+    }
+
     public static event Action<UnibillState> onBillerReady;
     public static event Action<PurchaseEvent> onPurchaseCompleteEvent;
     public static event Action<PurchasableItem> onPurchaseFailed;
@@ -87,8 +115,11 @@ public static class Unibiller
         if (AnswerPaid)
         {
             // Unique across runs, as a store's transaction ids are: the server takes each one once.
+            string receipt = "stand-in-receipt-" + Guid.NewGuid().ToString("N") + "-" + item.Id;
+            HashSet<string> receipts = Receipts;
+            lock (receipts) receipts.Add(receipt);
             Action<PurchaseEvent> complete = onPurchaseCompleteEvent;
-            if (complete != null) complete(new PurchaseEvent(item, "stand-in-receipt-" + Guid.NewGuid().ToString("N") + "-" + item.Id));
+            if (complete != null) complete(new PurchaseEvent(item, receipt));
         }
         else
         {
