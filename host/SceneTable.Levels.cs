@@ -42,7 +42,7 @@ namespace Host
             Set(level, "ball", ball);
 
             // The catch circle, around the ball's height after its first bounce.
-            GameObject indicator = Hidden(level, "BallCatchIndicator", typeof(BoxCollider), typeof(BallCatchColliderNotifications));
+            GameObject indicator = Hidden(level, "BallCatchIndicator", typeof(MeshRenderer), typeof(BoxCollider), typeof(BallCatchColliderNotifications));
             indicator.transform.position = new Vector3(0f, 0.45f, -1f);
             indicator.transform.localScale = new Vector3(0.4f, 0.4f, 0.4f);
             indicator.GetComponent<BoxCollider>().isTrigger = true;

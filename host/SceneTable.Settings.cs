@@ -13,7 +13,12 @@ namespace Host
                 Add<MenuSettings>();
                 Loader("ButtonBack", Constants.SceneIdentifier.GAME_LIST);
             });
-            Scene(Constants.SceneIdentifier.HELP, () => Add<MenuHelp>());
+            Scene(Constants.SceneIdentifier.HELP, () =>
+            {
+                // The help screen's top object is the one the in-game help destroys when it closes.
+                MenuHelp menu = Add<MenuHelp>();
+                Set(menu, "TopLevel", menu.gameObject);
+            });
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using LanvoDor.Simplex;
+using Storm.Jacks.Common.Achievement;
 using Storm.Jacks.Common.Entities.Achievements;
 using Storm.Jacks.Common.Entities.Game;
 using Storm.Jacks.Common.Entities.Webservice;
@@ -14,7 +15,6 @@ using Storm.Jacks.Common.Entities.Webservices.Player;
 using Storm.Jacks.Common.Entities.Webservices.Game;
 using Storm.Jacks.Common.Modifiers;
 using Storm.Jacks.Modifiers;
-using PathologicalGames;
 using UnityEngine;
 using Xunit;
 
@@ -78,6 +78,13 @@ public class LevelJobTests
         return reply.ResponseObject;
     }
 
+    private WebGameStatus Invite(string[] from, string to)
+    {
+        WebCreateGameRequest request = new WebCreateGameRequest { MaxRounds = 10, SelectedScene = LevelEnum.PIRATE };
+        request.InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = to } };
+        return As<WebGameStatus>(from, cb => WebServices.Game.CreateGame(request, cb));
+    }
+
     private void Me()
     {
         string[] me = SignIn(game = new GameHarness());
@@ -105,12 +112,7 @@ public class LevelJobTests
     {
         string[] other = SignIn(new GameHarness());
         Me();
-        WebGameStatus created = As<WebGameStatus>(new[] { myName, myPassword }, cb => WebServices.Game.CreateGame(new WebCreateGameRequest
-        {
-            MaxRounds = 10,
-            InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = other[0] } },
-            SelectedScene = LevelEnum.PIRATE
-        }, cb));
+        WebGameStatus created = Invite(new[] { myName, myPassword }, other[0]);
         game.Run("press MenuGameList.LoadGames");
         Assert.True(game.Until(() => EngineHost.FindObjectsOfType<CellGameActive>().Any(c => c.GameStatus.GameId == created.GameId)));
         game.Run("press " + EngineHost.FindObjectsOfType<CellGameActive>().First(c => c.GameStatus.GameId == created.GameId).name + "/CellGameActive.OnClick");
@@ -229,12 +231,7 @@ public class LevelJobTests
         string[] other = SignIn(new GameHarness());
         Me();
         string[] me = { myName, myPassword };
-        int id = As<WebGameStatus>(other, cb => WebServices.Game.CreateGame(new WebCreateGameRequest
-        {
-            MaxRounds = 10,
-            InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = myName } },
-            SelectedScene = LevelEnum.PIRATE
-        }, cb)).GameId;
+        int id = Invite(other, myName).GameId;
         int attacks = (int)(ModifierType.bomb | ModifierType.earthquake | ModifierType.wacky_ball);
         As<WebPerformTurnResponse>(other, cb => WebServices.Game.PerformTurn(new WebPerformTurnRequest
         {
@@ -247,7 +244,7 @@ public class LevelJobTests
         game.Run("press Level.HideContinuousAchievementDialog");
         Assert.True(((GameObject)Field(EngineHost.FindObjectOfType<DialogPrepare>(), "OpponentModifierBomb")).GetComponent<UIToggle>().value);
 
-        // Boosts: bigger jacks and freeze; the opponent's bomb shows and earthquake shakes.
+        // Boosts: bigger jacks and freeze; the opponent's bomb shows, earthquake shakes.
         game.Run("set SelfModifierBigJacks/DialogPrepareAttackItem.SelectedToggle true", "set SelfModifierFreeze/DialogPrepareAttackItem.SelectedToggle true", "press DialogPrepare.PlayPressed", "wait 1");
         Transform bomb = Level.LevelSpawnPool.First(t => t.name.StartsWith("bomb"));
         Assert.True(bomb.renderer.enabled);
@@ -255,7 +252,7 @@ public class LevelJobTests
         Vector3 camera = Camera.main.transform.position;
         bool shook = false;
         bool froze = false;
-        game.Run("press Level.ThrowPowerChosen");
+        game.Run("press Level.ThrowPowerChosen", "press JackScript.HandleClick");
         Assert.True(game.Until(() =>
         {
             shook |= Camera.main.transform.position != camera;
@@ -263,7 +260,13 @@ public class LevelJobTests
             return froze && Time.timeScale == 1f;
         }));
         Assert.True(shook);
-        game.Run("press BombScript.HandleClick");
+
+        // The wacky ball bounces again from the catch circle.
+        Assert.True(game.Until(() => Active("BallCatchIndicator")));
+        Assert.True(game.Until(() => Level.ball.rigidbody.velocity.y > 0.3f));
+        game.Run("press Level.CollectBall");
+        Assert.True(game.Until(() => Level.LevelState == Level.GameState.WaitingForFling));
+        game.Run("press Level.ThrowPowerChosen", "press BombScript.HandleClick");
         Assert.Equal(Level.FailReason.BOMB_COLLECTED, Failed);
         Assert.Contains("Handheld.Vibrate", string.Join("\n", EngineHost.Logged));
         Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")));
@@ -350,9 +353,8 @@ public class LevelJobTests
         game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
 
         // This player has collected 99 jacks: the next one completes the achievement.
-        IDictionary groups = (IDictionary)typeof(Common.Achievements.AchievementManager).GetProperty("AchievementsDictionary", BindingFlags.Instance | BindingFlags.NonPublic)
-            .GetValue(Storm.Jacks.Achievement.AchievementManagerClient.Instance());
-        Storm.Jacks.Common.Achievement.WebAchievement jacks = ((List<Storm.Jacks.Common.Achievement.WebAchievement>)groups[Storm.Jacks.Common.Achievements.AchievementCategory.AchievementCategoryType.COLLECT_X_JACKS]).Single();
+        IDictionary groups = (IDictionary)Field(Storm.Jacks.Achievement.AchievementManagerClient.Instance(), "achievementsDictionary");
+        WebAchievement jacks = ((List<WebAchievement>)groups[Storm.Jacks.Common.Achievements.AchievementCategory.AchievementCategoryType.COLLECT_X_JACKS]).Single();
         jacks.Progress = jacks.MaxProgress - 1;
         int coins = Player.CurrentPlayer.Balance.CurrencyBalance.CurrencyBalance;
         game.Run("press Level.ThrowPowerChosen", "press JackScript.HandleClick");
@@ -470,12 +472,7 @@ public class LevelJobTests
         int myId = Player.CurrentPlayer.CurrentPlayer.PlayerId;
         foreach (bool tie in new[] { false, true })
         {
-            int id = As<WebGameStatus>(me, cb => WebServices.Game.CreateGame(new WebCreateGameRequest
-            {
-                MaxRounds = 10,
-                InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = other[0] } },
-                SelectedScene = LevelEnum.PIRATE
-            }, cb)).GameId;
+            int id = Invite(me, other[0]).GameId;
             WebGameStatus status = As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(id, cb));
             status.Players.First(p => p.DisplayName == myName).PlayerProgress = 10;
             GameplayLoader.LoadGame(Level.GameModeType.NORMAL, status);

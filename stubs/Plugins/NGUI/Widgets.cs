@@ -101,6 +101,12 @@ public class UIToggle : MonoBehaviour
         finally { current = previous; }
     }
 
+    /// <summary>On start the toggle tells its listeners its first value (DialogPrepareAttackItem skips that call).</summary>
+    private void Start()
+    {
+        Set(mValue);
+    }
+
     /// <summary>A click (or SendMessage("OnClick")) flips the value.</summary>
     private void OnClick()
     {
