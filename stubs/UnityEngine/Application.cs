@@ -15,14 +15,12 @@ namespace UnityEngine
 
         public bool isDone => done;
         public float progress => done ? 1f : 0f;
-        public bool allowSceneActivation { get; set; } = true;
     }
 
     public static class Application
     {
         public static int loadedLevel => Engine.loadedLevel;
         public static string loadedLevelName => Engine.loadedLevelName;
-        public static bool isLoadingLevel => Engine.LoadPending;
 
         /// <summary>The load happens at the start of the next frame.</summary>
         public static void LoadLevel(int index) => Engine.QueueLoad(index, false, null);
@@ -39,7 +37,6 @@ namespace UnityEngine
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static string streamingAssetsPath => EngineHost.StreamingAssetsPath;
         public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => Engine.Write("Application.OpenURL " + url);
@@ -58,7 +55,6 @@ namespace UnityEngine
         public static float unscaledTime => Engine.unscaledTime;
         public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
         public static float fixedTime => Engine.fixedTime;
-        public static float timeSinceLevelLoad => Engine.time - Engine.levelLoadTime;
         public static int frameCount => Engine.frameCount;
 
         /// <summary>Wall-clock seconds since start (or since EngineHost.Reset).</summary>
@@ -83,10 +79,6 @@ namespace UnityEngine
     public static class Input
     {
         public static bool GetKeyDown(KeyCode key) => Engine.keysDown.Contains(key);
-        public static bool GetKey(KeyCode key) => Engine.keysDown.Contains(key);
-        public static bool anyKeyDown => Engine.keysDown.Count > 0;
-        public static Vector3 mousePosition => Vector3.zero;
-        public static int touchCount => 0;
     }
 
     public static class Screen
@@ -95,17 +87,11 @@ namespace UnityEngine
         public static int height { get; private set; } = 800;
         public static int sleepTimeout { get; set; } = -2;
 
-        public static void SetResolution(int w, int h, bool fullscreen)
-        {
-            width = w;
-            height = h;
-        }
     }
 
     public static class SystemInfo
     {
         public static string deviceUniqueIdentifier => EngineHost.DeviceId;
-        public static string deviceModel => "stand-in device";
     }
 
     public static class QualitySettings
@@ -134,7 +120,6 @@ namespace UnityEngine
     /// <summary>Every line goes to EngineHost.Log (and EngineHost.Logged).</summary>
     public static class Debug
     {
-        public static bool isDebugBuild => true;
 
         static string Text(object message) => message == null ? "Null" : message.ToString();
 

@@ -194,8 +194,6 @@ namespace UnityEngine
         public bool loop { get; set; }
         public bool mute { get; set; }
 
-        public bool isPlaying => playing && !(clip is null) && (loop || Time.unscaledTime - startedAt < clip.length);
-
         public void Play()
         {
             playing = !(clip is null);

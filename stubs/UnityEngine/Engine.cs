@@ -392,7 +392,6 @@ namespace UnityEngine
             pendingLoads.Add(new PendingLoad { index = index, additive = additive, op = op });
         }
 
-        internal static bool LoadPending => pendingLoads.Count > 0;
 
         internal static void LoadNow(int index, bool additive, AsyncOperation op)
         {

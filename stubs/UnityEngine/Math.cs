@@ -96,29 +96,6 @@ namespace UnityEngine
             return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(h));
         }
 
-        public Vector3 eulerAngles
-        {
-            get
-            {
-                // Entries of the rotation matrix R = Ry * Rx * Rz.
-                float m02 = 2f * (x * z + w * y), m12 = 2f * (y * z - w * x), m22 = 1f - 2f * (x * x + y * y);
-                float m10 = 2f * (x * y + w * z), m11 = 1f - 2f * (x * x + z * z);
-                float m00 = 1f - 2f * (y * y + z * z), m20 = 2f * (x * z - w * y);
-                double ax = Math.Asin(Mathf.Clamp(-m12, -1f, 1f));
-                bool gimbal = Math.Abs(m12) >= 0.99999f;
-                double ay = gimbal ? Math.Atan2(-m20, m00) : Math.Atan2(m02, m22);
-                double az = gimbal ? 0.0 : Math.Atan2(m10, m11);
-                return new Vector3(Wrap(ax), Wrap(ay), Wrap(az));
-            }
-            set { this = Euler(value); }
-        }
-
-        static float Wrap(double radians)
-        {
-            float a = (float)(radians * Mathf.Rad2Deg) % 360f;
-            return a < 0f ? a + 360f : a;
-        }
-
         public static Quaternion Inverse(Quaternion q)
         {
             float n = Dot(q, q);
@@ -166,9 +143,7 @@ namespace UnityEngine
 
         public static Color red => new Color(1f, 0f, 0f);
         public static Color green => new Color(0f, 1f, 0f);
-        public static Color blue => new Color(0f, 0f, 1f);
         public static Color white => new Color(1f, 1f, 1f);
-        public static Color black => new Color(0f, 0f, 0f);
         public static Color gray => new Color(0.5f, 0.5f, 0.5f);
         public static Color clear => new Color(0f, 0f, 0f, 0f);
 
@@ -285,7 +260,6 @@ namespace UnityEngine
         public const float PI = (float)Math.PI;
         public const float Deg2Rad = PI / 180f;
         public const float Rad2Deg = 180f / PI;
-        public const float Infinity = float.PositiveInfinity;
 
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int i) => Math.Abs(i);
@@ -297,9 +271,6 @@ namespace UnityEngine
         public static int Clamp(int v, int lo, int hi) => v < lo ? lo : v > hi ? hi : v;
         public static float Clamp01(float v) => Clamp(v, 0f, 1f);
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-        public static float InverseLerp(float a, float b, float v) => a == b ? 0f : Clamp01((v - a) / (b - a));
-        public static bool Approximately(float a, float b) => Abs(b - a) < Max(1e-6f * Max(Abs(a), Abs(b)), float.Epsilon * 8f);
-        public static float Sign(float f) => f >= 0f ? 1f : -1f;
         public static float Sqrt(float f) => (float)Math.Sqrt(f);
         public static float Pow(float f, float p) => (float)Math.Pow(f, p);
         public static float Sin(float f) => (float)Math.Sin(f);
@@ -307,19 +278,12 @@ namespace UnityEngine
         public static float Acos(float f) => (float)Math.Acos(f);
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Round(float f) => (float)Math.Round(f, MidpointRounding.ToEven);
-        public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
         public static float Floor(float f) => (float)Math.Floor(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
     }
 
     public static class Random
     {
         static System.Random rng = new System.Random();
-
-        /// <summary>Seeds the generator (tests may use it for repeatable runs).</summary>
-        public static void InitState(int seed) => rng = new System.Random(seed);
 
         public static float value => (float)rng.NextDouble();
 

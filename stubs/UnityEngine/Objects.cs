@@ -51,7 +51,6 @@ namespace UnityEngine
         /// <summary>Destroyed at the end of the current frame (or after t seconds of game time).</summary>
         public static void Destroy(Object obj) => Engine.DestroyLater(obj, 0f);
         public static void Destroy(Object obj, float t) => Engine.DestroyLater(obj, t);
-        public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
         public static void DontDestroyOnLoad(Object target) => Engine.KeepOnLoad(target);
 
         public static Object Instantiate(Object original) => Cloning.Instantiate(original, null, false, null, null);
@@ -279,7 +278,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isActiveAndEnabled => enabledField && !(go is null) && go.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
@@ -291,7 +289,6 @@ namespace UnityEngine
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
         public void Invoke(string methodName, float time) => Coroutines.AddInvoke(this, methodName, time, -1f);
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => Coroutines.AddInvoke(this, methodName, time, repeatRate);
         public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
         public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
@@ -309,12 +306,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
         public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
         public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-
-        public Vector3 localEulerAngles
-        {
-            get { return localRot.eulerAngles; }
-            set { localRot = Quaternion.Euler(value); }
-        }
 
         public Matrix4x4 localToWorldMatrix
         {
@@ -417,18 +408,6 @@ namespace UnityEngine
                 while (!(t.parentField is null)) t = t.parentField;
                 return t;
             }
-        }
-
-        public int childCount => children.Count;
-        public Transform GetChild(int index) => children[index];
-
-        public bool IsChildOf(Transform p)
-        {
-            for (Transform t = this; !(t is null); t = t.parentField)
-            {
-                if (ReferenceEquals(t, p)) return true;
-            }
-            return false;
         }
 
         /// <summary>A child by name, or a descendant by a path such as "A/B".</summary>

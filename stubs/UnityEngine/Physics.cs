@@ -226,7 +226,6 @@ namespace UnityEngine
     /// <summary>Bounds of the object's renderer when it has one, else a unit box.</summary>
     public class MeshCollider : Collider
     {
-        public bool convex { get; set; }
 
         public override Bounds bounds
         {

@@ -64,7 +64,6 @@ namespace UnityEngine
         }
 
         public static void SetInt(string key, int value) => Set(key, value);
-        public static void SetFloat(string key, float value) => Set(key, value);
 
         /// <summary>A null value is kept as null: GetString then answers null.</summary>
         public static void SetString(string key, string value) => Set(key, value);
@@ -79,18 +78,6 @@ namespace UnityEngine
         {
             if (!TryGet(key, out object v)) return defaultValue;
             return v is null ? null : v as string ?? defaultValue;
-        }
-
-        public static bool HasKey(string key) => TryGet(key, out _);
-
-        public static void DeleteKey(string key)
-        {
-            lock (values) values.Remove(key);
-        }
-
-        public static void DeleteAll()
-        {
-            lock (values) values.Clear();
         }
 
         public static void Save()
