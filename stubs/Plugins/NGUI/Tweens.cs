@@ -23,9 +23,6 @@ public abstract class UITweener : MonoBehaviour
     /// <summary>The way the tween plays (or last played): Forward or Reverse.</summary>
     public Direction direction { get { return mSign < 0 ? Direction.Reverse : Direction.Forward; } }
 
-    /// <summary>0 at from, 1 at to.</summary>
-    public float tweenFactor { get { return mFactor; } }
-
     protected void Awake()
     {
         if (!mPlayed) enabled = false;
