@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using ChartboostSDK;
 using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
@@ -127,9 +128,10 @@ public class BackgroundJobTests
             Assert.All(logs(), l => Assert.Equal("InApp", l.Entry.Category));
             Assert.All(logs(), l => Assert.Equal(EngineHost.DeviceId, l.Entry.DeviceInfo.DeviceId));
             Assert.All(logs(), l => Assert.Equal(Player.CurrentPlayer.CurrentPlayer.PlayerId, l.PlayerId));
-            // "file:method:line" of the logging call, then the message.
-            Assert.Matches(@"^InAppUtils\.cs:PurchaseItem:\d+\nInitialized\. Attempting to start purchase for com\.caldaro\.jacks\.remove_ads$", logs()[0].Entry.LogMessage);
-            Assert.Matches(@"^InAppUtils\.cs:UnibillPurchaseFailed:\d+\nPurchase failed! com\.caldaro\.jacks\.remove_ads$", logs()[1].Entry.LogMessage);
+            // "file:method:line" of the logging call, then the message; both are sent at once, so in either order.
+            List<string> messages = logs().ConvertAll(l => l.Entry.LogMessage);
+            Assert.Contains(messages, m => Regex.IsMatch(m, @"^InAppUtils\.cs:PurchaseItem:\d+\nInitialized\. Attempting to start purchase for com\.caldaro\.jacks\.remove_ads$"));
+            Assert.Contains(messages, m => Regex.IsMatch(m, @"^InAppUtils\.cs:UnibillPurchaseFailed:\d+\nPurchase failed! com\.caldaro\.jacks\.remove_ads$"));
         }
         finally
         {
