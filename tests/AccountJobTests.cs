@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection.Emit;
 using System.Text;
 using LanvoDor.Simplex;
 using Newtonsoft.Json;
@@ -39,29 +38,6 @@ public class AccountJobTests
     private static int sNames;
 
     /// <summary>
-    /// GameHarness.Launch, then the statics' first values again: on .NET 10 TypeInitializer.Invoke
-    /// does not run an initializer that already ran, so the harness's reset leaves them null.
-    /// </summary>
-    internal static GameHarness Launch(GameHarness game)
-    {
-        game.Launch();
-        FirstStatics();
-        return game;
-    }
-
-    internal static void FirstStatics()
-    {
-        foreach (Type type in typeof(MenuGameList).Assembly.GetTypes().Where(t => t.TypeInitializer != null && !t.ContainsGenericParameters))
-        {
-            DynamicMethod initialize = new DynamicMethod("Initialize", null, Type.EmptyTypes, type.Module, true);
-            ILGenerator il = initialize.GetILGenerator();
-            il.Emit(OpCodes.Call, type.TypeInitializer);
-            il.Emit(OpCodes.Ret);
-            ((Action)initialize.CreateDelegate(typeof(Action)))();
-        }
-    }
-
-    /// <summary>
     /// A name no other test or run has used.
     /// </summary>
     private static string NewName(string prefix)
@@ -74,7 +50,7 @@ public class AccountJobTests
     /// </summary>
     internal static GameHarness SkipSignedIn()
     {
-        GameHarness game = Launch(new GameHarness());
+        GameHarness game = new GameHarness().Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("press MenuLoginChoice.SkipPressed");
         Assert.True(game.UntilShown("Their Turn"), game.Show());
@@ -134,7 +110,7 @@ public class AccountJobTests
         string device = EngineHost.DeviceId;
         game = new GameHarness();
         EngineHost.DeviceId = device;
-        Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("press MenuLoginChoice.SkipPressed");
         Assert.True(game.UntilShown("tied to an account with a password"), game.Show());
@@ -149,7 +125,7 @@ public class AccountJobTests
     [Fact]
     public void J3_ChosenNameMakesTheAccountAndAPasswordAccountsNameAsksForThePassword()
     {
-        GameHarness game = Launch(new GameHarness());
+        GameHarness game = new GameHarness().Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         foreach (string bad in new[] { "", "ab" })
         {
@@ -166,7 +142,7 @@ public class AccountJobTests
 
         string owned = NewName("Pwd");
         Post<WebPlayerStatus>("User/Register", new WebRegisterRequest { DisplayName = owned, Password = "pw1" }, "Authorization", Basic(owned, "pw1"));
-        game = Launch(new GameHarness());
+        game = new GameHarness().Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("set MenuLoginChoice.DisplayNameLabel " + owned, "press MenuLoginChoice.NormalLoginPressed");
         Assert.True(game.UntilShown("scene: LOGIN_REGISTRATION"), game.Show());
@@ -176,7 +152,7 @@ public class AccountJobTests
     [Fact]
     public void J4_RegisterMakesThePasswordAccountAndAWrongPasswordIsRefused()
     {
-        GameHarness game = Launch(new GameHarness());
+        GameHarness game = new GameHarness().Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         string name = NewName("Reg");
         game.Run("press ButtonRegister/SceneLoader.LoadForward");
@@ -187,7 +163,7 @@ public class AccountJobTests
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         Assert.Equal(name + "@mail.example", Status("Authorization", Basic(name, "pw-" + name)).ResponseObject.CurrentPlayer.Email);
 
-        game = Launch(new GameHarness());
+        game = new GameHarness().Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("press ButtonRegister/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: LOGIN_REGISTRATION"));
@@ -201,7 +177,7 @@ public class AccountJobTests
     public void J5_FacebookLoginRegistersOnceAndFindsTheAttachedAccountAfter()
     {
         string facebookId = NewName("7");
-        GameHarness game = Launch(new GameHarness());
+        GameHarness game = new GameHarness().Launch();
         FacebookUser(facebookId);
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("press MenuLoginChoice.FacebookLoginPressed");
@@ -211,7 +187,7 @@ public class AccountJobTests
         Assert.True(Player.CurrentPlayer.FacebookStatus.IsConnected);
         Assert.Equal("facebook_auth", WebCredentialsManager.GetCredentialsHeader().First);
 
-        game = Launch(new GameHarness());
+        game = new GameHarness().Launch();
         FacebookUser(facebookId);
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("press MenuLoginChoice.FacebookLoginPressed");
@@ -222,7 +198,7 @@ public class AccountJobTests
     [Fact]
     public void J6_SettingsDisconnectsFacebookOnlyWithAPasswordAndConnectsIt()
     {
-        GameHarness game = Launch(new GameHarness());
+        GameHarness game = new GameHarness().Launch();
         string facebookId = NewName("8");
         FacebookUser(facebookId);
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
@@ -283,7 +259,7 @@ public class AccountJobTests
         Assert.Equal(Basic(name, "pw3"), WebCredentialsManager.GetCredentialsHeader().Second);
         Assert.Equal(401, Status("Authorization", Basic(name, EngineHost.DeviceId)).Error.ErrorCode);
 
-        Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         Assert.Equal(name, Player.CurrentPlayer.CurrentPlayer.DisplayName);
     }
@@ -291,7 +267,7 @@ public class AccountJobTests
     [Fact]
     public void UsernameValidatorChecksEmptinessLengthAndCharactersInThatOrder()
     {
-        FirstStatics();
+        GameHarness.ResetStatics();
         string message;
         Assert.False(UsernameValidator.IsUserNameValid(null, out message));
         Assert.Equal("Username cannot be empty.", message);
@@ -334,7 +310,7 @@ public class AccountJobTests
     public void SavedLoginTypeDecidesHowCredentialsAreSetAtStart()
     {
         EngineHost.Reset();
-        FirstStatics();
+        GameHarness.ResetStatics();
         FB.Logout();
         CredentialsManager.LoginType got = CredentialsManager.LoginType.BASIC;
         bool ok = true;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Storm.Jacks.Achievement;
 using Storm.Jacks.Common.Achievement;
 using Storm.Jacks.Common.Entities.Webservice.Game;
@@ -89,8 +88,7 @@ public class AchievementJobTests
     private static AchievementManagerClient Manager(params WebAchievement[] achievements)
     {
         EngineHost.Reset();
-        typeof(GameHarness).GetMethod("ResetStatics", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { typeof(MenuGameList).Assembly });
-        AccountJobTests.FirstStatics();
+        GameHarness.ResetStatics();
         Player.CurrentPlayer = new WebPlayerStatus
         {
             CurrentPlayer = new WebPlayer { PlayerId = 7 },

@@ -38,20 +38,13 @@ public class BackgroundJobTests
     /// </summary>
     private static GameHarness SignIn(GameHarness game)
     {
-        Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("press MenuLoginChoice.SkipPressed");
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         return game;
     }
 
-    /// <summary>
-    /// Starts the game (again); see AccountJobTests.Launch.
-    /// </summary>
-    private static GameHarness Launch(GameHarness game)
-    {
-        return AccountJobTests.Launch(game);
-    }
 
     private static void UntilScene(GameHarness game, string scene)
     {
@@ -113,7 +106,7 @@ public class BackgroundJobTests
         WebApplication server = GameServer.GameServerApp.Start("http://127.0.0.1:0", data);
         try
         {
-            GameHarness game = Launch(new GameHarness());
+            GameHarness game = new GameHarness().Launch();
             // This device talks to a server of its own, whose state file the test reads.
             HttpClient.DefaultProxy = new WebProxy(server.Urls.First());
             Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
@@ -147,7 +140,7 @@ public class BackgroundJobTests
         silent.Start();
         try
         {
-            GameHarness game = Launch(new GameHarness());
+            GameHarness game = new GameHarness().Launch();
             HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)silent.LocalEndpoint).Port);
             Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
             Assert.DoesNotContain("spinner", game.Show());
@@ -200,13 +193,13 @@ public class BackgroundJobTests
         Assert.Contains("\"AchievementId\"", PlayerPrefs.GetString("prefs_key_cache_achievement_progresses"));
 
         // Started again before the list sent the queue: the restarted game sends it.
-        Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("OpponentNameLabel: " + opponent), game.Show());
         Func<int, WebAchievement> achievement = id => Player.CurrentPlayer.PlayerAchievements.First(a => a.AchievementId == id);
         Assert.True(achievement(1).Completed);
         Assert.Equal(1, achievement(2).Progress);
 
-        Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("OpponentNameLabel: " + opponent), game.Show());
         Assert.Equal(1, achievement(2).Progress);
     }
@@ -218,7 +211,7 @@ public class BackgroundJobTests
         SignIn(new GameHarness());
         Assert.True(Called(PUSH + Player.CurrentPlayer.CurrentPlayer.PlayerId + "\")"));
 
-        GameHarness game = Launch(new GameHarness());
+        GameHarness game = new GameHarness().Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("press ButtonRegister/SceneLoader.LoadForward");
         UntilScene(game, "LOGIN_REGISTRATION");
@@ -229,7 +222,7 @@ public class BackgroundJobTests
         Assert.Equal(name, Player.CurrentPlayer.CurrentPlayer.DisplayName);
         Assert.True(Called(PUSH + Player.CurrentPlayer.CurrentPlayer.PlayerId + "\")"));
 
-        game = Launch(new GameHarness());
+        game = new GameHarness().Launch();
         FB.StandInUserId = "5" + (DateTime.UtcNow.Ticks % 1000000000);
         FB.StandInAccessToken = "stand-in-token-" + FB.StandInUserId;
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
@@ -253,7 +246,7 @@ public class BackgroundJobTests
         game.Run("set MenuSettings.Vibrations false", "press MenuSettings.VibrationsToggle", "press ButtonBack/UISoundTrigger.OnClick");
         Assert.Single(SoundManager.Played);
 
-        Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         game.Run("press ButtonStore/UISoundTrigger.OnClick");
         Assert.Empty(SoundManager.Played);
@@ -263,7 +256,7 @@ public class BackgroundJobTests
     [Fact]
     public void TextureLoaderKeepsOneMaterialPerPathUntilCleanupAndHidesAMissingImage()
     {
-        GameHarness game = Launch(new GameHarness());
+        GameHarness game = new GameHarness().Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         MonoBehaviour runner = TextureLoadManager.FindTextureLoadManager();
         Renderer[] skins = new Renderer[5];

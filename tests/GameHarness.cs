@@ -44,14 +44,17 @@ public sealed class GameHarness
         string device = EngineHost.DeviceId;
         EngineHost.Reset();
         EngineHost.DeviceId = device;
-        ResetStatics(typeof(MenuGameList).Assembly);
+        ResetStatics();
         Program.Start(Server.Value, PlayerPrefsFile);
         return this;
     }
 
-    private static void ResetStatics(Assembly assembly)
+    /// <summary>
+    /// Every static of the game back at its first value, as in a new process.
+    /// </summary>
+    public static void ResetStatics()
     {
-        foreach (Type type in assembly.GetTypes().Where(t => !t.ContainsGenericParameters && !t.Name.StartsWith("<")))
+        foreach (Type type in typeof(MenuGameList).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters && !t.Name.StartsWith("<")))
         {
             foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
             {

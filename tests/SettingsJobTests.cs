@@ -38,7 +38,7 @@ public class SettingsJobTests
         Assert.Contains(EngineHost.AndroidCalls, c => c.Contains("unsubscribe") && c.Contains(CommonConstants.PUSH_TAG_NOTIFICATIONS_GAMEPLAY));
         Assert.Contains(EngineHost.AndroidCalls, c => c.Contains("unsubscribe") && c.Contains(CommonConstants.PUSH_TAG_NOTIFICATIONS_ADS));
 
-        AccountJobTests.Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
@@ -120,7 +120,7 @@ public class SettingsJobTests
     public void SoundEffectsPlayTheTypesClipOrARandomWinOrLoseOneUnlessTheSettingIsOff()
     {
         EngineHost.Reset();
-        AccountJobTests.FirstStatics();
+        GameHarness.ResetStatics();
         SettingsHelper.SetDefaultsIfNeccessary();
         AudioUtils.PlaySFXSound(AudioUtils.SoundType.JACK_COLLECT);
         AudioUtils.PlaySFXSound(AudioUtils.SoundType.BUTTON_PRESS);

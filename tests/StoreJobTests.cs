@@ -17,7 +17,7 @@ public class StoreJobTests
     /// </summary>
     internal static GameHarness SignIn()
     {
-        GameHarness game = AccountJobTests.Launch(new GameHarness());
+        GameHarness game = new GameHarness().Launch();
         Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
         game.Run("press MenuLoginChoice.SkipPressed");
         Assert.True(game.UntilShown("Their Turn"), game.Show());
@@ -129,7 +129,7 @@ public class StoreJobTests
         Assert.Equal("0_0003 1_0000 3_0001 4_0002", Rows("listBallsGrid"));
         Assert.Contains("MoneyLabel: 180", game.Show());
 
-        AccountJobTests.Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         Assert.Equal(14, Player.CurrentPlayer.CustomizationChoices.SelectedBall.ItemStoreId);
         Assert.Equal(180, Coins);
@@ -194,7 +194,7 @@ public class StoreJobTests
         Assert.True(game.Until(() => !button.activeSelf));
         Assert.False(Player.CurrentPlayer.AdsEnabled);
 
-        AccountJobTests.Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         Assert.False(Player.CurrentPlayer.AdsEnabled);
     }
@@ -216,9 +216,9 @@ public class StoreJobTests
         game.Run("press DialogError.NegativeActionPressed");
         Assert.True(CacheManager.HasUnlockToSend());
 
-        AccountJobTests.Launch(game);
+        game.Launch();
         Assert.True(game.Until(() => !CacheManager.HasUnlockToSend() && Player.CurrentPlayer != null && !Player.CurrentPlayer.AdsEnabled), game.Show());
-        AccountJobTests.Launch(game);
+        game.Launch();
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         Assert.False(Player.CurrentPlayer.AdsEnabled);
     }
