@@ -48,6 +48,8 @@ namespace Host
             {
                 Carry(cell, "SelfRound", typeof(UILabel));
                 Carry(cell, "OpponentRound", typeof(UILabel));
+                // The opponent's jack shows its skin (TextureLoader sets the renderer's material).
+                Carry(cell, "OpponentJackMesh", typeof(MeshRenderer));
             }
             return row;
         }
