@@ -350,17 +350,6 @@ public class BackgroundJobTests
         Assert.Null(((WebGameStatus)null).GetMyScore());
     }
 
-    /// <summary>
-    /// A call of WebServices run as a screen runs it, to its answer.
-    /// </summary>
-    private static WebWrapper<T> Call<T>(GameHarness game, Func<Action<WebWrapper<T>, object, Exception>, IEnumerator> call)
-    {
-        WebWrapper<T> reply = null;
-        DialogContainer.Instance.StartCoroutine(call((r, o, e) => reply = r));
-        Assert.True(game.Until(() => reply != null));
-        return reply;
-    }
-
     [Fact]
     public void PublicCallsWithNoCallerAnswerThroughTheStandIns()
     {
@@ -369,9 +358,9 @@ public class BackgroundJobTests
         NewGameAgainst(game, opponent);
         int gameId = MenuGameList.sSelectedGame.GameId;
 
-        WebWrapper<WebSuccessFailure> report = Call<WebSuccessFailure>(game, cb => WebServices.Player.ReportPlayer(new WebReportPlayerRequest { GameId = gameId, Details = "rude chat" }, cb));
+        WebWrapper<WebSuccessFailure> report = game.Call<WebSuccessFailure>(cb => WebServices.Player.ReportPlayer(new WebReportPlayerRequest { GameId = gameId, Details = "rude chat" }, cb));
         Assert.True(report.Error == null && report.ResponseObject.Success);
-        report = Call<WebSuccessFailure>(game, cb => WebServices.Player.ReportPlayer(new WebReportPlayerRequest { GameId = -1, Details = "no such game" }, cb));
+        report = game.Call<WebSuccessFailure>(cb => WebServices.Player.ReportPlayer(new WebReportPlayerRequest { GameId = -1, Details = "no such game" }, cb));
         Assert.Equal(404, report.Error.ErrorCode);
 
         FBResult posted = null;

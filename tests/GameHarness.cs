@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,6 +7,7 @@ using System.Reflection.Emit;
 using System.Threading;
 using Host;
 using Microsoft.AspNetCore.Builder;
+using Storm.Jacks.Common.Entities.Webservice;
 using UnityEngine;
 
 /// <summary>
@@ -99,6 +101,17 @@ public sealed class GameHarness
             Thread.Sleep(2);
         }
         return true;
+    }
+
+    /// <summary>
+    /// A route of WebServices called as a screen calls it, on a live script; its reply.
+    /// </summary>
+    public WebWrapper<T> Call<T>(Func<Action<WebWrapper<T>, object, Exception>, IEnumerator> call)
+    {
+        WebWrapper<T> reply = null;
+        DialogContainer.Instance.StartCoroutine(call((r, o, e) => reply = r));
+        Xunit.Assert.True(Until(() => reply != null));
+        return reply;
     }
 
     public bool UntilShown(string text)

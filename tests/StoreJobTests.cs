@@ -1,12 +1,23 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Storm.Jacks.Common.Entities.Game;
+using Storm.Jacks.Common.Entities.Webservice;
+using Storm.Jacks.Common.Entities.Webservice.Game;
+using Storm.Jacks.Common.Entities.Webservice.Status;
+using Storm.Jacks.Common.Entities.Webservices.Game;
+using Storm.Jacks.Common.Entities.Webservices.Player;
+using Storm.Jacks.Common.Entities.Webservices.Store;
 using Storm.Jacks.Common.Modifiers;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The store and purchase jobs (J38–J44), run as the host runs them against the server stand-in and
-/// the billing stand-in, which answers unpaid unless the test says paid; then the rules they rest on.
+/// the billing stand-in, which answers unpaid unless the test says paid; then the rules they rest on,
+/// and the public store and game calls no screen makes.
 /// A new player has 250 coins; previewing an item completes "Preview an item" (20 coins).
 /// </summary>
 [Collection("engine")]
@@ -254,5 +265,40 @@ public class StoreJobTests
         DialogInsufficientFunds.Instance.ShowMessageWithPrice(Coins + 1000);
         Assert.True(choices[0].collider.enabled);
         Assert.Equal(1f, Field<UILabel>(choices[0], "CoinsLabel").alpha);
+    }
+
+    [Fact]
+    public void PublicStoreAndGameCallsWithNoScreenAnswerThroughTheServer()
+    {
+        GameHarness game = SignIn();
+        int inviter = Player.CurrentPlayer.CurrentPlayer.PlayerId;
+        string friend = "fb-" + Guid.NewGuid().ToString("N");
+        game.Call<WebFacebookInviteResponse>(cb => WebServices.Game.InviteViaFacebook(new WebFacebookInviteRequest { FacebookRequestId = "77", InvitedFacebookIds = new List<string> { friend } }, cb));
+        game = SignIn();
+        WebCreateGameFacebookInviteRequest fromInvite = new WebCreateGameFacebookInviteRequest { RequestId = "77_" + friend, CreateGameRequest = new WebCreateGameRequest { MaxRounds = 10 } };
+        WebGameStatus made = game.Call<WebGameStatus>(cb => WebServices.Game.CreateGameFromFacebookInvite(fromInvite, cb)).ResponseObject;
+        Assert.Equal(GameCreateMethod.FACEBOOK, made.CreateMethod);
+        Assert.Equal(new[] { Player.CurrentPlayer.CurrentPlayer.PlayerId, inviter }, made.Players.Select(p => p.PlayerId));
+        Assert.Equal(404, game.Call<WebGameStatus>(cb => WebServices.Game.CreateGameFromFacebookInvite(fromInvite, cb)).Error.ErrorCode);
+
+        WebStoreUpdateResponse update = game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.UpdateSelectedJack(new WebUpdateSelectedModelRequest { SelectedModelId = 1 }, cb)).ResponseObject;
+        Assert.True(!update.ItemsChanged && update.SelectedJackId == 1);
+        // Not owned: refused, not bought; then bought for its 200 coins and selected.
+        Assert.Equal(409, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.UpdateSelectedBall(new WebUpdateSelectedModelRequest { SelectedModelId = 12 }, cb)).Error.ErrorCode);
+        update = game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.UnlockBall(new WebPlayerStoreUnlockRequest { ItemStoreId = 12 }, cb)).ResponseObject;
+        Assert.True(update.ItemsChanged && update.SelectedBallId == 12 && update.PlayerBalance.CurrencyBalance.CurrencyBalance == 50);
+        Assert.Equal(404, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.UnlockJack(new WebPlayerStoreUnlockRequest { ItemStoreId = 12 }, cb)).Error.ErrorCode);
+
+        // Money items without a receipt the billing stand-in gave.
+        WebPlayerStoreUnlockRequest unpaid = new WebPlayerStoreUnlockRequest { StringId = "com.caldaro.jacks.coins_1000", TransactionNotes = "receipt-com.caldaro.jacks.coins_1000" };
+        Assert.Equal(402, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.PurchaseCoins(unpaid, cb)).Error.ErrorCode);
+        unpaid.StringId = "com.caldaro.jacks.remove_ads";
+        Assert.Equal(402, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.PurchaseAds(unpaid, cb)).Error.ErrorCode);
+        Assert.Equal(402, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.PurchaseModifierBundle(new WebPlayerStoreUnlockRequest { ItemStoreId = 22 }, cb)).Error.ErrorCode);
+        List<WebRestorePurchasesItem> restore = new List<WebRestorePurchasesItem> { new WebRestorePurchasesItem { StorePurchaseId = unpaid.StringId, TransactionReceipt = unpaid.TransactionNotes } };
+        Assert.Equal(402, game.Call<WebPlayerStatus>(cb => WebServices.Store.RestorePurchases(restore, cb)).Error.ErrorCode);
+
+        WebPlayerStatus status = game.Call<WebPlayerStatus>(cb => WebServices.Store.RestorePurchases(new List<WebRestorePurchasesItem>(), cb)).ResponseObject;
+        Assert.True(status.AdsEnabled && status.Balance.CurrencyBalance.CurrencyBalance == 50 && status.CustomizationChoices.SelectedBall.ItemStoreId == 12);
     }
 }

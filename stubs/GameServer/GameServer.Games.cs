@@ -76,6 +76,7 @@ namespace GameServer
             routes["Game.JoinExistingRandomGame"] = (true, JoinExistingRandomGame);
             routes["Game.InviteViaFacebook"] = (true, InviteViaFacebook);
             routes["Game.NeedsToCreateGameForInvite"] = (true, NeedsToCreateGameForInvite);
+            routes["Game.CreateGameFromFacebookInvite"] = (true, CreateGameFromFacebookInvite);
             routes["Game.AcceptFacebookInvite"] = (true, call => AnswerFacebookInvite(call));
             routes["Game.DeclineFacebookInvite"] = (true, call => AnswerFacebookInvite(call));
             routes["Game.UpdateLevelForGame"] = (true, UpdateLevelForGame);
@@ -313,6 +314,28 @@ namespace GameServer
         {
             string requestId = call.Read<string>();
             return Ok(new WebSuccessFailure(state.FacebookInvites.RemoveAll(i => i.RequestId == requestId) > 0));
+        }
+
+        /// <summary>
+        /// Body WebCreateGameFacebookInviteRequest, RequestId as in NeedsToCreateGameForInvite: the
+        /// waiting request closes and the caller gets a game with its inviter, as AcceptFacebookInvite
+        /// and then the client's CreateGame would; CreateGameRequest gives the rounds and the level
+        /// (none: the level is still to be chosen).
+        /// </summary>
+        private object CreateGameFromFacebookInvite(Call call)
+        {
+            WebCreateGameFacebookInviteRequest request = call.Read<WebCreateGameFacebookInviteRequest>();
+            FacebookInvite invite = request == null ? null : state.FacebookInvites.FirstOrDefault(i => i.RequestId == request.RequestId);
+            Account inviter = invite == null ? null : state.Accounts.FirstOrDefault(a => a.PlayerId == invite.InvitingPlayerId);
+            if (inviter == null || inviter == call.Player)
+            {
+                return Fail(404, "This invitation is no longer open.");
+            }
+
+            state.FacebookInvites.Remove(invite);
+            WebCreateGameRequest create = request.CreateGameRequest;
+            return Ok(ViewFor(NewGame(call.Player, new[] { inviter }, GameCreateMethod.FACEBOOK, 2, create == null ? 0 : create.MaxRounds,
+                create == null ? (LevelEnum?)null : create.SelectedScene), call.Player));
         }
 
         /// <summary>
