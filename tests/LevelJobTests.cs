@@ -158,6 +158,7 @@ public class LevelJobTests
         game.Run("press Level.HideContinuousAchievementDialog");
         Assert.Contains("PrepareDialog/CoinBalance: 250", game.Show());
         game.Run("set SelfModifierBigJacks/DialogPrepareAttackItem.SelectedToggle true", "set SelfModifierFreeze/DialogPrepareAttackItem.SelectedToggle true");
+        Assert.Contains("PrepareDialog/CoinBalance: 205", game.Show());
 
         game.Run("press DialogPrepare.PlayPressed");
         Assert.Equal(250 - 15 - 30, Player.CurrentPlayer.Balance.CurrencyBalance.CurrencyBalance);
