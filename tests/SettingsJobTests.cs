@@ -62,7 +62,7 @@ public class SettingsJobTests
         GameHarness game = OnGameList();
         game.Run("press ButtonHelp/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: HELP"));
-        Assert.True(EngineHost.SceneObjects.Any(g => g.name == "TutorialButton" && g.activeInHierarchy));
+        Assert.Contains(EngineHost.SceneObjects, g => g.name == "TutorialButton" && g.activeInHierarchy);
         game.Run("press MenuHelp.BackPressed");
         Assert.True(game.UntilShown("Their Turn"), game.Show());
     }
