@@ -136,16 +136,7 @@ namespace Host
             int dot = target.LastIndexOf('.');
             Component owner = Find(target.Substring(0, dot));
             string name = target.Substring(dot + 1);
-            FieldInfo field = null;
-            for (Type type = owner.GetType(); field == null && type != null; type = type.BaseType)
-            {
-                field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            }
-            if (field == null)
-            {
-                throw new MissingFieldException(owner.GetType().Name, name);
-            }
-            object widget = field.GetValue(owner);
+            object widget = SceneTable.Field(owner, name).GetValue(owner);
             if (widget is UIInput input)
             {
                 input.value = value;

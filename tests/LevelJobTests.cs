@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
+using Host;
 using LanvoDor.Simplex;
 using Storm.Jacks.Common.Achievement;
 using Storm.Jacks.Common.Entities.Achievements;
@@ -36,15 +36,7 @@ public class LevelJobTests
 
     private static object Field(object owner, string name)
     {
-        for (Type type = owner.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return field.GetValue(owner);
-            }
-        }
-        throw new MissingFieldException(owner.GetType().Name, name);
+        return SceneTable.Field(owner, name).GetValue(owner);
     }
 
     private static bool Active(string name)

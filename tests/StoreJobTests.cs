@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Host;
 using Storm.Jacks.Common.Entities.Game;
 using Storm.Jacks.Common.Entities.Webservice;
 using Storm.Jacks.Common.Entities.Webservice.Game;
@@ -46,15 +47,7 @@ public class StoreJobTests
 
     internal static T Field<T>(object owner, string name)
     {
-        for (System.Type type = owner.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo field = type.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (field != null)
-            {
-                return (T)field.GetValue(owner);
-            }
-        }
-        throw new System.MissingFieldException(name);
+        return (T)SceneTable.Field(owner, name).GetValue(owner);
     }
 
     private static GameObject StoreObject(string field)
