@@ -219,7 +219,7 @@ public class MenuGameList : Menu
             // Fraction of the fame tween already played. For example, from 0 to 100 with value 50
             // gives 0.5, and with FamePercentile 800 the label reads 400. This only runs while
             // animating, so the from == to case set for zero fame is never divided.
-            float animationPercent = (FameFiller.value - FameFiller.from)
+            float animationPercent = (float)(FameFiller.value - FameFiller.from)
                 / (FameFiller.to - FameFiller.from);
             // Player.CurrentPlayer is assigned in PlayerStatusResponse before ANIMATING_FAME is
             // set.
@@ -245,6 +245,7 @@ public class MenuGameList : Menu
     {
         if (CurrentStatus == Status.ANIMATING_FAME)
         {
+            FameLabel.text = Player.CurrentPlayer.CurrentPlayer.FamePercentile.ToString();
             CurrentStatus = Status.NORMAL;
         }
     }
@@ -402,8 +403,12 @@ public class MenuGameList : Menu
             Destroy(child.gameObject);
         }
         // Destroy takes effect at the end of the frame. Waiting keeps the old cells from mixing
-        // with the new ones.
+        // with the new ones; a build that another rebuild started in the same frame goes too.
         yield return new WaitForEndOfFrame();
+        foreach (Transform child in ListGridGames.transform)
+        {
+            Destroy(child.gameObject);
+        }
         WebGameStatusSorter gameSorter = new WebGameStatusSorter();
 
         List<WebGameStatus> pendingGames = new List<WebGameStatus>(PlayerStatus.GetPendingInviteGames());
@@ -796,6 +801,7 @@ public class MenuGameList : Menu
 
         //Invites received is the number of invites you've received, the invite just doesn't actually exist yet
         AchievementManagerClient.Instance().InviteReceived();
+        StartCoroutine(LoadGamesIntoList());
     }
 
     public void InvitationHidden()

@@ -33,6 +33,18 @@ public class AccountJobTests
         game.Launch();
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         Assert.DoesNotContain("LOGIN_CHOICE", game.Show());
+
+        // A saved Facebook login that fails at launch offers Retry, and Cancel goes to the login choice.
+        game = new GameHarness().Launch();
+        FacebookUser(NewName("1"));
+        Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
+        game.Run("press MenuLoginChoice.FacebookLoginPressed");
+        Assert.True(game.UntilShown("Their Turn"), game.Show());
+        game.Launch();
+        FB.StandInAccessToken = "";
+        Assert.True(game.UntilShown("dialog DialogError: " + ConstantText.DIALOG_ERROR_NETWORK), game.Show());
+        game.Run("press DialogError.NegativeActionPressed");
+        Assert.True(game.UntilShown("scene: LOGIN_CHOICE"), game.Show());
     }
 
     private static int sNames;
@@ -225,6 +237,14 @@ public class AccountJobTests
         Assert.Equal(facebookId, Player.CurrentPlayer.FacebookStatus.ConnectedFacebookId);
         Assert.Equal(Player.CurrentPlayer.CurrentPlayer.PlayerId, Status("facebook_auth", FB.StandInAccessToken).ResponseObject.CurrentPlayer.PlayerId);
         Assert.Equal(CredentialsManager.LoginType.BASIC, CredentialsManager.GetSavedLoginType());
+
+        // Another player connecting the same Facebook user is told the server's reason.
+        game = SkipSignedIn();
+        FacebookUser(facebookId);
+        game.Run("press ButtonSettings/SceneLoader.LoadForward");
+        Assert.True(game.UntilShown("scene: SETTINGS"));
+        game.Run("press MenuSettings.FacebookConnectDisconnect");
+        Assert.True(game.UntilShown("dialog DialogError: This Facebook account is connected to another player."), game.Show());
     }
 
     [Fact]
@@ -331,6 +351,7 @@ public class AccountJobTests
 
         CredentialsManager.SetSavedLoginType(CredentialsManager.LoginType.FACEBOOK);
         CredentialsManager.TryUseSavedCredentials(result);
+        EngineHost.Frame();
         Assert.Equal((true, CredentialsManager.LoginType.FACEBOOK), (ok, got));
         Assert.Equal("facebook_auth", WebCredentialsManager.GetCredentialsHeader().First);
         Assert.Equal(FB.StandInAccessToken, WebCredentialsManager.GetCredentialsHeader().Second);

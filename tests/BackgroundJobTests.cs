@@ -365,6 +365,7 @@ public class BackgroundJobTests
 
         FBResult posted = null;
         FacebookUtil.PostToWall(r => posted = r);
+        EngineHost.Frame();
         Assert.StartsWith(FB.StandInUserId + "_", JsonConvert.DeserializeObject<Dictionary<string, string>>(posted.Text)["id"]);
         FB.StandInDeepLink = "https://apps.example/jacks/?request_ids=11";
         FBResult link = null;

@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Threading;
 using LanvoDor.Simplex;
 using Microsoft.AspNetCore.Builder;
@@ -228,6 +229,24 @@ public class GameJobTests
         WebCredentialsManager.SetCredentials(me.Name, "wrong");
         game.Run("wait 0.2", "press MenuGameList.LoadGames");
         Shown("scene: LOGIN_CHOICE");
+
+        // The fame label climbs to the player's fame (a server of its own, whose data holds it).
+        string data = Path.Combine(Path.GetTempPath(), "jacks-fame-" + Guid.NewGuid() + ".json");
+        game = new GameHarness();
+        File.WriteAllText(data, JsonConvert.SerializeObject(new
+        {
+            Accounts = new[] { new { PlayerId = 7, DisplayName = "Famous7", Password = EngineHost.DeviceId, DefaultPassword = true, FamePercentile = 640 } },
+            Devices = new Dictionary<string, int> { { EngineHost.DeviceId, 7 } }
+        }));
+        WebApplication famous = GameServer.GameServerApp.Start("http://127.0.0.1:0", data);
+        game.Launch();
+        HttpClient.DefaultProxy = new WebProxy(famous.Urls.First());
+        Shown("scene: LOGIN_CHOICE");
+        game.Run("press MenuLoginChoice.SkipPressed");
+        Assert.True(game.Until(() => Regex.IsMatch(game.Show(), @"FameLabel: [1-5]\d\d\n")), game.Show());
+        Shown("FameLabel: 640");
+        famous.StopAsync().GetAwaiter().GetResult();
+        File.Delete(data);
     }
 
     private static void SaveTurn(int gameId)
@@ -393,7 +412,6 @@ public class GameJobTests
         game.Run("press 1_0000/CellGameActive.OnClick", "press DialogNewGameScript.NegativeActionPressed", "wait 0.5");
         Assert.False(CacheManager.HasPendingFacebookInvites());
         Assert.Null(Inviter("17_" + facebookUser));
-        Reload();
         Assert.DoesNotContain("Invitations", game.Show());
     }
 
@@ -406,6 +424,8 @@ public class GameJobTests
         FacebookInvite(bc[1], "182", facebookUser);
         LaunchedByFacebook("181", "182");
         Contains("0_0000/TitleLabel: Invitations", "OpponentNameLabel: " + bc[0].Name, "OpponentNameLabel: " + bc[1].Name);
+        Assert.Equal(new[] { "0_0000", "1_0000", "1_0001", "2_0000", "3_0000", "4_0000", "5_0000" },
+            EngineHost.SceneObjects.First(g => g.name == "ListGridGames").transform.Cast<Transform>().Select(t => t.gameObject.name));
         Assert.Equal(new[] { "181_" + facebookUser, "182_" + facebookUser }, CacheManager.GetPendingFacebookInvites().Select(i => i.RequestId).OrderBy(r => r));
         Assert.Contains(EngineHost.AndroidCalls, l => l.Contains("FacebookHandler.clearFacebookLoginExtras"));
     }
@@ -489,6 +509,19 @@ public class GameJobTests
         FB.StandInFriends = new[] { "fb-nobody-" + Guid.NewGuid() };
         game.Run("press MenuStartGame.InviteFacebookFriendClicked");
         Shown("Whenever your friend accepts, a game will be started.");
+        // The request id of another start (another device) is a new one.
+        Func<string> requestId = () => ((WebFacebookInviteRequest)Host.SceneTable.Field(EngineHost.FindObjectOfType<MenuStartGame>(), "webFacebookInvite")
+            .GetValue(EngineHost.FindObjectOfType<MenuStartGame>())).FacebookRequestId;
+        string request = requestId();
+        string[] friends = FB.StandInFriends;
+        game.Launch();
+        FacebookUser();
+        Shown("Their Turn");
+        StartGameScreen();
+        FB.StandInFriends = friends;
+        game.Run("press MenuStartGame.InviteFacebookFriendClicked");
+        Shown("Whenever your friend accepts, a game will be started.");
+        Assert.NotEqual(request, requestId());
 
         FB.StandInFriends = new[] { friend };
         game.Run("press MenuStartGame.InviteFacebookFriendClicked");

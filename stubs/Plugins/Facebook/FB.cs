@@ -1,10 +1,12 @@
 // Stand-in for the Facebook SDK (FB, FBResult, Facebook.FacebookDelegate): a sign-in stand-in written
-// for this project, not the real SDK. Nothing reaches Facebook: Init calls back at once, Login signs in
-// a stand-in user whose id and token are settings, and the dialogs (AppRequest, Feed) and GetDeepLink
-// call back at once with a result built from their arguments and settings.
+// for this project, not the real SDK. Nothing reaches Facebook: Init calls back on a later frame (from a
+// small object's first Update, as the SDK answers after the caller's frame), Login signs in a stand-in
+// user whose id and token are settings, and the dialogs (AppRequest, Feed) and GetDeepLink call back at
+// once with a result built from their arguments and settings.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
+using UnityEngine;
 
 namespace Facebook
 {
@@ -36,7 +38,8 @@ public static class FB
     /// <summary>Setting: the URL the app was opened with, given by GetDeepLink ("" = not opened from a link).</summary>
     public static string StandInDeepLink = "";
 
-    private static long sLastId = 1000000000000000;
+    /// <summary>Request and post ids count on from the clock, so that two devices' ids differ.</summary>
+    private static long sLastId = DateTime.UtcNow.Ticks;
     private static string sUserId;
     private static string sAccessToken;
 
@@ -46,7 +49,9 @@ public static class FB
 
     public static void Init(Facebook.InitDelegate onInitComplete)
     {
-        if (onInitComplete != null) onInitComplete();
+        GameObject answer = new GameObject("FB.Init");
+        UnityEngine.Object.DontDestroyOnLoad(answer);
+        answer.AddComponent<FBInitAnswer>().onInitComplete = onInitComplete;
     }
 
     /// <summary>Signs in the stand-in user and answers {"is_logged_in":true,"user_id":...,"access_token":...}.</summary>
@@ -94,5 +99,17 @@ public static class FB
     private static void Answer(Facebook.FacebookDelegate callback, Dictionary<string, object> json)
     {
         if (callback != null) callback(new FBResult(JsonSerializer.Serialize(json)));
+    }
+}
+
+/// <summary>Answers FB.Init from its first Update, then goes.</summary>
+public class FBInitAnswer : MonoBehaviour
+{
+    public Facebook.InitDelegate onInitComplete;
+
+    void Update()
+    {
+        Destroy(gameObject);
+        if (onInitComplete != null) onInitComplete();
     }
 }
