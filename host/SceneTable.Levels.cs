@@ -61,7 +61,7 @@ namespace Host
             pool.AddPrefab(bomb.transform);
 
             // The power bar: its fill plays each time the bar is shown.
-            GameObject bar = Carry(level, "PowerBar", typeof(UISprite), typeof(TweenFill), typeof(AutoTweenScript), typeof(BoxCollider));
+            GameObject bar = Hidden(level, "PowerBar", typeof(UISprite), typeof(TweenFill), typeof(AutoTweenScript), typeof(BoxCollider));
             bar.transform.position = new Vector3(0f, 10f, 10f);
             bar.GetComponent<BoxCollider>().isTrigger = true;
             Set(level, "PowerAnimation", bar.GetComponent<TweenFill>());
@@ -78,6 +78,9 @@ namespace Host
 
             GameObject panel = Hidden(level, "ContinuousAchievementListGameObject", typeof(MenuAchievementsRepeatable), typeof(TweenScale), typeof(AutoTweenScript));
             OnFinished(panel, panel.GetComponent<MenuAchievementsRepeatable>(), "GrowAnimationComplete");
+            RepeatableSlot(panel.GetComponent<MenuAchievementsRepeatable>(), "Achievement1");
+            RepeatableSlot(panel.GetComponent<MenuAchievementsRepeatable>(), "Achievement2");
+            RepeatableSlot(panel.GetComponent<MenuAchievementsRepeatable>(), "Achievement3");
 
             DialogPrepare prepare = Hidden(level, "PrepareDialog", typeof(DialogPrepare), typeof(TweenScale), typeof(AutoTweenScript)).GetComponent<DialogPrepare>();
             OnFinished(prepare.gameObject, prepare, "AnimationComplete");

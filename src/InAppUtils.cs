@@ -254,7 +254,7 @@ public class InAppUtils {
 			NotifyPurchaseFailed(error, ex);
 			
 			if (purchaseCompleteCallbacks.Count > 0 || restoreCompleteCallbacks.Count > 0) {
-				DialogError.Instance.ShowMessageWithCancelRetry(error, delegate {
+				DialogError.Instance.ShowMessageWithCancelRetry(error ?? ConstantText.DIALOG_ERROR_NETWORK, delegate {
 					// Try sending off the purchase again
 					SendPurchaseToWeb(requestObject as WebPlayerStoreUnlockRequest);
                     }, delegate {

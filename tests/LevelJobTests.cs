@@ -163,7 +163,8 @@ public class LevelJobTests
     public void J30_ThrowSendsTheBallUpAndItBouncesOnTheFloor()
     {
         Practice();
-        game.Run("press DialogPrepare.PlayPressed");
+        // The bar fills from the round's start, half way in half a second.
+        game.Run("wait 1", "press DialogPrepare.PlayPressed", "wait 0.5");
         Rigidbody ball = Level.ball.rigidbody;
         float start = ball.position.y;
         float top = start;
@@ -173,7 +174,8 @@ public class LevelJobTests
             top = Math.Max(top, ball.position.y);
             return Level.LevelState == Level.GameState.BallBouncedOnce;
         }));
-        Assert.True(top > start + 0.3f, "top " + top);
+        // The weakest throw rises about 0.43, one at half power about 0.78.
+        Assert.True(top > start + 0.6f, "top " + top);
         Assert.True(ball.position.y < 0.3f && ball.velocity.y > 0f);
     }
 
@@ -232,6 +234,11 @@ public class LevelJobTests
             CurrentRound = 1,
             Turn = new WebTurn { Rounds = new List<WebRound>(), NegativeModsPlayed = attacks }
         }, cb));
+        // "Catch the ball 15 times today" done brings "Use 3 modifiers" among the goals.
+        for (int i = 0; i < 15; i++)
+        {
+            Storm.Jacks.Achievement.AchievementManagerClient.Instance().BallCaught();
+        }
         GameplayLoader.LoadGame(Level.GameModeType.NORMAL, As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(id, cb)));
         Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
         game.Run("press Level.HideContinuousAchievementDialog");
@@ -239,6 +246,9 @@ public class LevelJobTests
 
         // Boosts: bigger jacks and freeze; the opponent's bomb shows, earthquake shakes.
         game.Run("set SelfModifierBigJacks/DialogPrepareAttackItem.SelectedToggle true", "set SelfModifierFreeze/DialogPrepareAttackItem.SelectedToggle true", "press DialogPrepare.PlayPressed", "wait 1");
+        // The round start counts the two boosts played, not the attacks received.
+        IDictionary groups = (IDictionary)Field(Storm.Jacks.Achievement.AchievementManagerClient.Instance(), "achievementsDictionary");
+        Assert.Equal(2, ((List<WebAchievement>)groups[Storm.Jacks.Common.Achievements.AchievementCategory.AchievementCategoryType.USE_MODIFIER_Y_X_TIMES]).Single().Progress);
         Transform bomb = Level.LevelSpawnPool.First(t => t.name.StartsWith("bomb"));
         Assert.True(bomb.renderer.enabled);
         Assert.All(Level.LevelSpawnPool.Where(t => t.tag == "Jacks"), j => Assert.Equal(0.14f, j.localScale.x, 3));
@@ -323,6 +333,20 @@ public class LevelJobTests
         game.Run("press Level.HideContinuousAchievementDialog");
         Assert.False(Active("ContinuousAchievementListGameObject"));
         Assert.True(Active("PrepareDialog"));
+
+        // A goal completed in play is swapped for the next one before the next round.
+        game.Run("press DialogPrepare.PlayPressed");
+        for (int i = 0; i < 14; i++)
+        {
+            Storm.Jacks.Achievement.AchievementManagerClient.Instance().BallCaught();
+        }
+        Throw(1);
+        game.Run("press Level.CollectBall");
+        Assert.True(game.Until(() => Level.LevelState == Level.GameState.WaitingForFling), game.Show());
+        Throw(0);
+        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+        Assert.True(game.UntilShown("Achievement2/TitleLabel: Use 3 modifiers"), game.Show());
+        Assert.DoesNotContain("15/15", game.Show());
     }
 
     [Fact]

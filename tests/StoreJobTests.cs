@@ -78,6 +78,8 @@ public class StoreJobTests
         {
             Assert.Contains(text, screen);
         }
+        // Every jack and ball row shows its skin's image.
+        Assert.True(game.Until(() => EngineHost.FindObjectsOfType<CellJackBall>().All(c => Field<MeshRenderer>(c, "ObjectRenderer").sharedMaterial.mainTexture != null)));
 
         FieldInfo page = typeof(ScrollToObject).GetField("CurrentPageIndex", BindingFlags.Static | BindingFlags.NonPublic);
         game.Run("press TabBundles/UIToggle.OnClick", "wait 2");
@@ -216,7 +218,7 @@ public class StoreJobTests
         Unibiller.AnswerPaid = true;
         EngineHost.InternetReachability = NetworkReachability.NotReachable;
         game.Run("press MenuSettings.RemoveAdsPressed");
-        Assert.True(game.Until(() => DialogError.Instance.Showing));
+        Assert.True(game.UntilShown("dialog DialogError: " + ConstantText.DIALOG_ERROR_NETWORK), game.Show());
         game.Run("press DialogError.NegativeActionPressed");
         Assert.True(CacheManager.HasUnlockToSend());
 

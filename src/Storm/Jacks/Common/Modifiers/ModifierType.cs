@@ -8,10 +8,10 @@ namespace Storm.Jacks.Common.Modifiers
 	{
 		none = 0,
 		big_jacks = 1,
-		bomb = 2,
-		earthquake = 4,
-		free_catch = 8,
-		freeze = 16,
-		wacky_ball = 32
+		freeze = 2,
+		free_catch = 4,
+		wacky_ball = 8,
+		bomb = 16,
+		earthquake = 32
 	}
 }
