@@ -6,15 +6,12 @@ namespace UnityEngine
 {
     public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-
     /// <summary>A scene load (or other background work) that completes in a later frame.</summary>
     public class AsyncOperation : YieldInstruction
     {
         internal bool done;
 
         public bool isDone => done;
-        public float progress => done ? 1f : 0f;
     }
 
     public static class Application
@@ -36,7 +33,6 @@ namespace UnityEngine
 
         public static NetworkReachability internetReachability => EngineHost.InternetReachability;
         public static string streamingAssetsPath => EngineHost.StreamingAssetsPath;
-        public static RuntimePlatform platform => RuntimePlatform.Android;
         public static int targetFrameRate { get; set; } = -1;
 
         public static void OpenURL(string url) => Engine.Write("Application.OpenURL " + url);
@@ -52,10 +48,7 @@ namespace UnityEngine
     {
         public static float time => Engine.inFixed ? Engine.fixedTime : Engine.time;
         public static float deltaTime => Engine.inFixed ? Engine.fixedDeltaTime : Engine.deltaTime;
-        public static float unscaledTime => Engine.unscaledTime;
         public static float unscaledDeltaTime => Engine.unscaledDeltaTime;
-        public static float fixedTime => Engine.fixedTime;
-        public static int frameCount => Engine.frameCount;
 
         /// <summary>Wall-clock seconds since start (or since EngineHost.Reset).</summary>
         public static float realtimeSinceStartup => (float)Engine.clock.Elapsed.TotalSeconds;
@@ -73,7 +66,7 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Menu = 319 }
+    public enum KeyCode { Escape = 27 }
 
     /// <summary>Keys come from EngineHost.PressKey: down (and up) during the one next frame. No pointer.</summary>
     public static class Input
@@ -100,8 +93,7 @@ namespace UnityEngine
 
         public static string[] names => new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
         public static int GetQualityLevel() => level;
-        public static void SetQualityLevel(int index) => SetQualityLevel(index, true);
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) => level = Mathf.Clamp(index, 0, names.Length - 1);
+        public static void SetQualityLevel(int index) => level = Mathf.Clamp(index, 0, names.Length - 1);
     }
 
     public static class Handheld
@@ -109,11 +101,9 @@ namespace UnityEngine
         public static void Vibrate() => Engine.Write("Handheld.Vibrate");
     }
 
-    /// <summary>There are no bundled assets: Load finds nothing.</summary>
+    /// <summary>There are no bundled assets: nothing to unload.</summary>
     public static class Resources
     {
-        public static T Load<T>(string path) where T : Object => null;
-
         public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { done = true };
     }
 
@@ -124,12 +114,7 @@ namespace UnityEngine
         static string Text(object message) => message == null ? "Null" : message.ToString();
 
         public static void Log(object message) => Engine.Write(Text(message));
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Engine.Write("Warning: " + Text(message));
-        public static void LogWarning(object message, Object context) => LogWarning(message);
         public static void LogError(object message) => Engine.Write("Error: " + Text(message));
-        public static void LogError(object message, Object context) => LogError(message);
         public static void LogException(Exception exception) => Engine.Write("Exception: " + exception);
-        public static void LogException(Exception exception, Object context) => LogException(exception);
     }
 }

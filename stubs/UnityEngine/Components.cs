@@ -5,11 +5,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, ETC_RGB4 = 34 }
+    public enum TextureFormat { RGBA32 = 4, ETC_RGB4 = 34 }
 
     public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 
-    public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+    public enum FilterMode { Point = 0, Bilinear = 1 }
 
     public class Renderer : Component
     {
@@ -72,7 +72,6 @@ namespace UnityEngine
 
     public class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Material : Object
@@ -129,8 +128,6 @@ namespace UnityEngine
         public TextureFormat format { get; private set; }
 
 
-        public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
         public void Apply(bool updateMipmaps, bool makeNoLongerReadable) { }
 
         public bool LoadImage(byte[] bytes)
@@ -143,7 +140,6 @@ namespace UnityEngine
     /// <summary>Screen mapping of the stand-in: an orthographic view of height 2*orthographicSize around the camera.</summary>
     public class Camera : Behaviour
     {
-        public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
 
         /// <summary>The enabled camera tagged MainCamera, else the first enabled one; one is made if there is none.</summary>
@@ -176,33 +172,13 @@ namespace UnityEngine
         }
     }
 
-    public class AudioClip : Object
-    {
-        /// <summary>Seconds; the host sets it on the clips it makes.</summary>
-        public float length { get; set; }
-    }
-
-    /// <summary>There is no audio device: a clip "plays" for its length (or until stopped when looping).</summary>
+    /// <summary>There is no audio device: it holds its values; nothing plays, so Stop has nothing to stop.</summary>
     public class AudioSource : Behaviour
     {
-        bool playing;
-        float startedAt;
-
-        public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
-        public bool loop { get; set; }
         public bool mute { get; set; }
 
-        public void Play()
-        {
-            playing = !(clip is null);
-            startedAt = Time.unscaledTime;
-        }
-
-        public void Stop() => playing = false;
-        public void Pause() => playing = false;
-        public void PlayOneShot(AudioClip oneShot) { }
-        public void PlayOneShot(AudioClip oneShot, float volumeScale) { }
+        public void Stop() { }
     }
 }

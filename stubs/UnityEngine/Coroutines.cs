@@ -25,7 +25,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator root;
         internal string methodName;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal Wait wait;
@@ -41,20 +40,11 @@ namespace UnityEngine
     internal static class Coroutines
     {
         static readonly List<Coroutine> running = new List<Coroutine>();
-        static readonly List<Invocation> invokes = new List<Invocation>();
-
-        sealed class Invocation
-        {
-            public MonoBehaviour owner;
-            public string name;
-            public float at, repeat;
-            public int frame;
-        }
 
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            var co = new Coroutine { owner = owner, root = routine, methodName = methodName };
+            var co = new Coroutine { owner = owner, methodName = methodName };
             co.stack.Push(routine);
             if (owner.destroyed || owner.go.destroyed || !owner.go.activeInHierarchy || owner.go.IsAsset)
             {
@@ -162,7 +152,6 @@ namespace UnityEngine
                 }
                 if (Ready(co, phase)) Step(co);
             }
-            if (phase == Wait.Frame) RunInvokes();
             running.RemoveAll(c => c.done);
         }
 
@@ -176,47 +165,9 @@ namespace UnityEngine
 
         internal static void StopAll(MonoBehaviour owner) => Stop(owner, c => true);
 
-        internal static void AddInvoke(MonoBehaviour owner, string name, float delay, float repeat)
-        {
-            invokes.Add(new Invocation { owner = owner, name = name, at = Time.time + delay, repeat = repeat, frame = Engine.CurrentFrame });
-        }
-
-        internal static void CancelInvoke(MonoBehaviour owner, string name)
-        {
-            invokes.RemoveAll(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string name)
-        {
-            return invokes.Any(i => ReferenceEquals(i.owner, owner) && (name == null || i.name == name));
-        }
-
-        static void RunInvokes()
-        {
-            foreach (Invocation i in invokes.ToList())
-            {
-                if (i.owner.destroyed)
-                {
-                    invokes.Remove(i);
-                    continue;
-                }
-                if (Engine.frameCount <= i.frame || Time.time < i.at || !invokes.Contains(i)) continue;
-                if (i.repeat > 0f)
-                {
-                    i.at += i.repeat;
-                }
-                else
-                {
-                    invokes.Remove(i);
-                }
-                Engine.CallByName(i.owner, i.name, null, false);
-            }
-        }
-
         internal static void Clear()
         {
             running.Clear();
-            invokes.Clear();
         }
     }
 }

@@ -23,7 +23,7 @@ namespace UnityEngine
         internal static int loadedLevel = -1;
         internal static string loadedLevelName = "";
 
-        internal static float time, fixedTime, unscaledTime, levelLoadTime, fixedAccum;
+        internal static float time, fixedTime, levelLoadTime, fixedAccum;
         internal static float deltaTime = 1f / 30f, unscaledDeltaTime = 1f / 30f, fixedDeltaTime = 0.02f, timeScale = 1f;
         internal static int frameCount;
 
@@ -361,7 +361,6 @@ namespace UnityEngine
             {
                 if (mb.awoken) CallByName(mb, "OnDestroy", null, false);
                 Coroutines.StopAll(mb);
-                Coroutines.CancelInvoke(mb, null);
             }
             c.destroyed = true;
         }
@@ -495,7 +494,6 @@ namespace UnityEngine
                 Coroutines.Resume(Wait.EndOfFrame);
                 PurgeDestroyed();
                 time += deltaTime;
-                unscaledTime += step;
                 frameCount++;
             }
             finally
@@ -521,7 +519,7 @@ namespace UnityEngine
             pendingLoads.Clear();
             Coroutines.Clear();
             Physics.Clear();
-            time = fixedTime = unscaledTime = levelLoadTime = fixedAccum = 0f;
+            time = fixedTime = levelLoadTime = fixedAccum = 0f;
             deltaTime = unscaledDeltaTime = EngineHost.FrameStep;
             fixedDeltaTime = 0.02f;
             timeScale = 1f;

@@ -58,25 +58,8 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        /// <summary>Frames until the condition holds (checked before each frame) or maxSeconds of frames ran.</summary>
-        public static bool RunUntil(Func<bool> condition, float maxSeconds)
-        {
-            int frames = Math.Max(1, (int)Math.Round(maxSeconds / FrameStep));
-            for (int i = 0; i < frames; i++)
-            {
-                if (condition()) return true;
-                Frame();
-            }
-            return condition();
-        }
-
         /// <summary>The key is down during the next frame only.</summary>
         public static void PressKey(KeyCode key) => Engine.pendingKeys.Add(key);
-
-        public static void SendApplicationPause(bool paused)
-        {
-            foreach (GameObject g in Engine.LiveSceneObjects()) Engine.Message(g, "OnApplicationPause", paused, true);
-        }
 
         /// <summary>Live objects in the scene, DontDestroyOnLoad ones included, active or not; no prefabs.</summary>
         public static IEnumerable<GameObject> SceneObjects => Engine.LiveSceneObjects();

@@ -29,8 +29,6 @@ namespace UnityEngine
 
         internal static int NewId() => System.Threading.Interlocked.Increment(ref nextId);
 
-        public int GetInstanceID() => instanceId;
-
         public override string ToString() => name + " (" + GetType().FullName + ")";
         public override bool Equals(object other) => other is Object o ? this == o : other is null && this == null;
         public override int GetHashCode() => instanceId;
@@ -284,14 +282,10 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutines.Start(this, routine, null);
 
-        public void StopCoroutine(Coroutine routine) => Coroutines.Stop(this, c => c == routine);
-        public void StopCoroutine(IEnumerator routine) => Coroutines.Stop(this, c => c.root == routine);
         public void StopAllCoroutines() => Coroutines.Stop(this, c => true);
 
-        public void Invoke(string methodName, float time) => Coroutines.AddInvoke(this, methodName, time, -1f);
-        public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
-        public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
-        public bool IsInvoking(string methodName) => Coroutines.IsInvoking(this, methodName);
+        /// <summary>Nothing is ever invoked here, so there is nothing to cancel.</summary>
+        public void CancelInvoke() { }
     }
 
     /// <summary>Position, rotation and scale in a parent-child hierarchy; enumerating it gives the children.</summary>

@@ -30,9 +30,6 @@ namespace UnityEngine
         bool kinematic;
 
         public float mass { get; set; } = 1f;
-        public float drag { get; set; }
-        public float angularDrag { get; set; } = 0.05f;
-        public bool useGravity { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
 
         public bool isKinematic
@@ -67,7 +64,7 @@ namespace UnityEngine
 
         public void MoveRotation(Quaternion q) => rotation = q;
 
-        /// <summary>Stays still (no gravity) until a force, a velocity or WakeUp wakes it.</summary>
+        /// <summary>Stays still (no gravity) until a force or a velocity wakes it.</summary>
         public void Sleep()
         {
             sleeping = true;
@@ -75,7 +72,6 @@ namespace UnityEngine
             angularVelocityField = Vector3.zero;
         }
 
-        public void WakeUp() => sleeping = false;
         public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 
         /// <summary>Changes the velocity at once: Force and Acceleration over one fixed step, Impulse and VelocityChange whole.</summary>
@@ -114,14 +110,14 @@ namespace UnityEngine
         {
             RigidbodyConstraints k = constraints;
             Vector3 v = velocityField;
-            if (useGravity) v += Physics.gravity * dt;
-            v *= Math.Max(0f, 1f - drag * dt);
+            v += Physics.gravity * dt;
             if ((k & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
             if ((k & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
             if ((k & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
             velocityField = v;
             transform.position += v * dt;
-            Vector3 av = angularVelocityField * Math.Max(0f, 1f - angularDrag * dt);
+            // 0.05: the engine's default angular drag.
+            Vector3 av = angularVelocityField * Math.Max(0f, 1f - 0.05f * dt);
             if ((k & RigidbodyConstraints.FreezeRotationX) != 0) av.x = 0f;
             if ((k & RigidbodyConstraints.FreezeRotationY) != 0) av.y = 0f;
             if ((k & RigidbodyConstraints.FreezeRotationZ) != 0) av.z = 0f;

@@ -3,7 +3,6 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 
 namespace UnityEngine
 {
@@ -15,14 +14,12 @@ namespace UnityEngine
         sealed class Stored
         {
             public Dictionary<string, int> ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> strings { get; set; } = new Dictionary<string, string>();
         }
 
         static readonly JsonSerializerOptions options = new JsonSerializerOptions
         {
-            WriteIndented = true,
-            NumberHandling = JsonNumberHandling.AllowNamedFloatingPointLiterals
+            WriteIndented = true
         };
 
         /// <summary>Setting the path clears the values in memory and reads the file if it exists.</summary>
@@ -38,7 +35,6 @@ namespace UnityEngine
                     if (string.IsNullOrEmpty(value) || !File.Exists(value)) return;
                     Stored s = JsonSerializer.Deserialize<Stored>(File.ReadAllText(value), options) ?? new Stored();
                     foreach (KeyValuePair<string, int> p in s.ints ?? new Dictionary<string, int>()) values[p.Key] = p.Value;
-                    foreach (KeyValuePair<string, float> p in s.floats ?? new Dictionary<string, float>()) values[p.Key] = p.Value;
                     foreach (KeyValuePair<string, string> p in s.strings ?? new Dictionary<string, string>()) values[p.Key] = p.Value;
                 }
             }
@@ -70,8 +66,6 @@ namespace UnityEngine
 
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int defaultValue) => TryGet(key, out object v) && v is int i ? i : defaultValue;
-        public static float GetFloat(string key) => GetFloat(key, 0f);
-        public static float GetFloat(string key, float defaultValue) => TryGet(key, out object v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
 
         public static string GetString(string key, string defaultValue)
@@ -89,7 +83,6 @@ namespace UnityEngine
                 foreach (KeyValuePair<string, object> p in values)
                 {
                     if (p.Value is int i) s.ints[p.Key] = i;
-                    else if (p.Value is float f) s.floats[p.Key] = f;
                     else s.strings[p.Key] = p.Value as string;
                 }
                 string dir = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(path));
