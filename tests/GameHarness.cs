@@ -52,7 +52,8 @@ public sealed class GameHarness
     }
 
     /// <summary>
-    /// Every static of the game back at its first value, as in a new process.
+    /// Every static of the game back at its first value, as in a new process. The billing
+    /// stand-in's receipts are the store's, not the game's: they stay.
     /// </summary>
     public static void ResetStatics()
     {
@@ -65,7 +66,7 @@ public sealed class GameHarness
                     field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                 }
             }
-            if (type.TypeInitializer != null)
+            if (type.TypeInitializer != null && type != typeof(Unibiller))
             {
                 // Invoking the initializer by reflection does not run it twice; a call from IL does.
                 DynamicMethod initializer = new DynamicMethod("cctor", null, Type.EmptyTypes, type.Module, true);

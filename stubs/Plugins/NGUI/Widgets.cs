@@ -10,7 +10,6 @@ public abstract class UIRect : MonoBehaviour
     public class AnchorPoint
     {
         public Transform target;
-        public float relative;
         public int absolute;
     }
 

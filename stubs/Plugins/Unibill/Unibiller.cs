@@ -41,14 +41,13 @@ public static class Unibiller
     /// <summary>The store's products (Constants.PURCHASE_KEY_*: remove ads and coin packs; the seed's money-priced jack, ball and bundle) with their prices.</summary>
     private static readonly PurchasableItem[] Catalog =
     {
-        new PurchasableItem("com.caldaro.jacks.remove_ads", "$1.99"),
-        new PurchasableItem("com.caldaro.jacks.coins_1000", "$0.99"),
-        new PurchasableItem("com.caldaro.jacks.coins_2500", "$1.99"),
-        new PurchasableItem("com.caldaro.jacks.coins_6000", "$3.99"),
-        new PurchasableItem("com.caldaro.jacks.coins_12500", "$7.99"),
-        new PurchasableItem("com.caldaro.jacks.jack_pirate", "$0.99"),
-        new PurchasableItem("com.caldaro.jacks.ball_disco", "$0.99"),
-        new PurchasableItem("com.caldaro.jacks.bundle_attack", "$1.99"),
+        new PurchasableItem(Constants.PURCHASE_KEY_ADS, "$1.99"),
+        new PurchasableItem(Constants.PURCHASE_KEY_COINS_PREFIX + "1000", "$0.99"),
+        new PurchasableItem(Constants.PURCHASE_KEY_COINS_PREFIX + "2500", "$1.99"),
+        new PurchasableItem(Constants.PURCHASE_KEY_COINS_PREFIX + "6000", "$3.99"),
+        new PurchasableItem(Constants.PURCHASE_KEY_JACK_PREFIX + "pirate", "$0.99"),
+        new PurchasableItem(Constants.PURCHASE_KEY_BALL_PREFIX + "disco", "$0.99"),
+        new PurchasableItem(Constants.PURCHASE_KEY_BUNDLE_PREFIX + "attack", "$1.99"),
     };
 
     /// <summary>Tests only (through InternalsVisibleTo): when true, a purchase answers paid with a receipt.</summary>
@@ -56,32 +55,13 @@ public static class Unibiller
 
     private static bool sReady;
 
-    /// <summary>
-    /// The receipts given in this process. They are the store's, not the game's: kept beside the
-    /// game's statics, so a restart of the game in the same process does not forget them.
-    /// </summary>
-    private static HashSet<string> Receipts
-    {
-        get
-        {
-            lock (typeof(AppDomain))
-            {
-                HashSet<string> receipts = AppDomain.CurrentDomain.GetData("Unibill stand-in receipts") as HashSet<string>;
-                if (receipts == null)
-                {
-                    receipts = new HashSet<string>();
-                    AppDomain.CurrentDomain.SetData("Unibill stand-in receipts", receipts);
-                }
-                return receipts;
-            }
-        }
-    }
+    /// <summary>The receipts given in this process.</summary>
+    private static readonly HashSet<string> Receipts = new HashSet<string>();
 
     /// <summary>Host side: whether this stand-in gave the receipt (in this process); the server stand-in asks it.</summary>
     public static bool IssuedReceipt(string receipt)
     {
-        HashSet<string> receipts = Receipts;
-        lock (receipts) return receipt != null && receipts.Contains(receipt);
+        lock (Receipts) return receipt != null && Receipts.Contains(receipt);
     }
 
     public static event Action<UnibillState> onBillerReady;
@@ -116,8 +96,7 @@ public static class Unibiller
         {
             // Unique across runs, as a store's transaction ids are: the server takes each one once.
             string receipt = "stand-in-receipt-" + Guid.NewGuid().ToString("N") + "-" + item.Id;
-            HashSet<string> receipts = Receipts;
-            lock (receipts) receipts.Add(receipt);
+            lock (Receipts) Receipts.Add(receipt);
             Action<PurchaseEvent> complete = onPurchaseCompleteEvent;
             if (complete != null) complete(new PurchaseEvent(item, receipt));
         }
