@@ -1,23 +1,21 @@
 using System;
 
 /// <summary>
-/// One app version: its dotted version string and its running index in TrackedBundleVersion's
-/// history. Instances compare by value; the order follows the dotted numbers, so an info built
-/// from a bare server string such as "1.0.6" (which has no index) compares correctly too.
+/// One app version: its dotted version string. Instances are ordered by the dotted numbers, so an
+/// info built from a bare server string such as "1.0.6" compares with TrackedBundleVersion's
+/// entries too.
 /// </summary>
 public class TrackedBundleVersionInfo
 {
     public string version { get; private set; }
 
     /// <summary>
-    /// Position in history, or -1 when built from a bare version string.
+    /// The index, the version's position in TrackedBundleVersion's history, is not kept: nothing
+    /// reads it.
     /// </summary>
-    public int index { get; private set; }
-
     public TrackedBundleVersionInfo(string version, int index)
     {
         this.version = version;
-        this.index = index;
     }
 
     public TrackedBundleVersionInfo(string version) : this(version, -1)
@@ -56,17 +54,6 @@ public class TrackedBundleVersionInfo
     public static bool operator >(TrackedBundleVersionInfo a, TrackedBundleVersionInfo b)
     {
         return a.CompareTo(b) > 0;
-    }
-
-    public override bool Equals(object obj)
-    {
-        TrackedBundleVersionInfo other = obj as TrackedBundleVersionInfo;
-        return other != null && CompareTo(other) == 0;
-    }
-
-    public override int GetHashCode()
-    {
-        return (version ?? "").TrimEnd('.', '0').GetHashCode();
     }
 
     public override string ToString()

@@ -20,7 +20,7 @@ public class OwnCodeRuleTests
         Assert.True(new TrackedBundleVersionInfo("1.0.10") > TrackedBundleVersion.Version_1_0_6);
         Assert.False(new TrackedBundleVersion().current < new TrackedBundleVersionInfo("1.0.6"));
         Assert.True(new TrackedBundleVersion().current < new TrackedBundleVersionInfo("1.1"));
-        Assert.Equal(TrackedBundleVersion.Version_1_0_6, new TrackedBundleVersion().current);
+        Assert.Equal(TrackedBundleVersion.Version_1_0_6.version, new TrackedBundleVersion().current.version);
     }
 
     [Fact]
