@@ -102,14 +102,8 @@ namespace Host
             Item(attack, "SelfModifierQuake", "SelfModifierQuakeToggled", coins);
             Item(attack, "SelfModifierWacky", "SelfModifierWackyToggled", coins);
 
-            // The toast: in (tween group 1), then out (group 2), then the next one.
-            InGameAchievement toast = Add<InGameAchievement>();
-            TweenPosition tweenIn = toast.gameObject.AddComponent<TweenPosition>();
-            tweenIn.tweenGroup = 1;
-            tweenIn.onFinished.Add(new EventDelegate(toast, "PlayAchievementCompletedOut"));
-            TweenPosition tweenOut = toast.gameObject.AddComponent<TweenPosition>();
-            tweenOut.tweenGroup = 2;
-            tweenOut.onFinished.Add(new EventDelegate(toast, "AchievementFinished"));
+            // The toast of an achievement earned in the level.
+            Toast();
 
             // The tutorial's overlays: the info steps pause the game while shown.
             TutorialScript tutorial = Hidden(level, "Tutorial", typeof(TutorialScript)).GetComponent<TutorialScript>();

@@ -63,15 +63,8 @@ namespace Host
                     toggle.onChange.Add(new EventDelegate(scroll, "OnTabPress"));
                 }
 
-                // The toast of an achievement earned here (MenuStore listens for them): in (tween
-                // group 1), then out (group 2), then the next one.
-                InGameAchievement toast = Add<InGameAchievement>();
-                TweenPosition tweenIn = toast.gameObject.AddComponent<TweenPosition>();
-                tweenIn.tweenGroup = 1;
-                tweenIn.onFinished.Add(new EventDelegate(toast, "PlayAchievementCompletedOut"));
-                TweenPosition tweenOut = toast.gameObject.AddComponent<TweenPosition>();
-                tweenOut.tweenGroup = 2;
-                tweenOut.onFinished.Add(new EventDelegate(toast, "AchievementFinished"));
+                // The toast of an achievement earned here (MenuStore listens for them).
+                Toast();
             });
         }
 
