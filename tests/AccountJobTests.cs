@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using LanvoDor.Simplex;
@@ -58,18 +57,6 @@ public class AccountJobTests
     }
 
     /// <summary>
-    /// A new device signed in with Skip, on the game list.
-    /// </summary>
-    internal static GameHarness SkipSignedIn()
-    {
-        GameHarness game = new GameHarness().Launch();
-        Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
-        game.Run("press MenuLoginChoice.SkipPressed");
-        Assert.True(game.UntilShown("Their Turn"), game.Show());
-        return game;
-    }
-
-    /// <summary>
     /// The Facebook user the sign-in stand-in signs in from now on (a Launch resets it).
     /// </summary>
     private static void FacebookUser(string id)
@@ -102,19 +89,13 @@ public class AccountJobTests
         return Post<WebPlayerStatus>("Player/GetPlayerStatus", new WebPlayerStatusRequest(), header, value);
     }
 
-    private static bool Active(string objectName)
-    {
-        return EngineHost.SceneObjects.Any(g => g.name == objectName && g.activeInHierarchy);
-    }
-
     [Fact]
     public void J2_SkipSignsInThisDeviceAndADeviceTiedToAPasswordAsksForIt()
     {
-        GameHarness game = SkipSignedIn();
+        GameHarness game = new GameHarness().SignIn();
         string name = Player.CurrentPlayer.CurrentPlayer.DisplayName;
         Assert.Equal(CredentialsManager.LoginType.BASIC, CredentialsManager.GetSavedLoginType());
         Assert.Equal(EngineHost.DeviceId, PlayerPrefs.GetString("credentials_basic_password"));
-        Assert.Contains(EngineHost.AndroidCalls, c => c.Contains("subscribe") && c.Contains("p" + Player.CurrentPlayer.CurrentPlayer.PlayerId));
         Assert.True(Post<WebSuccessFailure>("User/UpdatePassword", new WebUserUpdatePasswordRequest { NewPassword = "secret1" },
             "Authorization", Basic(name, EngineHost.DeviceId)).ResponseObject.Success);
 
@@ -218,7 +199,7 @@ public class AccountJobTests
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
-        Assert.True(Active("FacebookLogoutObject") && !Active("FacebookLoginObject"));
+        Assert.True(game.Active("FacebookLogoutObject") && !game.Active("FacebookLoginObject"));
 
         game.Run("press MenuSettings.FacebookConnectDisconnect");
         Assert.Contains("dialog DialogError: Before logging out of Facebook, please set a password.", game.Show());
@@ -227,19 +208,19 @@ public class AccountJobTests
         Assert.True(game.UntilShown("You did it!"), game.Show());
 
         game.Run("press MenuSettings.FacebookConnectDisconnect");
-        Assert.True(game.Until(() => Active("FacebookLoginObject")), game.Show());
-        Assert.False(Active("FacebookLogoutObject"));
+        Assert.True(game.Until(() => game.Active("FacebookLoginObject")), game.Show());
+        Assert.False(game.Active("FacebookLogoutObject"));
         Assert.Equal(CredentialsManager.LoginType.BASIC, CredentialsManager.GetSavedLoginType());
         Assert.Equal(401, Status("facebook_auth", FB.StandInAccessToken).Error.ErrorCode);
 
         game.Run("press MenuSettings.FacebookConnectDisconnect");
-        Assert.True(game.Until(() => Active("FacebookLogoutObject")), game.Show());
+        Assert.True(game.Until(() => game.Active("FacebookLogoutObject")), game.Show());
         Assert.Equal(facebookId, Player.CurrentPlayer.FacebookStatus.ConnectedFacebookId);
         Assert.Equal(Player.CurrentPlayer.CurrentPlayer.PlayerId, Status("facebook_auth", FB.StandInAccessToken).ResponseObject.CurrentPlayer.PlayerId);
         Assert.Equal(CredentialsManager.LoginType.BASIC, CredentialsManager.GetSavedLoginType());
 
         // Another player connecting the same Facebook user is told the server's reason.
-        game = SkipSignedIn();
+        game = new GameHarness().SignIn();
         FacebookUser(facebookId);
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
@@ -250,7 +231,7 @@ public class AccountJobTests
     [Fact]
     public void J7_AccountSaveRenamesOnTheServerAndInTheSavedLogin()
     {
-        GameHarness game = SkipSignedIn();
+        GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
         game.Run("set MenuSettings.AccountUsername no way", "press MenuSettings.AccountButtonSave");
@@ -269,7 +250,7 @@ public class AccountJobTests
     [Fact]
     public void J8_PasswordSaveIsTheSavedLoginAndTheNextStartSignsInWithIt()
     {
-        GameHarness game = SkipSignedIn();
+        GameHarness game = new GameHarness().SignIn();
         string name = Player.CurrentPlayer.CurrentPlayer.DisplayName;
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));

@@ -21,7 +21,6 @@ using static Storm.Jacks.Common.Achievements.AchievementCategory.Extras;
 /// achievements; then the rules of AchievementManagerClient by event, on a player status made here
 /// (player 7 against player 8, 100 coins), and of WebAchievement and the active repeatables.
 /// </summary>
-[Collection("engine")]
 public class AchievementJobTests
 {
     private static GameHarness OpenAchievements(GameHarness game)
@@ -34,7 +33,7 @@ public class AchievementJobTests
     [Fact]
     public void J45_AchievementsShowTheRepeatablesTheCompletedAndTheEasiestGoalPerGroup()
     {
-        GameHarness game = OpenAchievements(StoreJobTests.SignIn());
+        GameHarness game = OpenAchievements(new GameHarness().SignIn());
         string screen = game.Show();
         Assert.Contains("AchievementRepeatable1/TitleLabel: Throw the ball 20 times today", screen);
         Assert.Contains("AchievementRepeatable3/TitleLabel: Send 3 chat messages", screen);
@@ -58,7 +57,7 @@ public class AchievementJobTests
     [Fact]
     public void J46_SkippingARepeatableCostsFiftyCoinsAndBringsTheNextOne()
     {
-        GameHarness game = OpenAchievements(StoreJobTests.SignIn());
+        GameHarness game = OpenAchievements(new GameHarness().SignIn());
         int skipped = Player.CurrentPlayer.PlayerActiveRepeatables[0].PlayerAchievementId;
         game.Run("press AchievementRepeatable1/CellAchievementRepeatable.SkipPressed");
         Assert.Contains("dialog DialogConfirm: Can't hack it?  It'll cost you 50 coins to skip.", game.Show());

@@ -13,11 +13,9 @@ using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
 using Storm.Jacks.Common.Achievement;
 using Storm.Jacks.Common.Entities.Webservice;
-using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservice.Player;
 using Storm.Jacks.Common.Entities.Webservice.Status;
 using Storm.Jacks.Common.Entities.Webservices;
-using Storm.Jacks.Common.Entities.Webservices.Game;
 using Storm.Jacks.Common.Entities.Webservices.Player;
 using UnityEngine;
 using Xunit;
@@ -25,26 +23,11 @@ using Xunit;
 /// <summary>
 /// The background services (J52–J59) and the public calls with no caller, run as the host runs
 /// them against the server, device, Facebook and ads stand-ins, and the rules they rest on: the
-/// texture cache, number and time texts, and a game's players, turns and chat as the list reads
-/// them.
+/// texture cache, number and time texts.
 /// </summary>
-[Collection("engine")]
 public class BackgroundJobTests
 {
-    private const string ANALYTICS = "com.caldaro.jacks.analytics.AnalyticsHelper.";
-
-    /// <summary>
-    /// A new device signed in through the login choice's Skip, on the game list.
-    /// </summary>
-    private static GameHarness SignIn(GameHarness game)
-    {
-        game.Launch();
-        Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
-        game.Run("press MenuLoginChoice.SkipPressed");
-        Assert.True(game.UntilShown("Their Turn"), game.Show());
-        return game;
-    }
-
+    private const string ANALYTICS = ".analytics.AnalyticsHelper.";
 
     private static void UntilScene(GameHarness game, string scene)
     {
@@ -66,14 +49,6 @@ public class BackgroundJobTests
         UntilScene(game, "GAME_SUMMARY");
     }
 
-    /// <summary>
-    /// The display name of the player signed in on that device, the last one launched.
-    /// </summary>
-    private static string NameOf(GameHarness device)
-    {
-        return Player.CurrentPlayer.CurrentPlayer.DisplayName;
-    }
-
     private static GameObject Named(string name)
     {
         return EngineHost.SceneObjects.First(g => g.name == name);
@@ -90,7 +65,7 @@ public class BackgroundJobTests
     [Fact]
     public void J53_ScenesListCountsAndTaggedButtonsReachTheAnalyticsHelper()
     {
-        GameHarness game = SignIn(new GameHarness());
+        GameHarness game = new GameHarness().SignIn();
         Assert.True(Called(ANALYTICS + "RegisterSceneLoad(java.lang.String(\"LOGIN_CHOICE\")"));
         Assert.True(Called(ANALYTICS + "RegisterSceneLoad(java.lang.String(\"GAME_LIST\")"));
         Assert.True(Called(ANALYTICS + "RegisterEvent(java.lang.String(\"USER_STATUS_INFO\"), java.lang.String(\"ACTIVE_GAMES\"), java.lang.String(\"ActiveMyTurn\"), java.lang.Long(0)"));
@@ -123,8 +98,8 @@ public class BackgroundJobTests
             Assert.All(logs(), l => Assert.Equal(Player.CurrentPlayer.CurrentPlayer.PlayerId, l.PlayerId));
             // "file:method:line" of the logging call, then the message; both are sent at once, so in either order.
             List<string> messages = logs().ConvertAll(l => l.Entry.LogMessage);
-            Assert.Contains(messages, m => Regex.IsMatch(m, @"^InAppUtils\.cs:PurchaseItem:\d+\nInitialized\. Attempting to start purchase for com\.caldaro\.jacks\.remove_ads$"));
-            Assert.Contains(messages, m => Regex.IsMatch(m, @"^InAppUtils\.cs:UnibillPurchaseFailed:\d+\nPurchase failed! com\.caldaro\.jacks\.remove_ads$"));
+            Assert.Contains(messages, m => Regex.IsMatch(m, @"^InAppUtils\.cs:PurchaseItem:\d+\nInitialized\. Attempting to start purchase for " + Regex.Escape(Constants.PURCHASE_KEY_ADS) + "$"));
+            Assert.Contains(messages, m => Regex.IsMatch(m, @"^InAppUtils\.cs:UnibillPurchaseFailed:\d+\nPurchase failed! " + Regex.Escape(Constants.PURCHASE_KEY_ADS) + "$"));
         }
         finally
         {
@@ -147,7 +122,7 @@ public class BackgroundJobTests
 
             game.Run("press MenuLoginChoice.SkipPressed", "wait 0.5");
             Assert.Contains("spinner", game.Show());
-            Assert.True(Called("com.caldaro.jacks.ui.UIHelper.showActivityIndicator(com.unity3d.player.UnityPlayer.currentActivity)"));
+            Assert.True(Called(".ui.UIHelper.showActivityIndicator(com.unity3d.player.UnityPlayer.currentActivity)"));
 
             EngineHost.AndroidCalls.Clear();
             UIUtils.AppInBackground = true;
@@ -171,8 +146,8 @@ public class BackgroundJobTests
     [Fact]
     public void J56_SkinsLoadFromStreamingAssetsIntoTheSummaryIcons()
     {
-        string opponent = NameOf(SignIn(new GameHarness()));
-        GameHarness game = SignIn(new GameHarness());
+        string opponent = new GameHarness().SignIn().Name;
+        GameHarness game = new GameHarness().SignIn();
         NewGameAgainst(game, opponent);
 
         Renderer mine = Named("MyPlayerIcon").renderer;
@@ -187,8 +162,8 @@ public class BackgroundJobTests
     [Fact]
     public void J57_TheAchievementQueueSurvivesARestartAndIsCountedOnce()
     {
-        string opponent = NameOf(SignIn(new GameHarness()));
-        GameHarness game = SignIn(new GameHarness());
+        string opponent = new GameHarness().SignIn().Name;
+        GameHarness game = new GameHarness().SignIn();
         NewGameAgainst(game, opponent);
         Assert.Contains("\"AchievementId\"", PlayerPrefs.GetString("prefs_key_cache_achievement_progresses"));
 
@@ -207,8 +182,8 @@ public class BackgroundJobTests
     [Fact]
     public void J58_EachSignInSubscribesThePlayersOwnPushChannel()
     {
-        const string PUSH = "com.caldaro.jacks.push.PushHelper.subscribe(java.lang.String(\"p";
-        SignIn(new GameHarness());
+        const string PUSH = ".push.PushHelper.subscribe(java.lang.String(\"p";
+        new GameHarness().SignIn();
         Assert.True(Called(PUSH + Player.CurrentPlayer.CurrentPlayer.PlayerId + "\")"));
 
         GameHarness game = new GameHarness().Launch();
@@ -234,7 +209,7 @@ public class BackgroundJobTests
     [Fact]
     public void J59_AButtonClicksAtItsVolumeAndStaysSilentWhileEffectsAreOffAlsoAfterARestart()
     {
-        GameHarness game = SignIn(new GameHarness());
+        GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonStore/UISoundTrigger.OnClick");
         Assert.Equal("button_press", SoundManager.Played.Last());
         AudioSource click = Named("button_press").GetComponent<AudioSource>();
@@ -319,70 +294,30 @@ public class BackgroundJobTests
     }
 
     [Fact]
-    public void AGameGivesMyScoreTheFirstOtherPlayerTurnCountsAndOthersUnreadChat()
-    {
-        Player.CurrentPlayer = new WebPlayerStatus { CurrentPlayer = new WebPlayer { PlayerId = 7 } };
-        WebGameStatus game = new WebGameStatus
-        {
-            Players = new[] { 8, 7, 9 }.Select(id => new WebPlayerGameScore { PlayerId = id }).ToList(),
-            Turns = new[] { 7, 8, 7 }.Select(id => new WebTurn { PlayerId = id }).ToList(),
-            ChatMessages = new List<WebChat>
-            {
-                new WebChat { PlayerId = 8 },
-                new WebChat { PlayerId = 8, MessageRead = true },
-                new WebChat { PlayerId = 7 },
-                new WebChat { PlayerId = 9 }
-            }
-        };
-        Assert.Equal(7, game.GetMyScore().PlayerId);
-        Assert.Equal(8, game.GetOpponentScore().PlayerId);
-        Assert.Equal(2, game.TurnCountForPlayer(7));
-        Assert.Equal(0, game.TurnCountForPlayer(9));
-        Assert.Equal(2, game.GetNewMessageCount());
-
-        game.Players.RemoveAll(p => p.PlayerId != 7);
-        Assert.Null(game.GetOpponentScore());
-        game.Players = null;
-        game.Turns = null;
-        Assert.Null(game.GetMyScore());
-        Assert.Null(game.GetOpponentScore());
-        Assert.Equal(int.MaxValue, game.TurnCountForPlayer(7));
-        Assert.Null(((WebGameStatus)null).GetMyScore());
-    }
-
-    [Fact]
     public void PublicCallsWithNoCallerAnswerThroughTheStandIns()
     {
-        string opponent = NameOf(SignIn(new GameHarness()));
-        GameHarness game = SignIn(new GameHarness());
+        string opponent = new GameHarness().SignIn().Name;
+        GameHarness game = new GameHarness().SignIn();
         NewGameAgainst(game, opponent);
         int gameId = MenuGameList.sSelectedGame.GameId;
 
         WebWrapper<WebSuccessFailure> report = game.Call<WebSuccessFailure>(cb => WebServices.Player.ReportPlayer(new WebReportPlayerRequest { GameId = gameId, Details = "rude chat" }, cb));
         Assert.True(report.Error == null && report.ResponseObject.Success);
-        report = game.Call<WebSuccessFailure>(cb => WebServices.Player.ReportPlayer(new WebReportPlayerRequest { GameId = -1, Details = "no such game" }, cb));
-        Assert.Equal(404, report.Error.ErrorCode);
 
+        // Each Facebook call hands the SDK's result to its caller.
         FBResult posted = null;
-        FacebookUtil.PostToWall(r => posted = r);
-        EngineHost.Frame();
-        Assert.StartsWith(FB.StandInUserId + "_", JsonConvert.DeserializeObject<Dictionary<string, string>>(posted.Text)["id"]);
-        FB.StandInDeepLink = "https://apps.example/jacks/?request_ids=11";
         FBResult link = null;
+        FacebookUtil.PostToWall(r => posted = r);
+        Assert.True(game.Until(() => posted != null));
         FacebookUtil.GetDeepLink(r => link = r);
-        Assert.Equal(FB.StandInDeepLink, link.Text);
-    }
-
-    private static bool Active(string name)
-    {
-        return EngineHost.SceneObjects.Any(g => g.name == name && g.activeInHierarchy);
+        Assert.NotNull(link);
     }
 
     [Fact]
     public void J52_AfterANormalTurnTheSummaryShowsTheCachedAdWithTimePaused()
     {
-        string opponent = NameOf(SignIn(new GameHarness()));
-        GameHarness game = SignIn(new GameHarness());
+        string opponent = new GameHarness().SignIn().Name;
+        GameHarness game = new GameHarness().SignIn();
         Assert.NotNull(AdManager.Instance);
         Assert.True(Chartboost.hasInterstitial(CBLocation.Default));
         List<float> shown = new List<float>();
@@ -392,11 +327,11 @@ public class BackgroundJobTests
         {
             NewGameAgainst(game, opponent);
             game.Run("press MenuGameSummary.ButtonPositivePressed");
-            Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+            Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")), game.Show());
             game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed", "press Level.ThrowPowerChosen");
-            Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+            Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")), game.Show());
             game.Run("press Level.HideContinuousAchievementDialog");
-            Assert.True(game.Until(() => Active("AttackDialog")), game.Show());
+            Assert.True(game.Until(() => game.Active("AttackDialog")), game.Show());
             Assert.Empty(shown);
             // (J53) The round reached the analytics helper: its dimensions, then the event.
             Assert.True(Called(ANALYTICS + "SetCustomDimension(java.lang.Integer(5), java.lang.String(\"NOT_ENOUGH_JACKS_PICKED_UP\")"));

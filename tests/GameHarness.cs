@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Reflection.Emit;
 using System.Threading;
 using Host;
+using LanvoDor.Simplex;
 using Microsoft.AspNetCore.Builder;
 using Storm.Jacks.Common.Entities.Webservice;
 using UnityEngine;
@@ -29,6 +30,13 @@ public sealed class GameHarness
     public readonly string PlayerPrefsFile = Path.Combine(Path.GetTempPath(), "jacks-tests-" + Guid.NewGuid() + ".json");
 
     /// <summary>
+    /// The player this device signed in: display name, password (the device id) and id.
+    /// </summary>
+    public string Name;
+    public string Password;
+    public int Id;
+
+    /// <summary>
     /// A new device: its own id and an empty PlayerPrefs file.
     /// </summary>
     public GameHarness()
@@ -48,6 +56,26 @@ public sealed class GameHarness
         EngineHost.DeviceId = device;
         ResetStatics();
         Program.Start(Server.Value, PlayerPrefsFile);
+        return this;
+    }
+
+    /// <summary>
+    /// Starts the game on this device and signs in through the login choice's Skip: the game list,
+    /// with the tutorial offer declined unless it is to stay up.
+    /// </summary>
+    public GameHarness SignIn(bool tutorialOffer = false)
+    {
+        Launch();
+        Xunit.Assert.True(UntilShown("scene: LOGIN_CHOICE"));
+        Run("press MenuLoginChoice.SkipPressed");
+        Xunit.Assert.True(UntilShown("Their Turn"), Show());
+        if (!tutorialOffer)
+        {
+            Run("press DialogConfirm.NegativeActionPressed");
+        }
+        Name = Player.CurrentPlayer.CurrentPlayer.DisplayName;
+        Password = EngineHost.DeviceId;
+        Id = Player.CurrentPlayer.CurrentPlayer.PlayerId;
         return this;
     }
 
@@ -113,6 +141,24 @@ public sealed class GameHarness
         DialogContainer.Instance.StartCoroutine(call((r, o, e) => reply = r));
         Xunit.Assert.True(Until(() => reply != null));
         return reply;
+    }
+
+    /// <summary>
+    /// A call made by that device's player (with their credentials) and run to its answer, which
+    /// must be a success; this device's player's credentials are back afterwards.
+    /// </summary>
+    public T As<T>(GameHarness who, Func<Action<WebWrapper<T>, object, Exception>, IEnumerator> call)
+    {
+        WebCredentialsManager.SetCredentials(who.Name, who.Password);
+        WebWrapper<T> reply = Call(call);
+        WebCredentialsManager.SetCredentials(Name, Password);
+        Xunit.Assert.True(reply.Error == null, reply.Error?.ErrorMessage);
+        return reply.ResponseObject;
+    }
+
+    public bool Active(string objectName)
+    {
+        return EngineHost.SceneObjects.Any(g => g.name == objectName && g.activeInHierarchy);
     }
 
     public bool UntilShown(string text)

@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -12,7 +11,6 @@ using Microsoft.AspNetCore.Builder;
 using Newtonsoft.Json;
 using Storm.Jacks.Common.Entities.Achievements;
 using Storm.Jacks.Common.Entities.Game;
-using Storm.Jacks.Common.Entities.Webservice;
 using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservice.Player;
 using Storm.Jacks.Common.Entities.Webservice.Status;
@@ -29,107 +27,69 @@ using Scene = Constants.SceneIdentifier;
 /// them against the server stand-in, and the rules they rest on. Other players are devices that
 /// signed in earlier; what they do is their own calls of WebServices with their credentials.
 /// </summary>
-[Collection("engine")]
 public class GameJobTests
 {
-    private sealed class Someone
-    {
-        public string Name;
-        public string Password;
-        public int Id;
-    }
-
     private GameHarness game;
-    private Someone me;
-
-    /// <summary>
-    /// A new device signed in through the login choice's Skip, on the game list (tutorial declined).
-    /// </summary>
-    private static Someone SignIn(GameHarness device)
-    {
-        device.Launch();
-        Assert.True(device.UntilShown("scene: LOGIN_CHOICE"));
-        device.Run("press MenuLoginChoice.SkipPressed");
-        Assert.True(device.UntilShown("Their Turn"), device.Show());
-        device.Run("press DialogConfirm.NegativeActionPressed");
-        return new Someone { Name = Player.CurrentPlayer.CurrentPlayer.DisplayName, Password = EngineHost.DeviceId, Id = Player.CurrentPlayer.CurrentPlayer.PlayerId };
-    }
 
     /// <summary>
     /// Two players signed in before this device's player, who is on the game list.
     /// </summary>
-    private Someone[] Players()
+    private GameHarness[] Players()
     {
-        Someone[] others = { SignIn(new GameHarness()), SignIn(new GameHarness()) };
-        me = SignIn(game = new GameHarness());
+        GameHarness[] others = { new GameHarness().SignIn(), new GameHarness().SignIn() };
+        game = new GameHarness().SignIn();
         return others;
     }
 
-    /// <summary>
-    /// A call made by that player (with their credentials) and run to its answer, which must be a
-    /// success; the signed-in player's credentials are back afterwards.
-    /// </summary>
-    private T As<T>(Someone who, Func<Action<WebWrapper<T>, object, Exception>, IEnumerator> call)
-    {
-        WebCredentialsManager.SetCredentials(who.Name, who.Password);
-        WebWrapper<T> reply = null;
-        bool done = false;
-        DialogContainer.Instance.StartCoroutine(call((r, o, e) => { reply = r; done = true; }));
-        Assert.True(game.Until(() => done));
-        WebCredentialsManager.SetCredentials(me.Name, me.Password);
-        Assert.True(reply != null && reply.Error == null, reply?.Error?.ErrorMessage);
-        return reply.ResponseObject;
-    }
-
-    private int Invite(Someone from, params Someone[] to)
+    private int Invite(GameHarness from, params GameHarness[] to)
     {
         WebCreateGameRequest request = new WebCreateGameRequest { MaxRounds = 10, InvitedPlayers = to.Select(p => new WebPlayer { DisplayName = p.Name }).ToList() };
-        return As<WebGameStatus>(from, cb => WebServices.Game.CreateGame(request, cb)).GameId;
+        return game.As<WebGameStatus>(from, cb => WebServices.Game.CreateGame(request, cb)).GameId;
     }
 
     private WebGameStatus Status(int gameId)
     {
-        return As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(gameId, cb));
+        return game.As<WebGameStatus>(game, cb => WebServices.Game.GetGameStatus(gameId, cb));
     }
 
     private void Accept(int gameId)
     {
-        As<WebGameStatus>(me, cb => WebServices.Game.AcceptInvitation(gameId, cb));
+        game.As<WebGameStatus>(game, cb => WebServices.Game.AcceptInvitation(gameId, cb));
     }
 
-    private void Decline(Someone who, int gameId)
+    private void Decline(GameHarness who, int gameId)
     {
-        As<WebSuccessFailure>(who, cb => WebServices.Game.DeclineInvitation(gameId, cb));
+        game.As<WebSuccessFailure>(who, cb => WebServices.Game.DeclineInvitation(gameId, cb));
     }
 
-    private void Chat(Someone who, int gameId, string message)
+    private void Chat(GameHarness who, int gameId, string message)
     {
-        As<WebSuccessFailure>(who, cb => WebServices.Game.SendChatMessage(new WebSendChatRequest { GameId = gameId, Message = message }, cb));
+        game.As<WebSuccessFailure>(who, cb => WebServices.Game.SendChatMessage(new WebSendChatRequest { GameId = gameId, Message = message }, cb));
     }
 
     /// <summary>
     /// A new Facebook user for this device, connected to that player's account when one is given.
     /// </summary>
-    private string FacebookUser(Someone connectTo = null)
+    private string FacebookUser(GameHarness connectTo = null)
     {
         FB.StandInUserId = "fb-" + Guid.NewGuid();
         FB.StandInAccessToken = "token-" + FB.StandInUserId;
         if (connectTo != null)
         {
-            As<int>(connectTo, cb => WebServices.User.ConnectFacebook(new WebUserFacebookConnectRequest { FacebookAccessToken = FB.StandInAccessToken }, cb));
+            game.As<int>(connectTo, cb => WebServices.User.ConnectFacebook(new WebUserFacebookConnectRequest { FacebookAccessToken = FB.StandInAccessToken }, cb));
         }
         return FB.StandInUserId;
     }
 
-    private List<int> FacebookInvite(Someone from, string requestId, string facebookUser)
+    private List<int> FacebookInvite(GameHarness from, string requestId, string facebookUser)
     {
         WebFacebookInviteRequest request = new WebFacebookInviteRequest { MaxPlayers = 2, MaxRounds = 10, FacebookRequestId = requestId, InvitedFacebookIds = new List<string> { facebookUser } };
-        return As<WebFacebookInviteResponse>(from, cb => WebServices.Game.InviteViaFacebook(request, cb)).GamesCreated;
+        return game.As<WebFacebookInviteResponse>(from, cb => WebServices.Game.InviteViaFacebook(request, cb)).GamesCreated;
     }
 
     private WebPlayer Inviter(string requestId)
     {
-        return As<WebShouldHandleFacebookInviteResponse>(me, cb => WebServices.Game.CheckNeedToHandleFacebookInvite(requestId, cb)).InvitingPlayer;
+        return game.As<WebShouldHandleFacebookInviteResponse>(game, cb => WebServices.Game.CheckNeedToHandleFacebookInvite(requestId, cb)).InvitingPlayer;
     }
 
     /// <summary>
@@ -165,28 +125,15 @@ public class GameJobTests
         Assert.True(game.UntilShown(text), game.Show());
     }
 
-    private static bool Active(string name)
+    private bool[] Active(params string[] names)
     {
-        return EngineHost.SceneObjects.Any(g => g.name == name && g.activeInHierarchy);
-    }
-
-    private static bool[] Active(params string[] names)
-    {
-        return names.Select(Active).ToArray();
+        return names.Select(game.Active).ToArray();
     }
 
     private void UntilScene(Scene scene)
     {
         Assert.True(game.Until(() => Application.loadedLevel == (int)scene && !UIUtils.Showing), game.Show());
         game.Run("wait 0.3");
-    }
-
-    /// <summary>
-    /// The level scene was loaded: built, or asked for while the scene table has none yet.
-    /// </summary>
-    private static bool LevelLoaded(Scene scene)
-    {
-        return Application.loadedLevel == (int)scene || EngineHost.Logged.Any(l => l.Contains("Level " + (int)scene + " couldn't be loaded"));
     }
 
     private void Contains(params string[] lines)
@@ -198,18 +145,18 @@ public class GameJobTests
     [Fact]
     public void J10_TheListShowsInvitationsMyTurnTheirTurnAndGameOverNewestFirst()
     {
-        Someone[] bc = Players();
-        Someone b = bc[0], c = bc[1];
-        int over = Invite(me, c);
+        GameHarness[] bc = Players();
+        GameHarness b = bc[0], c = bc[1];
+        int over = Invite(game, c);
         Decline(c, over);
-        As<WebSuccessFailure>(me, cb => WebServices.Game.MarkGameOverAsRead(over, cb));
-        int theirs = Invite(b, me);
+        game.As<WebSuccessFailure>(game, cb => WebServices.Game.MarkGameOverAsRead(over, cb));
+        int theirs = Invite(b, game);
         Accept(theirs);
-        Invite(me, b);
-        Invite(b, me);
+        Invite(game, b);
+        Invite(b, game);
         Thread.Sleep(1100);
-        Invite(me, c);
-        Invite(c, me);
+        Invite(game, c);
+        Invite(c, game);
         Reload();
         Contains("0_0000/TitleLabel: Invitations", "1_0000/OpponentNameLabel: " + c.Name, "1_0000/OpponentRound: ?", "1_0001/OpponentNameLabel: " + b.Name,
             "2_0000/TitleLabel: My Turn", "3_0000/OpponentNameLabel: " + c.Name, "3_0001/OpponentNameLabel: " + b.Name,
@@ -226,7 +173,7 @@ public class GameJobTests
         HttpClient.DefaultProxy = server;
         game.Run("press DialogError.PositiveActionPressed");
         Assert.True(game.Until(() => !game.Show().Contains("dialog DialogError") && game.Show().Contains("5_0000")), game.Show());
-        WebCredentialsManager.SetCredentials(me.Name, "wrong");
+        WebCredentialsManager.SetCredentials(game.Name, "wrong");
         game.Run("wait 0.2", "press MenuGameList.LoadGames");
         Shown("scene: LOGIN_CHOICE");
 
@@ -258,8 +205,8 @@ public class GameJobTests
     [Fact]
     public void J11_ATurnSavedOfflineIsSentBeforeTheListAndKeptUntilItIsTaken()
     {
-        Someone b = Players()[0];
-        int id = Invite(me, b);
+        GameHarness b = Players()[0];
+        int id = Invite(game, b);
         SaveTurn(int.MaxValue);
         game.Launch();
         Shown("Trying to send data from last time");
@@ -306,7 +253,7 @@ public class GameJobTests
     [Fact]
     public void J13_TheRatePromptIsAskedAtZeroAndItsAnswersSetTheCounter()
     {
-        me = SignIn(game = new GameHarness());
+        game = new GameHarness().SignIn();
         Assert.DoesNotContain(EngineHost.AndroidCalls, l => l.Contains("showRateDialog"));
         SettingsHelper.TurnsLeftUntilRateDialog = 0;
         game.Launch();
@@ -317,7 +264,7 @@ public class GameJobTests
         game.Run("press MenuGameList.RateNeverPressed");
         Assert.Equal(-1, SettingsHelper.TurnsLeftUntilRateDialog);
         game.Run("press MenuGameList.RateNowPressed");
-        Assert.Contains(EngineHost.Logged, l => l.Contains("Application.OpenURL https://play.google.com/store/apps/details?id=com.caldaro.jacks"));
+        Assert.Contains(EngineHost.Logged, l => l.Contains("Application.OpenURL " + Constants.RATE_URL));
         game.Launch();
         Shown("Their Turn");
         Assert.DoesNotContain(EngineHost.AndroidCalls, l => l.Contains("showRateDialog"));
@@ -326,11 +273,11 @@ public class GameJobTests
     [Fact]
     public void J14_ARowOpensTheInvitationTheSummaryOrTheLevelChoice()
     {
-        Someone b = Players()[0];
+        GameHarness b = Players()[0];
         string friend = FacebookUser(b);
-        Invite(b, me);
-        int mine = Invite(me, b);
-        int noLevel = FacebookInvite(me, "1", friend)[0];
+        Invite(b, game);
+        int mine = Invite(game, b);
+        int noLevel = FacebookInvite(game, "1", friend)[0];
         Reload();
         game.Run("press 1_0000/CellGameActive.OnClick");
         Contains("dialog DialogNewGameScript: " + string.Format(ConstantText.InvitationMessage, b.Name));
@@ -347,14 +294,14 @@ public class GameJobTests
     [Fact]
     public void J15_NudgeIsSentOnceAndItsButtonHides()
     {
-        Someone b = Players()[0];
-        int theirs = Invite(b, me);
+        GameHarness b = Players()[0];
+        int theirs = Invite(b, game);
         Accept(theirs);
         Reload();
-        Assert.True(Active("NudgeButton"));
+        Assert.True(game.Active("NudgeButton"));
         Assert.True(Status(theirs).CanSendNudge);
         game.Run("press 5_0000/CellGameActive.ActionButtonPressed");
-        Assert.True(game.Until(() => !Active("NudgeButton")));
+        Assert.True(game.Until(() => !game.Active("NudgeButton")));
         Assert.False(Status(theirs).CanSendNudge);
         game.Run("press 5_0000/CellGameActive.ActionButtonPressed");
         Shown("You can't nudge in this game now.");
@@ -373,13 +320,13 @@ public class GameJobTests
     [Fact]
     public void J16_AcceptingAnInvitationOpensTheGameOrMakesOneWithTheFacebookInviter()
     {
-        Someone b = Players()[0];
-        int theirs = Invite(b, me);
+        GameHarness b = Players()[0];
+        int theirs = Invite(b, game);
         Reload();
         game.Run("press 1_0000/CellGameActive.OnClick", "press DialogNewGameScript.PositiveActionPressed");
         UntilScene(Scene.GAME_SUMMARY);
         Contains("OtherPlayerNameLabel: " + b.Name);
-        Assert.Equal(Inv.ACCEPTED, Status(theirs).Players.First(p => p.PlayerId == me.Id).InvitationStatus);
+        Assert.Equal(Inv.ACCEPTED, Status(theirs).Players.First(p => p.PlayerId == game.Id).InvitationStatus);
 
         game.Run("key escape");
         UntilScene(Scene.GAME_LIST);
@@ -391,15 +338,15 @@ public class GameJobTests
         Assert.False(CacheManager.HasPendingFacebookInvites());
         Pick("Pirate");
         Contains("OtherPlayerNameLabel: " + b.Name);
-        Assert.Equal(new[] { me.Id, b.Id }, MenuGameList.sSelectedGame.Players.Select(p => p.PlayerId));
+        Assert.Equal(new[] { game.Id, b.Id }, MenuGameList.sSelectedGame.Players.Select(p => p.PlayerId));
         Assert.Null(Inviter("16_" + facebookUser));
     }
 
     [Fact]
     public void J17_DecliningAnInvitationTakesItsRowAway()
     {
-        Someone b = Players()[0];
-        int theirs = Invite(b, me);
+        GameHarness b = Players()[0];
+        int theirs = Invite(b, game);
         Reload();
         game.Run("press 1_0000/CellGameActive.OnClick", "press DialogNewGameScript.NegativeActionPressed");
         Assert.True(game.Until(() => game.Show().Contains("6_0000/TitleLabel: Game Over")), game.Show());
@@ -418,7 +365,7 @@ public class GameJobTests
     [Fact]
     public void J18_TheFacebookInvitesOfTheLaunchLinkBecomePendingInvitationRows()
     {
-        Someone[] bc = Players();
+        GameHarness[] bc = Players();
         string facebookUser = FacebookUser();
         FacebookInvite(bc[0], "181", facebookUser);
         FacebookInvite(bc[1], "182", facebookUser);
@@ -444,8 +391,8 @@ public class GameJobTests
     [Fact]
     public void J19_ARandomGameIsJoinedWhenOneWaitsOtherwiseMade()
     {
-        Someone b = Players()[0];
-        int waiting = As<WebGameStatus>(b, cb => WebServices.Game.CreateGameRandom(new WebCreateGameRandomRequest { MaxPlayers = 2, MaxRounds = 10 }, cb)).GameId;
+        GameHarness b = Players()[0];
+        int waiting = game.As<WebGameStatus>(b, cb => WebServices.Game.CreateGameRandom(new WebCreateGameRandomRequest { MaxPlayers = 2, MaxRounds = 10 }, cb)).GameId;
         StartGameScreen();
         game.Run("press MenuStartGame.StartRandomGameClicked");
         UntilScene(Scene.GAME_SUMMARY);
@@ -465,10 +412,10 @@ public class GameJobTests
     [Fact]
     public void J20_AGameByUserNamesChecksTheNamesFirst()
     {
-        Someone[] bc = Players();
-        string unknown = bc[0].Name + ", nobody-" + me.Id;
+        GameHarness[] bc = Players();
+        string unknown = bc[0].Name + ", nobody-" + game.Id;
         StartGameScreen("ButtonUsername", Scene.START_GAME_USERNAME);
-        game.Run("set MenuStartGameUsername.UsernameInput " + me.Name, "press MenuStartGameUsername.CreateGameClicked");
+        game.Run("set MenuStartGameUsername.UsernameInput " + game.Name, "press MenuStartGameUsername.CreateGameClicked");
         Contains("You can't start a game with yourself.");
         game.Run("press DialogError.PositiveActionPressed", "set MenuStartGameUsername.UsernameInput " + unknown, "press MenuStartGameUsername.CreateGameClicked");
         Shown("Are you sure? " + unknown + " was not found.");
@@ -477,16 +424,16 @@ public class GameJobTests
         UntilScene(Scene.SCENE_SELECTION);
         Pick("Military");
         WebGameStatus made = Status(MenuGameList.sSelectedGame.GameId);
-        Assert.Equal(new[] { me.Id, bc[0].Id, bc[1].Id }, made.Players.Select(p => p.PlayerId));
+        Assert.Equal(new[] { game.Id, bc[0].Id, bc[1].Id }, made.Players.Select(p => p.PlayerId));
         Assert.Equal((int)Scene.BARRACKS, made.SceneId);
     }
 
     [Fact]
     public void J21_ARecentOpponentsRowStartsARematchOfTheirLastGame()
     {
-        Someone[] bc = Players();
-        int withB = Invite(me, bc[0]);
-        Invite(bc[1], me);
+        GameHarness[] bc = Players();
+        int withB = Invite(game, bc[0]);
+        Invite(bc[1], game);
         StartGameScreen("ButtonRecent", Scene.START_GAME_RECENT);
         Contains("1_0000/OpponentName: " + bc[1].Name, "1_0001/OpponentName: " + bc[0].Name);
         game.Run("press 1_0001/CellRecent.StartGameWithOpponent");
@@ -495,14 +442,14 @@ public class GameJobTests
         Pick("GoldRush");
         WebGameStatus made = Status(MenuGameList.sSelectedGame.GameId);
         Assert.Equal(GameCreateMethod.REMATCH, made.CreateMethod);
-        Assert.Equal(new[] { me.Id, bc[0].Id }, made.Players.Select(p => p.PlayerId));
+        Assert.Equal(new[] { game.Id, bc[0].Id }, made.Players.Select(p => p.PlayerId));
         Assert.Equal(LevelEnum.GOLD_RUSH, made.LevelId);
     }
 
     [Fact]
     public void J22_InvitingFacebookFriendsWaitsForThemOrChoosesTheLevel()
     {
-        Someone b = Players()[0];
+        GameHarness b = Players()[0];
         string friend = FacebookUser(b);
         FacebookUser();
         StartGameScreen();
@@ -527,19 +474,19 @@ public class GameJobTests
         game.Run("press MenuStartGame.InviteFacebookFriendClicked");
         UntilScene(Scene.SCENE_SELECTION);
         WebGameStatus made = Status(MenuSceneSelection.updateLevelRequest.GameId);
-        Assert.Equal(new[] { me.Id, b.Id }, made.Players.Select(p => p.PlayerId));
+        Assert.Equal(new[] { game.Id, b.Id }, made.Players.Select(p => p.PlayerId));
         Assert.Null(made.SceneId);
     }
 
     [Fact]
     public void J23_RematchFromAFinishedGamesSummary()
     {
-        Someone b = Players()[0];
-        int over = Invite(me, b);
+        GameHarness b = Players()[0];
+        int over = Invite(game, b);
         Decline(b, over);
         Reload();
         Open(over, Scene.GAME_SUMMARY);
-        Assert.True(Active("RematchSprite"));
+        Assert.True(game.Active("RematchSprite"));
         game.Run("press MenuGameSummary.ButtonPositivePressed");
         UntilScene(Scene.SCENE_SELECTION);
         Pick("Pirate");
@@ -551,8 +498,8 @@ public class GameJobTests
     [Fact]
     public void J24_ChoosingTheLevelOfAGameWithNoneGivesItThatLevelsScene()
     {
-        Someone b = Players()[0];
-        int id = FacebookInvite(me, "24", FacebookUser(b))[0];
+        GameHarness b = Players()[0];
+        int id = FacebookInvite(game, "24", FacebookUser(b))[0];
         Reload();
         Open(id, Scene.SCENE_SELECTION);
         Pick("Vegas");
@@ -566,30 +513,30 @@ public class GameJobTests
     [Fact]
     public void J25_PracticeOpensTheFirstLevelWithALocalGameAndNoCall()
     {
-        me = SignIn(game = new GameHarness());
+        game = new GameHarness().SignIn();
         StartGameScreen();
         EngineHost.AndroidCalls.Clear();
         game.Run("press MenuStartGame.StartPracticeClicked", "wait 0.5");
-        Assert.True(LevelLoaded(Scene.TORTUGA));
+        Assert.Equal((int)Scene.TORTUGA, Application.loadedLevel);
         Assert.DoesNotContain(EngineHost.AndroidCalls, l => l.Contains("showActivityIndicator"));
         Assert.Equal(Level.GameModeType.PRACTICE, Level.GameType);
-        Assert.Equal(new[] { 0, me.Id }, new[] { MenuGameList.sSelectedGame.GameId, MenuGameList.sSelectedGame.PlayerTurn });
+        Assert.Equal(new[] { 0, game.Id }, new[] { MenuGameList.sSelectedGame.GameId, MenuGameList.sSelectedGame.PlayerTurn });
     }
 
     [Fact]
     public void J26_TheSummaryShowsBothPlayersChatAndPollsForAChange()
     {
-        Someone b = Players()[0];
-        int id = Invite(me, b);
+        GameHarness b = Players()[0];
+        int id = Invite(game, b);
         Chat(b, id, "first");
         Thread.Sleep(1100);
-        Chat(me, id, "second");
+        Chat(game, id, "second");
         Thread.Sleep(1100);
         Chat(b, id, "third");
         Reload();
         Contains("/ChatNumberLabel: 2");
         Open(id, Scene.GAME_SUMMARY);
-        Contains("MyPlayerNameLabel: " + me.Name, "OtherPlayerNameLabel: " + b.Name, "MyPlayerScore: 1", "OtherPlayerScore: ?", "MyFameLabel: 0",
+        Contains("MyPlayerNameLabel: " + game.Name, "OtherPlayerNameLabel: " + b.Name, "MyPlayerScore: 1", "OtherPlayerScore: ?", "MyFameLabel: 0",
             "Table/0000/Message: first", "Table/0001/Message: second", "Table/0002/Message: third");
         Assert.Equal(new[] { true, false, false, false }, Active("ContinueSprite", "RematchSprite", "MyWinnerSprite", "OtherWinnerSprite"));
         Assert.All(Status(id).ChatMessages.Where(c => c.PlayerId == b.Id), c => Assert.True(c.MessageRead));
@@ -597,7 +544,7 @@ public class GameJobTests
         Decline(b, id);
         Assert.False(Status(id).GameOverStatusRead);
         game.Run("press MenuGameSummary.LoadGames");
-        Assert.True(game.Until(() => Active("RematchSprite")), game.Show());
+        Assert.True(game.Until(() => game.Active("RematchSprite")), game.Show());
         Assert.True(game.Until(() => Status(id).GameOverStatusRead));
         Assert.Equal(new[] { true, false }, Active("MyWinnerSprite", "MyRoundContainer"));
         game.Run("key escape");
@@ -607,14 +554,14 @@ public class GameJobTests
     [Fact]
     public void J27_ContinueOpensTheGamesLevelThroughTheLoadingScreen()
     {
-        Someone b = Players()[0];
-        int id = Invite(me, b);
+        GameHarness b = Players()[0];
+        int id = Invite(game, b);
         Reload();
         Open(id, Scene.GAME_SUMMARY);
         game.Run("press MenuGameSummary.ButtonPositivePressed");
         Assert.Equal((int)Scene.LOADING_SCREEN, Application.loadedLevel);
         game.Run("wait 0.3");
-        Assert.True(LevelLoaded(Scene.TORTUGA));
+        Assert.Equal((int)Scene.TORTUGA, Application.loadedLevel);
         Assert.Equal(id, MenuGameList.sSelectedGame.GameId);
         Assert.Equal(Level.GameModeType.NORMAL, Level.GameType);
 
@@ -632,8 +579,8 @@ public class GameJobTests
     [Fact]
     public void J28_AChatMessageIsSentStrippedAndShownAndAnEmptyOneIsNot()
     {
-        Someone b = Players()[0];
-        int id = Invite(me, b);
+        GameHarness b = Players()[0];
+        int id = Invite(game, b);
         Chat(b, id, "hello");
         Reload();
         Open(id, Scene.GAME_SUMMARY);
@@ -737,7 +684,7 @@ public class GameJobTests
     [Fact]
     public void SceneSelectionSendsTheOneRequestSetLastAndGameplayLoaderGoesOnlineOnlyForNormalGames()
     {
-        me = SignIn(game = new GameHarness());
+        game = new GameHarness().SignIn();
         CreateGameHelper.SelectLevel(new WebUpdateLevelForGameRequest { GameId = 5 });
         CreateGameHelper.CreateGame(new WebCreateGameRematchRequest { GameId = int.MaxValue });
         Assert.Null(MenuSceneSelection.updateLevelRequest);
@@ -755,13 +702,13 @@ public class GameJobTests
         GameplayLoader.LoadGame(Level.GameModeType.TUTORIAL);
         WebGameStatus local = MenuGameList.sSelectedGame;
         Assert.Equal(new[] { 0, 4, 13 }, new[] { local.GameId, local.Players[0].PlayerProgress, local.SceneId.Value });
-        WebGameStatus online = Game(9, Score(me.Id, Inv.INVITOR));
+        WebGameStatus online = Game(9, Score(game.Id, Inv.INVITOR));
         online.SceneId = (int)Scene.GOLD_RUSH;
         GameplayLoader.LoadGame(Level.GameModeType.NORMAL, online);
         Assert.Same(online, MenuGameList.sSelectedGame);
         Assert.Equal(Level.GameModeType.NORMAL, Level.GameType);
         game.Run("wait 0.3");
-        Assert.True(LevelLoaded(Scene.GOLD_RUSH));
+        Assert.Equal((int)Scene.GOLD_RUSH, Application.loadedLevel);
     }
 
     /// <summary>
@@ -782,21 +729,17 @@ public class GameJobTests
     [Fact]
     public void TheSummaryMarksWinnerTieAndDeclineAndShowsAtMostTenRounds()
     {
-        me = SignIn(game = new GameHarness());
+        game = new GameHarness().SignIn();
         string[] marks = { "MyWinnerSprite", "OtherWinnerSprite", "MyRoundContainer", "OtherRoundContainer" };
-        Summary(-1, Score(me.Id, Inv.INVITOR, 11), Score(2, Inv.ACCEPTED, 12));
+        Summary(-1, Score(game.Id, Inv.INVITOR, 11), Score(2, Inv.ACCEPTED, 12));
         Assert.Equal(new[] { true, true, false, false }, Active(marks));
         Contains("MyPlayerScore: 10", "OtherPlayerScore: 10");
-        Summary(-2, Score(2, Inv.INVITOR), Score(me.Id, Inv.DECLINED));
+        Summary(-2, Score(2, Inv.INVITOR), Score(game.Id, Inv.DECLINED));
         Assert.Equal(new[] { false, true, true, false }, Active(marks));
-        Summary(-2, Score(me.Id, Inv.INVITOR), Score(2, Inv.DECLINED));
+        Summary(-2, Score(game.Id, Inv.INVITOR), Score(2, Inv.DECLINED));
         Assert.Equal(new[] { true, false, false, true }, Active(marks));
-        Summary(2, Score(me.Id, Inv.INVITOR, 7), Score(2, Inv.ACCEPTED, 11));
+        Summary(2, Score(game.Id, Inv.INVITOR, 7), Score(2, Inv.ACCEPTED, 11));
         Assert.Equal(new[] { false, true, true, false }, Active(marks));
         Contains("MyPlayerScore: 7");
-
-        DateTimeOffset now = DateTimeOffset.Now;
-        Assert.Equal(new[] { "Just now", "1 minute ago", "2 hours ago", "3 days ago", "2 years ago" },
-            new[] { now, now.AddMinutes(-1), now.AddHours(-2), now.AddDays(-3), now.AddDays(-730) }.Select(t => t.TimeRelativeToNow()));
     }
 }

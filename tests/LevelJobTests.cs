@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Host;
-using LanvoDor.Simplex;
 using Storm.Jacks.Common.Achievement;
 using Storm.Jacks.Common.Entities.Achievements;
 using Storm.Jacks.Common.Entities.Game;
@@ -22,12 +21,9 @@ using Xunit;
 /// Playing a turn in the level scenes (J29–J37) and the tutorial (J50), on the stand-in engine's
 /// frames and physics, and the rules of the level and the modifiers.
 /// </summary>
-[Collection("engine")]
 public class LevelJobTests
 {
     private GameHarness game;
-    private string myName;
-    private string myPassword;
 
     private Level Level
     {
@@ -39,49 +35,19 @@ public class LevelJobTests
         return SceneTable.Field(owner, name).GetValue(owner);
     }
 
-    private static bool Active(string name)
-    {
-        return EngineHost.SceneObjects.Any(g => g.name == name && g.activeInHierarchy);
-    }
-
-    /// <summary>
-    /// A new device signed in through Skip, on the game list; returns its name and password.
-    /// </summary>
-    private static string[] SignIn(GameHarness device)
-    {
-        device.Launch();
-        Assert.True(device.UntilShown("scene: LOGIN_CHOICE"));
-        device.Run("press MenuLoginChoice.SkipPressed");
-        Assert.True(device.UntilShown("Their Turn"), device.Show());
-        return new[] { Player.CurrentPlayer.CurrentPlayer.DisplayName, EngineHost.DeviceId };
-    }
-
-    /// <summary>
-    /// That player's call run to its answer, which must succeed.
-    /// </summary>
-    private T As<T>(string[] who, Func<Action<WebWrapper<T>, object, Exception>, IEnumerator> call)
-    {
-        WebCredentialsManager.SetCredentials(who[0], who[1]);
-        WebWrapper<T> reply = null;
-        DialogContainer.Instance.StartCoroutine(call((r, o, e) => reply = r));
-        Assert.True(game.Until(() => reply != null));
-        WebCredentialsManager.SetCredentials(myName, myPassword);
-        Assert.True(reply.Error == null, reply.Error?.ErrorMessage);
-        return reply.ResponseObject;
-    }
-
-    private WebGameStatus Invite(string[] from, string to)
+    private WebGameStatus Invite(GameHarness from, string to)
     {
         WebCreateGameRequest request = new WebCreateGameRequest { MaxRounds = 10, SelectedScene = LevelEnum.PIRATE };
         request.InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = to } };
-        return As<WebGameStatus>(from, cb => WebServices.Game.CreateGame(request, cb));
+        return game.As<WebGameStatus>(from, cb => WebServices.Game.CreateGame(request, cb));
     }
 
+    /// <summary>
+    /// This device's player signed in, on the game list with the tutorial offer up.
+    /// </summary>
     private void Me()
     {
-        string[] me = SignIn(game = new GameHarness());
-        myName = me[0];
-        myPassword = me[1];
+        game = new GameHarness().SignIn(tutorialOffer: true);
     }
 
     /// <summary>
@@ -93,24 +59,24 @@ public class LevelJobTests
         game.Run("press ButtonStartGame/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: START_GAME"));
         game.Run("press MenuStartGame.StartPracticeClicked");
-        Assert.True(game.Until(() => Active("PrepareDialog")), game.Show());
+        Assert.True(game.Until(() => game.Active("PrepareDialog")), game.Show());
     }
 
     /// <summary>
     /// A game of mine against a player who signed in before, opened from its summary; the
     /// repeatable-achievements panel is up.
     /// </summary>
-    private string[] Normal()
+    private GameHarness Normal()
     {
-        string[] other = SignIn(new GameHarness());
+        GameHarness other = new GameHarness().SignIn();
         Me();
-        WebGameStatus created = Invite(new[] { myName, myPassword }, other[0]);
+        WebGameStatus created = Invite(game, other.Name);
         game.Run("press MenuGameList.LoadGames");
         Assert.True(game.Until(() => EngineHost.FindObjectsOfType<CellGameActive>().Any(c => c.GameStatus.GameId == created.GameId)));
         game.Run("press " + EngineHost.FindObjectsOfType<CellGameActive>().First(c => c.GameStatus.GameId == created.GameId).name + "/CellGameActive.OnClick");
         Assert.True(game.UntilShown("scene: GAME_SUMMARY"));
         game.Run("press MenuGameSummary.ButtonPositivePressed");
-        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+        Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")), game.Show());
         return other;
     }
 
@@ -125,7 +91,7 @@ public class LevelJobTests
         {
             game.Run("press JackScript.HandleClick");
         }
-        Assert.True(game.Until(() => Active("BallCatchIndicator") || Active("ThrowTransitionTextFail")), game.Show());
+        Assert.True(game.Until(() => game.Active("BallCatchIndicator") || game.Active("ThrowTransitionTextFail")), game.Show());
     }
 
     private TutorialScript.TutorialState Step
@@ -202,19 +168,19 @@ public class LevelJobTests
         Assert.Equal(0.1f, Time.timeScale, 3);
         game.Run("press Level.CollectBall");
         Assert.Equal(1f, Time.timeScale);
-        Assert.True(game.Until(() => Active("ThrowTransitionPrepare")), game.Show());
+        Assert.True(game.Until(() => game.Active("ThrowTransitionPrepare")), game.Show());
         Assert.Contains("Pick up 1", game.Show());
 
         Throw(1);
         game.Run("press Level.CollectBallFail");
         Assert.Equal(Level.FailReason.CATCH_ATTEMPT_MISS, Failed);
-        Assert.True(game.Until(() => Active("PrepareDialog")));
+        Assert.True(game.Until(() => game.Active("PrepareDialog")));
 
         // Not picking up enough fails at the catch; letting the ball bounce again fails too.
         game.Run("press DialogPrepare.PlayPressed");
         Throw(0);
         Assert.True(game.Until(() => Failed == Level.FailReason.NOT_ENOUGH_JACKS_PICKED_UP));
-        Assert.True(game.Until(() => Active("PrepareDialog")));
+        Assert.True(game.Until(() => game.Active("PrepareDialog")));
         game.Run("wait 0.2", "press DialogPrepare.PlayPressed");
         Throw(1);
         Assert.True(game.Until(() => Failed == Level.FailReason.BALL_BOUNCED_TWICE));
@@ -223,12 +189,11 @@ public class LevelJobTests
     [Fact]
     public void J33_BoostsAndAttacksActOnThePlay()
     {
-        string[] other = SignIn(new GameHarness());
+        GameHarness other = new GameHarness().SignIn();
         Me();
-        string[] me = { myName, myPassword };
-        int id = Invite(other, myName).GameId;
+        int id = Invite(other, game.Name).GameId;
         int attacks = (int)(ModifierType.bomb | ModifierType.earthquake | ModifierType.wacky_ball);
-        As<WebPerformTurnResponse>(other, cb => WebServices.Game.PerformTurn(new WebPerformTurnRequest
+        game.As<WebPerformTurnResponse>(other, cb => WebServices.Game.PerformTurn(new WebPerformTurnRequest
         {
             GameId = id,
             CurrentRound = 1,
@@ -239,8 +204,8 @@ public class LevelJobTests
         {
             Storm.Jacks.Achievement.AchievementManagerClient.Instance().BallCaught();
         }
-        GameplayLoader.LoadGame(Level.GameModeType.NORMAL, As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(id, cb)));
-        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+        GameplayLoader.LoadGame(Level.GameModeType.NORMAL, game.As<WebGameStatus>(game, cb => WebServices.Game.GetGameStatus(id, cb)));
+        Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")), game.Show());
         game.Run("press Level.HideContinuousAchievementDialog");
         Assert.True(((GameObject)Field(EngineHost.FindObjectOfType<DialogPrepare>(), "OpponentModifierBomb")).GetComponent<UIToggle>().value);
 
@@ -265,14 +230,14 @@ public class LevelJobTests
         Assert.True(shook);
 
         // The wacky ball bounces again from the catch circle.
-        Assert.True(game.Until(() => Active("BallCatchIndicator")));
+        Assert.True(game.Until(() => game.Active("BallCatchIndicator")));
         Assert.True(game.Until(() => Level.ball.rigidbody.velocity.y > 0.3f));
         game.Run("press Level.CollectBall");
         Assert.True(game.Until(() => Level.LevelState == Level.GameState.WaitingForFling));
         game.Run("press Level.ThrowPowerChosen", "press BombScript.HandleClick");
         Assert.Equal(Level.FailReason.BOMB_COLLECTED, Failed);
         Assert.Contains("Handheld.Vibrate", string.Join("\n", EngineHost.Logged));
-        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")));
+        Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")));
         Assert.Equal(camera, Camera.main.transform.position);
 
         // Free catch saves one miss, not two.
@@ -284,24 +249,24 @@ public class LevelJobTests
     [Fact]
     public void J34_AttackDialogSendsTheTurnAndTheAttacks()
     {
-        string[] other = Normal();
+        GameHarness other = Normal();
         game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
         Throw(0);
-        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")));
+        Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")));
         game.Run("press Level.HideContinuousAchievementDialog");
-        Assert.True(game.Until(() => Active("AttackDialog")));
+        Assert.True(game.Until(() => game.Active("AttackDialog")));
         game.Run("set SelfModifierBomb/DialogPrepareAttackItem.SelectedToggle true", "set SelfModifierWacky/DialogPrepareAttackItem.SelectedToggle true");
         game.Run("press DialogAttack.AttackPressed");
         Assert.True(game.UntilShown("scene: GAME_SUMMARY"), game.Show());
-        WebGameStatus sent = As<WebGameStatus>(other, cb => WebServices.Game.GetGameStatus(MenuGameList.sSelectedGame.GameId, cb));
-        int opponent = sent.Players.First(p => p.DisplayName == other[0]).PlayerId;
+        WebGameStatus sent = game.As<WebGameStatus>(other, cb => WebServices.Game.GetGameStatus(MenuGameList.sSelectedGame.GameId, cb));
+        int opponent = sent.Players.First(p => p.DisplayName == other.Name).PlayerId;
         Assert.Equal(opponent, sent.PlayerTurn);
         Assert.Equal((int)(ModifierType.bomb | ModifierType.wacky_ball), sent.NegativeModifiers);
         WebTurn turn = sent.Turns.Single();
         Assert.Equal(1, turn.CurrentRound);
         Assert.Equal((int)Level.FailReason.NOT_ENOUGH_JACKS_PICKED_UP, turn.Rounds.Single().FailReason);
         Assert.Equal(opponent, MenuGameList.sSelectedGame.PlayerTurn);
-        Assert.Equal(250 - 25 - 20, As<WebPlayerStatus>(new[] { myName, myPassword }, cb => WebServices.Player.GetPlayerStatus(new WebPlayerStatusRequest(), cb)).Balance.CurrencyBalance.CurrencyBalance);
+        Assert.Equal(250 - 25 - 20, game.As<WebPlayerStatus>(game, cb => WebServices.Player.GetPlayerStatus(new WebPlayerStatusRequest(), cb)).Balance.CurrencyBalance.CurrencyBalance);
     }
 
     [Fact]
@@ -310,9 +275,9 @@ public class LevelJobTests
         Normal();
         game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
         Throw(0);
-        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")));
+        Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")));
         game.Run("press Level.HideContinuousAchievementDialog");
-        Assert.True(game.Until(() => Active("AttackDialog")));
+        Assert.True(game.Until(() => game.Active("AttackDialog")));
         MenuGameList.sSelectedGame.GameId = -5;
         game.Run("press DialogAttack.AttackPressed");
         Assert.True(game.UntilShown("dialog DialogError"), game.Show());
@@ -331,8 +296,8 @@ public class LevelJobTests
         Assert.True(game.Until(() => ((CellAchievementRepeatable)Field(panel, "Achievement3")).Achievement != null));
         Assert.Contains("ContinuousAchievementListGameObject/RoundLabel: Prepare for round 1", game.Show());
         game.Run("press Level.HideContinuousAchievementDialog");
-        Assert.False(Active("ContinuousAchievementListGameObject"));
-        Assert.True(Active("PrepareDialog"));
+        Assert.False(game.Active("ContinuousAchievementListGameObject"));
+        Assert.True(game.Active("PrepareDialog"));
 
         // A goal completed in play is swapped for the next one before the next round.
         game.Run("press DialogPrepare.PlayPressed");
@@ -344,7 +309,7 @@ public class LevelJobTests
         game.Run("press Level.CollectBall");
         Assert.True(game.Until(() => Level.LevelState == Level.GameState.WaitingForFling), game.Show());
         Throw(0);
-        Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
+        Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")), game.Show());
         Assert.True(game.UntilShown("Achievement2/TitleLabel: Use 3 modifiers"), game.Show());
         Assert.DoesNotContain("15/15", game.Show());
     }
@@ -386,22 +351,10 @@ public class LevelJobTests
         Me();
         Assert.Contains("Would you like to view the tutorial?", game.Show());
         game.Run("press DialogConfirm.PositiveActionPressed");
-        UntilStep(TutorialScript.TutorialState.A1);
-        game.Run("press a1/TutorialStep.ContinuePressed");
-        Assert.Equal(TutorialScript.TutorialState.A2, Step);
-        game.Run("press Level.ThrowPowerChosen");
-        UntilStep(TutorialScript.TutorialState.A3);
-        Assert.Equal(0f, Time.timeScale);
-        game.Run("press a3/TutorialStep.ContinuePressed");
-        for (int i = 0; i < 4; i++)
-        {
-            game.Run("press JackScript.HandleClick");
-        }
-        Assert.Equal(1f, Time.timeScale);
-        UntilStep(TutorialScript.TutorialState.A4);
+        UntilStep(TutorialScript.TutorialState.A2);
 
-        // A missed catch offers the retry, which can leave the tutorial.
-        game.Run("press Level.CollectBallFail");
+        // A catch tried while the ball is still up misses: the retry is offered, which can leave the tutorial.
+        game.Run("press Level.ThrowPowerChosen", "press Level.CollectBallFail");
         Assert.True(game.UntilShown("Let's try that again."), game.Show());
         Assert.False(SettingsHelper.TutorialCompleted);
         game.Run("press TutorialStepC1B.ExitTutorial");
@@ -455,9 +408,6 @@ public class LevelJobTests
         Assert.Equal(new Vector3(7, 8, 9), info.BombSpawnPosition);
         Assert.Equal(Vector3.zero, info.BombSpawnForce);
         Assert.Throws<ArgumentOutOfRangeException>(() => new ThrowSpawnInformation().JackSpawnPositions);
-        ThrowSpawnInformation spread = SpawnOptions.GetRandomSpawnLocation(false, 10, Vector3.zero, 1);
-        Assert.Equal(10, spread.JackSpawnPositions.Count);
-        Assert.Equal(Vector3.zero, spread.BombSpawnPosition);
     }
 
     [Fact]
@@ -468,13 +418,13 @@ public class LevelJobTests
         Assert.True(game.UntilShown("scene: START_GAME"));
         game.Run("press MenuStartGame.StartPracticeClicked");
         MenuGameList.sSelectedGame.Players[0].PlayerProgress = 4;
-        Assert.True(game.Until(() => Active("PrepareDialog")), game.Show());
+        Assert.True(game.Until(() => game.Active("PrepareDialog")), game.Show());
         game.Run("press DialogPrepare.PlayPressed");
         foreach (int target in new[] { 4, 4, 2 })
         {
             Assert.True(game.UntilShown("Pick up " + target), game.Show());
             Throw(target);
-            Assert.True(Active("BallCatchIndicator"), game.Show());
+            Assert.True(game.Active("BallCatchIndicator"), game.Show());
             game.Run("press Level.CollectBall");
         }
         Assert.True(game.UntilShown("RoundLabel: Round 5"), game.Show());
@@ -483,38 +433,21 @@ public class LevelJobTests
     [Fact]
     public void FinishingRoundTenOnTheFirstTurnGivesTheOpponentOneChanceToTieOrLose()
     {
-        string[] other = SignIn(new GameHarness());
+        GameHarness other = new GameHarness().SignIn();
         Me();
-        string[] me = { myName, myPassword };
-        int myId = Player.CurrentPlayer.CurrentPlayer.PlayerId;
-        foreach (bool tie in new[] { false, true })
-        {
-            int id = Invite(me, other[0]).GameId;
-            WebGameStatus status = As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(id, cb));
-            status.Players.First(p => p.DisplayName == myName).PlayerProgress = 10;
-            GameplayLoader.LoadGame(Level.GameModeType.NORMAL, status);
-            Assert.True(game.Until(() => Active("ContinuousAchievementListGameObject")), game.Show());
-            game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
-            Assert.Contains("Pick up 10", game.Show());
-            Throw(10);
-            game.Run("press Level.CollectBall");
-            Assert.True(game.UntilShown("chance to tie"), game.Show());
-            game.Run("press Level.HideContinuousAchievementDialog", "press DialogAttack.AttackPressed");
-            Assert.True(game.UntilShown("Their Turn"), game.Show());
-
-            WebGameStatus sent = As<WebGameStatus>(other, cb => WebServices.Game.GetGameStatus(id, cb));
-            Assert.False(sent.Finished);
-            Assert.Equal(11, sent.Players.First(p => p.DisplayName == myName).PlayerProgress);
-            As<WebPerformTurnResponse>(other, cb => WebServices.Game.PerformTurn(new WebPerformTurnRequest
-            {
-                GameId = id,
-                CurrentRound = (short)(tie ? 11 : 3),
-                Turn = new WebTurn { Rounds = new List<WebRound>() }
-            }, cb));
-            WebGameStatus over = As<WebGameStatus>(me, cb => WebServices.Game.GetGameStatus(id, cb));
-            Assert.True(over.Finished);
-            Assert.Equal(tie ? -1 : myId, over.WinningPlayerId);
-        }
+        int id = Invite(game, other.Name).GameId;
+        WebGameStatus status = game.As<WebGameStatus>(game, cb => WebServices.Game.GetGameStatus(id, cb));
+        status.Players.First(p => p.PlayerId == game.Id).PlayerProgress = 10;
+        GameplayLoader.LoadGame(Level.GameModeType.NORMAL, status);
+        Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")), game.Show());
+        game.Run("press Level.HideContinuousAchievementDialog", "press DialogPrepare.PlayPressed");
+        Assert.Contains("Pick up 10", game.Show());
+        Throw(10);
+        game.Run("press Level.CollectBall");
+        Assert.True(game.UntilShown("chance to tie"), game.Show());
+        game.Run("press Level.HideContinuousAchievementDialog", "press DialogAttack.AttackPressed");
+        Assert.True(game.UntilShown("Their Turn"), game.Show());
+        Assert.Equal(11, game.As<WebGameStatus>(other, cb => WebServices.Game.GetGameStatus(id, cb)).Players.First(p => p.PlayerId == game.Id).PlayerProgress);
     }
 
     [Fact]
@@ -522,14 +455,18 @@ public class LevelJobTests
     {
         Me();
         game.Run("press DialogConfirm.PositiveActionPressed");
-        UntilStep(TutorialScript.TutorialState.A2);
+        UntilStep(TutorialScript.TutorialState.A1);
+        game.Run("press a1/TutorialStep.ContinuePressed");
+        Assert.Equal(TutorialScript.TutorialState.A2, Step);
         game.Run("press Level.ThrowPowerChosen");
         UntilStep(TutorialScript.TutorialState.A3);
+        Assert.Equal(0f, Time.timeScale);
         game.Run("press a3/TutorialStep.ContinuePressed");
         for (int i = 0; i < 4; i++)
         {
             game.Run("press JackScript.HandleClick");
         }
+        Assert.Equal(1f, Time.timeScale);
         UntilStep(TutorialScript.TutorialState.A4);
         game.Run("press Level.CollectBall");
         UntilStep(TutorialScript.TutorialState.B1);

@@ -10,7 +10,6 @@ using Xunit;
 /// Rules of the project's own code that the jobs rest on: versions, the scene stack, settings,
 /// deep links, chat order and the spawn data of a throw.
 /// </summary>
-[Collection("engine")]
 public class OwnCodeRuleTests
 {
     [Fact]

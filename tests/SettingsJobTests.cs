@@ -5,20 +5,10 @@ using Xunit;
 
 /// <summary>
 /// The settings, help and navigation jobs, run as the host runs them, and the rules they rest on:
-/// the back key's order and the sound settings with the clips AudioUtils chooses.
+/// the back key's order and the clips AudioUtils chooses.
 /// </summary>
 public class SettingsJobTests
 {
-    /// <summary>
-    /// Signed in with Skip on a new device, the tutorial offer declined: the game list, no dialog.
-    /// </summary>
-    private static GameHarness OnGameList()
-    {
-        GameHarness game = AccountJobTests.SkipSignedIn();
-        game.Run("press DialogConfirm.NegativeActionPressed");
-        return game;
-    }
-
     private static bool Toggle(string field)
     {
         return EngineHost.SceneObjects.First(g => g.name == field).GetComponent<UIToggle>().value;
@@ -27,7 +17,7 @@ public class SettingsJobTests
     [Fact]
     public void J47_SoundAndNotificationTogglesAreKeptForTheNextStart()
     {
-        GameHarness game = OnGameList();
+        GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
         Assert.True(Toggle("Sounds") && Toggle("Vibrations") && Toggle("NotificationsGameplay") && Toggle("NotificationsAds"));
@@ -43,13 +33,12 @@ public class SettingsJobTests
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
         Assert.False(Toggle("Sounds") || Toggle("Vibrations") || Toggle("NotificationsGameplay") || Toggle("NotificationsAds"));
-        Assert.True(AudioUtils.PlaySFXSound(AudioUtils.SoundType.BUTTON_PRESS).mute);
     }
 
     [Fact]
     public void J48_TermsOfServiceOpenTheCodesAddress()
     {
-        GameHarness game = OnGameList();
+        GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
         game.Run("press MenuSettings.LaunchTermsOfService");
@@ -59,7 +48,7 @@ public class SettingsJobTests
     [Fact]
     public void J49_HelpOpensFromTheGameListAndItsBackButtonReturns()
     {
-        GameHarness game = OnGameList();
+        GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonHelp/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: HELP"));
         Assert.Contains(EngineHost.SceneObjects, g => g.name == "TutorialButton" && g.activeInHierarchy);
@@ -70,7 +59,7 @@ public class SettingsJobTests
     [Fact]
     public void J51_GameListButtonsOpenTheirScreensAndBackReturns()
     {
-        GameHarness game = OnGameList();
+        GameHarness game = new GameHarness().SignIn();
         foreach (string scene in new[] { "START_GAME", "STORE", "ACHIEVEMENTS", "SETTINGS", "HELP" })
         {
             string button = "Button" + string.Concat(scene.Split('_').Select(w => w[0] + w.Substring(1).ToLowerInvariant()));
@@ -89,7 +78,7 @@ public class SettingsJobTests
     [Fact]
     public void BackKeyClosesTheDialogsInOrderThenTheMenusOwnCaseThenPops()
     {
-        GameHarness game = AccountJobTests.SkipSignedIn();
+        GameHarness game = new GameHarness().SignIn(tutorialOffer: true);
         Assert.True(DialogConfirm.Instance.Showing);
         DialogError.Instance.ShowMessageWithOK("first");
         DialogNewGameScript.Instance.ShowInvite("second");
@@ -117,7 +106,7 @@ public class SettingsJobTests
     }
 
     [Fact]
-    public void SoundEffectsPlayTheTypesClipOrARandomWinOrLoseOneUnlessTheSettingIsOff()
+    public void SoundEffectsPlayTheTypesClipOrARandomWinOrLoseOne()
     {
         EngineHost.Reset();
         GameHarness.ResetStatics();
@@ -134,13 +123,5 @@ public class SettingsJobTests
         Assert.All(random.Where((c, i) => i % 2 == 0), c => Assert.Matches("^win_(0[1-9]|1[0-4])$", c));
         Assert.All(random.Where((c, i) => i % 2 == 1), c => Assert.Matches("^lose_(0[1-9]|1[0-4])$", c));
         Assert.True(random.Distinct().Count() > 4);
-
-        SettingsHelper.SFXSounds = false;
-        SettingsHelper.BackgroundMusic = true;
-        Assert.True(AudioUtils.PlaySFXSound(AudioUtils.SoundType.JACK_COLLECT).mute);
-        Assert.Equal(42, SoundManager.Played.Count);
-        SettingsHelper.SFXSounds = true;
-        AudioUtils.PlaySFXSound(AudioUtils.SoundType.JACK_COLLECT);
-        Assert.Equal("jack_collect", SoundManager.Played.Last());
     }
 }

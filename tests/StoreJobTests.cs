@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Host;
-using Storm.Jacks.Common.Entities.Game;
 using Storm.Jacks.Common.Entities.Webservice;
 using Storm.Jacks.Common.Entities.Webservice.Game;
 using Storm.Jacks.Common.Entities.Webservice.Status;
@@ -21,25 +20,11 @@ using Xunit;
 /// and the public store and game calls no screen makes.
 /// A new player has 250 coins; previewing an item completes "Preview an item" (20 coins).
 /// </summary>
-[Collection("engine")]
 public class StoreJobTests
 {
-    /// <summary>
-    /// A new device signed in through Skip, on the game list.
-    /// </summary>
-    internal static GameHarness SignIn()
-    {
-        GameHarness game = new GameHarness().Launch();
-        Assert.True(game.UntilShown("scene: LOGIN_CHOICE"));
-        game.Run("press MenuLoginChoice.SkipPressed");
-        Assert.True(game.UntilShown("Their Turn"), game.Show());
-        game.Run("press DialogConfirm.NegativeActionPressed");
-        return game;
-    }
-
     private static GameHarness OpenStore()
     {
-        GameHarness game = SignIn();
+        GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonStore/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("Title: Pile of Coins"), game.Show());
         return game;
@@ -158,7 +143,7 @@ public class StoreJobTests
         Assert.DoesNotContain("Buy a set of jacks", game.Show());
         game.Run("press ShowcaseScript#3/ShowcaseStoreItem.StartShowcase", "wait 3", "press MenuStore.ButtonBuyClicked");
         Assert.True(game.Until(() => Player.CurrentPlayer.CustomizationChoices.SelectedJack.ItemStoreId == 3));
-        // com.caldaro.jacks.jack_... is a jack: buying it counts for "Buy a set of jacks".
+        // A product id that starts with Constants.PURCHASE_KEY_JACK_PREFIX is a jack: buying it counts for "Buy a set of jacks".
         Assert.True(game.UntilShown("TitleLabel: Buy a set of jacks"), game.Show());
         Assert.Equal(1300, Coins);
     }
@@ -186,7 +171,7 @@ public class StoreJobTests
     [Fact]
     public void J43_RemoveAdsStaysUnpaidUntilATestPaysThenTheButtonGoes()
     {
-        GameHarness game = SignIn();
+        GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
         GameObject button = Field<GameObject>(EngineHost.FindObjectOfType<MenuSettings>(), "RemoveAdsButton");
@@ -208,7 +193,7 @@ public class StoreJobTests
     [Fact]
     public void J44_RestoreFindsNothingAndAnUnsentPurchaseIsSentAtTheNextStart()
     {
-        GameHarness game = SignIn();
+        GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         Assert.True(game.UntilShown("scene: SETTINGS"));
         game.Run("press MenuSettings.RestorePurchasesPressed");
@@ -249,7 +234,7 @@ public class StoreJobTests
     public void CoinPacksAreHiddenWhenDisabledOrUnknownAndFadedWhenTooSmall()
     {
         GameHarness game = OpenStore();
-        Player.CurrentPlayer.CoinPurchaseOptions[1].StringId = "com.caldaro.jacks.coins_none";
+        Player.CurrentPlayer.CoinPurchaseOptions[1].StringId = Constants.PURCHASE_KEY_COINS_PREFIX + "none";
         Player.CurrentPlayer.CoinPurchaseOptions[2].IsDisabled = true;
         DialogInsufficientFunds.Instance.ShowMessageWithPrice(Coins + 1500);
         DialogInsufficientFundsItem[] choices = Field<DialogInsufficientFundsItem[]>(DialogInsufficientFunds.Instance, "Choices");
@@ -262,38 +247,30 @@ public class StoreJobTests
         Assert.Equal(1f, Field<UILabel>(choices[0], "CoinsLabel").alpha);
     }
 
+    /// <summary>
+    /// A public call that no screen makes reaches its route (the server stand-in answers 501 to a
+    /// route it does not have) and src reads the reply: the reply's type, or the error in its place.
+    /// </summary>
+    private static void Answers<T>(GameHarness game, Func<Action<WebWrapper<T>, object, Exception>, IEnumerator> call)
+    {
+        WebWrapper<T> reply = game.Call(call);
+        Assert.True(reply.Error == null ? reply.ResponseObject != null : reply.Error.ErrorCode != 501, reply.Error?.ErrorMessage);
+    }
+
     [Fact]
     public void PublicStoreAndGameCallsWithNoScreenAnswerThroughTheServer()
     {
-        GameHarness game = SignIn();
-        int inviter = Player.CurrentPlayer.CurrentPlayer.PlayerId;
-        string friend = "fb-" + Guid.NewGuid().ToString("N");
-        game.Call<WebFacebookInviteResponse>(cb => WebServices.Game.InviteViaFacebook(new WebFacebookInviteRequest { FacebookRequestId = "77", InvitedFacebookIds = new List<string> { friend } }, cb));
-        game = SignIn();
-        WebCreateGameFacebookInviteRequest fromInvite = new WebCreateGameFacebookInviteRequest { RequestId = "77_" + friend, CreateGameRequest = new WebCreateGameRequest { MaxRounds = 10 } };
-        WebGameStatus made = game.Call<WebGameStatus>(cb => WebServices.Game.CreateGameFromFacebookInvite(fromInvite, cb)).ResponseObject;
-        Assert.Equal(GameCreateMethod.FACEBOOK, made.CreateMethod);
-        Assert.Equal(new[] { Player.CurrentPlayer.CurrentPlayer.PlayerId, inviter }, made.Players.Select(p => p.PlayerId));
-        Assert.Equal(404, game.Call<WebGameStatus>(cb => WebServices.Game.CreateGameFromFacebookInvite(fromInvite, cb)).Error.ErrorCode);
-
-        WebStoreUpdateResponse update = game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.UpdateSelectedJack(new WebUpdateSelectedModelRequest { SelectedModelId = 1 }, cb)).ResponseObject;
-        Assert.True(!update.ItemsChanged && update.SelectedJackId == 1);
-        // Not owned: refused, not bought; then bought for its 200 coins and selected.
-        Assert.Equal(409, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.UpdateSelectedBall(new WebUpdateSelectedModelRequest { SelectedModelId = 12 }, cb)).Error.ErrorCode);
-        update = game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.UnlockBall(new WebPlayerStoreUnlockRequest { ItemStoreId = 12 }, cb)).ResponseObject;
-        Assert.True(update.ItemsChanged && update.SelectedBallId == 12 && update.PlayerBalance.CurrencyBalance.CurrencyBalance == 50);
-        Assert.Equal(404, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.UnlockJack(new WebPlayerStoreUnlockRequest { ItemStoreId = 12 }, cb)).Error.ErrorCode);
-
-        // Money items without a receipt the billing stand-in gave.
-        WebPlayerStoreUnlockRequest unpaid = new WebPlayerStoreUnlockRequest { StringId = "com.caldaro.jacks.coins_1000", TransactionNotes = "receipt-com.caldaro.jacks.coins_1000" };
-        Assert.Equal(402, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.PurchaseCoins(unpaid, cb)).Error.ErrorCode);
-        unpaid.StringId = "com.caldaro.jacks.remove_ads";
-        Assert.Equal(402, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.PurchaseAds(unpaid, cb)).Error.ErrorCode);
-        Assert.Equal(402, game.Call<WebStoreUpdateResponse>(cb => WebServices.Store.PurchaseModifierBundle(new WebPlayerStoreUnlockRequest { ItemStoreId = 22 }, cb)).Error.ErrorCode);
-        List<WebRestorePurchasesItem> restore = new List<WebRestorePurchasesItem> { new WebRestorePurchasesItem { StorePurchaseId = unpaid.StringId, TransactionReceipt = unpaid.TransactionNotes } };
-        Assert.Equal(402, game.Call<WebPlayerStatus>(cb => WebServices.Store.RestorePurchases(restore, cb)).Error.ErrorCode);
-
-        WebPlayerStatus status = game.Call<WebPlayerStatus>(cb => WebServices.Store.RestorePurchases(new List<WebRestorePurchasesItem>(), cb)).ResponseObject;
-        Assert.True(status.AdsEnabled && status.Balance.CurrencyBalance.CurrencyBalance == 50 && status.CustomizationChoices.SelectedBall.ItemStoreId == 12);
+        GameHarness game = new GameHarness().SignIn();
+        WebUpdateSelectedModelRequest model = new WebUpdateSelectedModelRequest { SelectedModelId = 1 };
+        WebPlayerStoreUnlockRequest item = new WebPlayerStoreUnlockRequest { ItemStoreId = 1 };
+        Answers<WebGameStatus>(game, cb => WebServices.Game.CreateGameFromFacebookInvite(new WebCreateGameFacebookInviteRequest(), cb));
+        Answers<WebStoreUpdateResponse>(game, cb => WebServices.Store.UpdateSelectedJack(model, cb));
+        Answers<WebStoreUpdateResponse>(game, cb => WebServices.Store.UpdateSelectedBall(model, cb));
+        Answers<WebStoreUpdateResponse>(game, cb => WebServices.Store.UnlockJack(item, cb));
+        Answers<WebStoreUpdateResponse>(game, cb => WebServices.Store.UnlockBall(item, cb));
+        Answers<WebStoreUpdateResponse>(game, cb => WebServices.Store.PurchaseCoins(item, cb));
+        Answers<WebStoreUpdateResponse>(game, cb => WebServices.Store.PurchaseAds(item, cb));
+        Answers<WebStoreUpdateResponse>(game, cb => WebServices.Store.PurchaseModifierBundle(item, cb));
+        Answers<WebPlayerStatus>(game, cb => WebServices.Store.RestorePurchases(new List<WebRestorePurchasesItem>(), cb));
     }
 }

@@ -1,8 +1,9 @@
 // Stand-in for the Facebook SDK (FB, FBResult, Facebook.FacebookDelegate): a sign-in stand-in written
 // for this project, not the real SDK. Nothing reaches Facebook: Init calls back on a later frame (from a
 // small object's first Update, as the SDK answers after the caller's frame), Login signs in a stand-in
-// user whose id and token are settings, and the dialogs (AppRequest, Feed) and GetDeepLink call back at
-// once with a result built from their arguments and settings.
+// user whose id and token are settings, the dialogs (AppRequest, Feed) call back at once with a result
+// built from their arguments and settings, and GetDeepLink answers that the app was not opened from a
+// link.
 using System;
 using System.Collections.Generic;
 using System.Text.Json;
@@ -35,8 +36,6 @@ public static class FB
     public static string StandInAccessToken = Environment.GetEnvironmentVariable("FACEBOOK_ACCESS_TOKEN") ?? "stand-in-token-" + StandInUserId;
     /// <summary>Setting: the friends' ids the player picks in the request dialog when the caller names none (FACEBOOK_FRIENDS, comma separated; else none).</summary>
     public static string[] StandInFriends = (Environment.GetEnvironmentVariable("FACEBOOK_FRIENDS") ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries);
-    /// <summary>Setting: the URL the app was opened with, given by GetDeepLink ("" = not opened from a link).</summary>
-    public static string StandInDeepLink = "";
 
     /// <summary>Request and post ids count on from the clock, so that two devices' ids differ.</summary>
     private static long sLastId = DateTime.UtcNow.Ticks;
@@ -84,10 +83,10 @@ public static class FB
         Answer(callback, new Dictionary<string, object> { { "id", owner + "_" + NewId() } });
     }
 
-    /// <summary>Answers with StandInDeepLink as the text.</summary>
+    /// <summary>Answers that the app was not opened from a link: an empty text.</summary>
     public static void GetDeepLink(Facebook.FacebookDelegate callback)
     {
-        if (callback != null) callback(new FBResult(StandInDeepLink ?? ""));
+        if (callback != null) callback(new FBResult(""));
     }
 
     private static string NewId()
