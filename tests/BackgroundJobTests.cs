@@ -211,21 +211,27 @@ public class BackgroundJobTests
     {
         GameHarness game = new GameHarness().SignIn();
         game.Run("press ButtonStore/UISoundTrigger.OnClick");
-        Assert.Equal("button_press", SoundManager.Played.Last());
-        AudioSource click = Named("button_press").GetComponent<AudioSource>();
-        Assert.Equal(1f, click.volume);
-        Assert.False(click.mute);
+        Assert.Equal("SoundManager: button_press volume 1", Sounds().Last());
 
         game.Run("press ButtonSettings/SceneLoader.LoadForward");
         UntilScene(game, "SETTINGS");
         game.Run("set MenuSettings.Vibrations false", "press MenuSettings.VibrationsToggle", "press ButtonBack/UISoundTrigger.OnClick");
-        Assert.Single(SoundManager.Played);
+        Assert.Equal("SoundManager: button_press volume 1 muted", Sounds().Last());
+        Assert.Single(Sounds(), s => !s.EndsWith(" muted"));
 
         game.Launch();
         Assert.True(game.UntilShown("Their Turn"), game.Show());
         game.Run("press ButtonStore/UISoundTrigger.OnClick");
-        Assert.Empty(SoundManager.Played);
-        Assert.True(Named("button_press").GetComponent<AudioSource>().mute);
+        Assert.Equal("SoundManager: button_press volume 1 muted", Sounds().Last());
+        Assert.All(Sounds(), s => Assert.EndsWith(" muted", s));
+    }
+
+    /// <summary>
+    /// The effects played, as the sound stand-in logs them.
+    /// </summary>
+    private static string[] Sounds()
+    {
+        return EngineHost.Logged.Where(l => l.StartsWith("SoundManager: ")).ToArray();
     }
 
     [Fact]

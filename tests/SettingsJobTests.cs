@@ -118,8 +118,9 @@ public class SettingsJobTests
             AudioUtils.PlaySFXSound(AudioUtils.SoundType.WIN);
             AudioUtils.PlaySFXSound(AudioUtils.SoundType.LOSE);
         }
-        Assert.Equal(new[] { "jack_collect", "button_press" }, SoundManager.Played.Take(2));
-        string[] random = SoundManager.Played.Skip(2).ToArray();
+        string[] played = EngineHost.Logged.Where(l => l.StartsWith("SoundManager: ")).Select(l => l.Split(' ')[1]).ToArray();
+        Assert.Equal(new[] { "jack_collect", "button_press" }, played.Take(2));
+        string[] random = played.Skip(2).ToArray();
         Assert.All(random.Where((c, i) => i % 2 == 0), c => Assert.Matches("^win_(0[1-9]|1[0-4])$", c));
         Assert.All(random.Where((c, i) => i % 2 == 1), c => Assert.Matches("^lose_(0[1-9]|1[0-4])$", c));
         Assert.True(random.Distinct().Count() > 4);

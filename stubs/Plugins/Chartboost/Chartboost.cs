@@ -1,8 +1,10 @@
 // Stand-in for the Chartboost SDK (interstitial ads): an ads stand-in written for this project, not
-// the real SDK. There is no ad content. Caching marks the location cached and raises didCache at once;
-// showing a cached ad clears the cache, then raises didDisplay, didDismiss and didClose in that order,
-// all within the showInterstitial call (the game pauses time on display and resumes on dismiss, so the
-// pause lasts no frames). Showing with nothing cached raises didFailToLoad (NoAdFound).
+// the real SDK. There is no ad content. Caching and showing each log one line naming the call and the
+// location ("Chartboost: cacheInterstitial Default"). Caching marks the location cached and raises
+// didCache at once; showing a cached ad clears the cache, then raises didDisplay, didDismiss and
+// didClose in that order, all within the showInterstitial call (the game pauses time on display and
+// resumes on dismiss, so the pause lasts no frames). Showing with nothing cached raises didFailToLoad
+// (NoAdFound).
 using System;
 using System.Collections.Generic;
 
@@ -43,6 +45,7 @@ namespace ChartboostSDK
 
         public static void cacheInterstitial(CBLocation location)
         {
+            UnityEngine.Debug.Log("Chartboost: cacheInterstitial " + location);
             sCached.Add(location.ToString());
             Raise(didCacheInterstitial, location);
         }
@@ -54,6 +57,7 @@ namespace ChartboostSDK
 
         public static void showInterstitial(CBLocation location)
         {
+            UnityEngine.Debug.Log("Chartboost: showInterstitial " + location);
             if (!sCached.Remove(location.ToString()))
             {
                 Action<CBLocation, CBImpressionError> failed = didFailToLoadInterstitial;

@@ -1,16 +1,14 @@
 // Stand-in for SoundManagerPro's SoundManager (audio plug-in): a small replacement written for this
-// project, not the real library. There is no audio device: playing records the clip name and hands
-// back an AudioSource on a child object named after the clip (one per clip, reused) with the volume
-// asked for; nothing sounds. MuteSFX mutes the effects.
+// project, not the real library. There is no audio device: playing logs the clip name, its volume and
+// whether effects are muted ("SoundManager: button_press volume 1", "... muted") and hands back an
+// AudioSource on a child object named after the clip (one per clip, reused) with the volume asked for;
+// nothing sounds. MuteSFX mutes the effects.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class SoundManager
 {
-    /// <summary>Host side: the names of the clips played, in order (not those played while muted).</summary>
-    public static readonly List<string> Played = new List<string>();
-
     private static bool sMutedSFX;
 
     private static GameObject sHolder;
@@ -27,7 +25,7 @@ public static class SoundManager
         AudioSource source = SourceFor(clipName);
         source.volume = volume;
         source.mute = sMutedSFX;
-        if (!sMutedSFX) Played.Add(clipName);
+        Debug.Log("SoundManager: " + clipName + " volume " + volume + (sMutedSFX ? " muted" : ""));
         return source;
     }
 
