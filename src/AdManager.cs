@@ -128,8 +128,9 @@ public class AdManager : MonoBehaviour
 
         if (AdCompleteCallback != null)
         {
-            AdCompleteCallback();
+            Action callback = AdCompleteCallback;
             AdCompleteCallback = null;
+            callback();
         }
         LoadAd();
     }
@@ -144,7 +145,7 @@ public class AdManager : MonoBehaviour
 
         TimeUtils.AdjustTimeScale(0.0f, true);
 
-        if (Player.CurrentPlayer.AdsEnabled == false)
+        if (Player.CurrentPlayer != null && Player.CurrentPlayer.AdsEnabled == false)
         {
             CallAdComplete();
             return;
@@ -179,11 +180,10 @@ public class AdManager : MonoBehaviour
         {
             LoggingUtils.Log("AdError!" + ex);
             CallAdComplete();
-
+            return;
         }
 
-        // Reached when the state is NONE_AVAILABLE, or after the catch, so the catch path runs
-        // CallAdComplete a second time.
+        // Reached when the state is NONE_AVAILABLE.
         CallAdComplete();
     }
 

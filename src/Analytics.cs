@@ -85,15 +85,14 @@ public class Analytics
         try
         {
 		    using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		    using (AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 		    {
-		        AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
-
                 using (AndroidJavaClass analyticsHelper = new AndroidJavaClass("com.caldaro.jacks.analytics.AnalyticsHelper"))
+                using (AndroidJavaObject categoryType = new AndroidJavaObject("java.lang.String", category.ToString()),
+                    actionType = new AndroidJavaObject("java.lang.String", action.ToString()),
+                    unityTargetString = new AndroidJavaObject("java.lang.String", target),
+                    unityLongValue = new AndroidJavaObject("java.lang.Long", value))
                 {
-                    AndroidJavaObject categoryType = new AndroidJavaObject("java.lang.String", category.ToString());
-                    AndroidJavaObject actionType = new AndroidJavaObject("java.lang.String", action.ToString());
-                    AndroidJavaObject unityTargetString = new AndroidJavaObject("java.lang.String", target);
-                    AndroidJavaObject unityLongValue = new AndroidJavaObject("java.lang.Long", value);
                     analyticsHelper.CallStatic("RegisterEvent", categoryType, actionType, unityTargetString, unityLongValue, activity);
                 }
 		    }

@@ -303,6 +303,8 @@ public class CacheManager
 
     public static void AddAchievementUpdate(AchievementProgressChange progressChange, bool removePrevious)
     {
+        // Reading the list loads the saved changes first, which sets the next id after theirs.
+        List<AchievementProgressChange> savedChanges = AchievementChanges;
         progressChange.AchievementUpdateId = NextAchievementUpdateId++;
         int i = 0;
         while (removePrevious && i < AchievementChanges.Count)

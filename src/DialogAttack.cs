@@ -133,14 +133,15 @@ public class DialogAttack : DialogPrepareAttack
 
             // Update modifier balances. 
             List<WebModifierBalance> balances;
-            // Outside normal games the balances are copied and then overwritten. Practice gives
+            // Outside normal games each balance is copied and the copy overwritten. Practice gives
             // one of everything, and other modes give earthquake only.
             if (Level.GameType != Level.GameModeType.NORMAL)
             {
                 balances = new List<WebModifierBalance>(Player.CurrentPlayer.Balance.ModifierBalance);
                 for (int i = 0; i < balances.Count; i++)
                 {
-                    var balance = balances[i];
+                    var balance = new WebModifierBalance { ModType = balances[i].ModType, ModifierCost = balances[i].ModifierCost };
+                    balances[i] = balance;
                     if (Level.GameType == Level.GameModeType.PRACTICE || balance.ModType == ModifierType.earthquake)
                     {
                         balance.Balance = 1;

@@ -164,7 +164,9 @@ public class DialogPrepare : DialogPrepareAttack
                     balances = new List<WebModifierBalance>(Player.CurrentPlayer.Balance.ModifierBalance);
                     for (int i = 0; i < balances.Count; i++)
                     {
-                        var balance = balances[i];
+                        // A copy, so the player's own balances stay as they are.
+                        var balance = new WebModifierBalance { ModType = balances[i].ModType, ModifierCost = balances[i].ModifierCost };
+                        balances[i] = balance;
                         if (Level.GameType == Level.GameModeType.PRACTICE || balance.ModType == ModifierType.free_catch)
                         {
                             balance.Balance = 1;

@@ -133,12 +133,12 @@ public class MenuAchievementsRepeatable : MonoBehaviour {
 
 
 		// Replacements are taken in order starting after the three displayed entries, one for each
-		// completed cell.
+		// completed cell; once they run out, the cell is left empty.
 		int pos = 3;
 
 		for(int x = 0; x  < newRepeatables.Count; x++){
 			if(newRepeatables[x].Completed){
-				FinishAchievement(newRepeatables[x], newRepeatables[pos++], x); // make sure this is in pairs of 2
+				FinishAchievement(newRepeatables[x], pos < newRepeatables.Count ? newRepeatables[pos++] : null, x); // make sure this is in pairs of 2
 			}
 		}
 

@@ -627,7 +627,7 @@ public class MenuGameList : Menu
 
     private void HandleLaunchedByFacebook(string target_url)
     {
-        target_url = Uri.UnescapeDataString (target_url);
+        target_url = Uri.UnescapeDataString (target_url ?? String.Empty);
         LoggingUtils.Log ("Target url: " + target_url);
         NameValueCollection parameters = ParsingUtils.GetParamsFromUrl (target_url);
         String requestIds = parameters.Get ("request_ids");
@@ -635,7 +635,7 @@ public class MenuGameList : Menu
 
         // The ids may be separated by a plain comma or by its URL-encoded form. Empty entries are
         // dropped, so an empty list skips the user-id lookup.
-        allCachedFacebookRequests = requestIds.Split (new string[] { "%2C", "," }, StringSplitOptions.RemoveEmptyEntries);
+        allCachedFacebookRequests = (requestIds ?? String.Empty).Split (new string[] { "%2C", "," }, StringSplitOptions.RemoveEmptyEntries);
 
         if (allCachedFacebookRequests.Length > 0) {
             FacebookUtil.GetUserId(GetFacebookIdCallback);

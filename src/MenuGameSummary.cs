@@ -296,13 +296,14 @@ public class MenuGameSummary : Menu
             LoadingData = false;
             return;
         }
+        // Cleared before LoadDetails, which sets it again for the read calls it starts.
+        LoadingData = false;
         if (GameStatusDifferent(response.ResponseObject))
         {
             GameStatus = response.ResponseObject;
             MenuGameList.sSelectedGame = GameStatus;
             LoadDetails();
         }
-        LoadingData = false;
     }
 
     private void CleanChat()
@@ -435,6 +436,7 @@ public class MenuGameSummary : Menu
             DialogError.Instance.ShowMessageWithCancelRetry(errorHandlingMessage ?? ConstantText.DIALOG_ERROR_NETWORK, () => { OnChatSubmit(); });
             return;
         }
+        WebSendChatRequest sent = (WebSendChatRequest)requestObject;
         AchievementManagerClient.Instance().SendChat();
         // The list is copied and the new message appended locally, so the chat updates without
         // fetching again.
@@ -448,15 +450,18 @@ public class MenuGameSummary : Menu
         {
             DisplayName = Player.CurrentPlayer.CurrentPlayer.DisplayName,
             GameId = GameStatus.GameId,
-            Message = NGUIText.StripSymbols(ChatInput.value),
+            Message = sent.Message,
             MessageRead = true,
             PlayerId = Player.CurrentPlayer.CurrentPlayer.PlayerId,
             Timestamp = DateTimeOffset.Now
         });
         GameStatus.ChatMessages = currentChat;
-        // Clear the text box and prepare for more.
-        ChatInput.value = string.Empty;
-        ChatInput.isSelected = false;
+        // Clear the text box and prepare for more, unless the player has typed on since.
+        if (NGUIText.StripSymbols(ChatInput.value) == sent.Message)
+        {
+            ChatInput.value = string.Empty;
+            ChatInput.isSelected = false;
+        }
         StartCoroutine(LoadChatIntoList());
         LoggingUtils.Log("Sent chat message");
     }

@@ -126,10 +126,10 @@ public class MenuSceneSelection : Menu
         string message;
         if (WebErrorHandler.ResponseHasError(response, ex, out message))
         {
-            // Reopening the latch lets the user pick again if they cancel; Retry calls CreateGame
-            // directly and resends the scene already stored.
+            // Reopening the latch lets the user pick again if they cancel; Retry latches it again
+            // and resends the scene already stored.
             SceneChosen = false;
-            DialogError.Instance.ShowMessageWithCancelRetry(message ?? ConstantText.DIALOG_ERROR_NETWORK, CreateGame);
+            DialogError.Instance.ShowMessageWithCancelRetry(message ?? ConstantText.DIALOG_ERROR_NETWORK, () => { SceneChosen = true; CreateGame(); });
             return;
         }
         

@@ -23,9 +23,8 @@ public class MenuStartGameUsername : Menu
     #region Button Methods
     public void CreateGameClicked()
     {
-        // Compares the whole input, so a list that contains the player's own name among others
-        // gets past this check.
-        if (UsernameInput.value.Equals(Player.CurrentPlayer.CurrentPlayer.DisplayName))
+        // Compares each trimmed name of the list, so the player's own name anywhere in it is refused.
+        if (Array.Exists(UsernameInput.value.Split(','), name => name.Trim().Equals(Player.CurrentPlayer.CurrentPlayer.DisplayName)))
         {
             DialogError.Instance.ShowMessageWithOK("You can't start a game with yourself. Please enter someone else's username or choose practice mode.", null);
             return;

@@ -107,9 +107,9 @@ public class MenuStore : Menu, InAppUtils.IItemPurchaseListener
     {  
         var currentItem = GetCurrentStoreOption();
         
-        // With no StringId the result is matched by id and type, and it is skipped only when both
-        // differ. With a StringId, the StringId alone decides.
-        if ((string.IsNullOrEmpty(requestObject.StringId) && requestObject.ItemStoreId != currentItem.StoreItemId && requestObject.UnlockItemType != currentItem.ItemType)||
+        // With no StringId the result is matched by id and type, and it is skipped when either
+        // differs. With a StringId, the StringId alone decides.
+        if ((string.IsNullOrEmpty(requestObject.StringId) && (requestObject.ItemStoreId != currentItem.StoreItemId || requestObject.UnlockItemType != currentItem.ItemType))||
             (!string.IsNullOrEmpty(requestObject.StringId) && !requestObject.StringId.Equals(currentItem.StringId)))
         {
 

@@ -307,8 +307,8 @@ public class ShowcaseStoreItem : MonoBehaviour
         // practice only the near-0 and near-180 bands stop it.
         float difference = Math.Abs(Quaternion.Angle(mTrans.rotation, OriginalRotation));
 
-        // Only UNKNOWN and BALL types stop here. Other types keep mRotateBackToStart set.
-        if ((ItemType == WebStoreOption.StoreItemType.UNKNOWN || ItemType == WebStoreOption.StoreItemType.BALL)
+        // Only UNKNOWN, BALL and JACK types stop here. Other types keep mRotateBackToStart set.
+        if ((ItemType == WebStoreOption.StoreItemType.UNKNOWN || ItemType == WebStoreOption.StoreItemType.BALL || ItemType == WebStoreOption.StoreItemType.JACK)
             && (difference < 1 || difference > 359 || (difference > 179 && difference < 181)))
         {
             mRotateBackToStart = false;

@@ -103,6 +103,8 @@ public class TextureLoader {
                 texture = null;
             } else {
                 LoggingUtils.Log( "Error loading file: " + path + ", " + textureLoader.error );
+                // Uncached again, so a later call tries the download anew.
+                cacheDictionary.Remove( objTexturePath );
             }
         }
 

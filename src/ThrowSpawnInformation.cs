@@ -50,9 +50,9 @@ public class ThrowSpawnInformation
     {
         for (int i = 0; i < points.Length; i++)
         {
-            // Appends the default float text for the current culture; a culture with a decimal
-            // comma would produce source that does not parse.
-            builder.Append(points[i]);
+            // Appends the float text of the invariant culture, so the source parses whatever the
+            // device's culture.
+            builder.Append(points[i].ToString(System.Globalization.CultureInfo.InvariantCulture));
             builder.Append("f,");
         }
     }

@@ -235,6 +235,11 @@ public class TutorialScript : MonoBehaviour, ITutorialState
                     CurrentTutorialState = TutorialState.A4;
                     BringItemsIntoFocus(null, focusItemsA4);
                 }
+                else if (CurrentTutorialState == TutorialState.B5)
+                {
+                    CurrentTutorialState = TutorialState.B6;
+                    BringItemsIntoFocus(null, focusItemsB6);
+                }
                 break;
             case TutorialEventEnum.PREPARE_DIALOG_SHOWN:
                 if (CurrentTutorialState == TutorialState.A4)
@@ -347,9 +352,12 @@ public class TutorialScript : MonoBehaviour, ITutorialState
                 }
                 break;
             case TutorialEventEnum.ATTACK_DIALOG_FINISHED:
-                // Marks the tutorial complete before the final state change.
-                SettingsHelper.TutorialCompleted = true;
-                CurrentTutorialState = TutorialState.TUTORIAL_DONE;
+                if (CurrentTutorialState == TutorialState.C3)
+                {
+                    // Marks the tutorial complete before the final state change.
+                    SettingsHelper.TutorialCompleted = true;
+                    CurrentTutorialState = TutorialState.TUTORIAL_DONE;
+                }
                 break;
         }
     }

@@ -40,7 +40,7 @@ public class UIUtils
     {
         // Count rises on every call, including calls that return here, and nothing is shown while
         // the app is in the background.
-        if ( Count++ > 1 || AppInBackground ) {
+        if ( Count++ > 0 || AppInBackground ) {
             Storm.Jacks.Logging.LoggingUtils.Log( "Not showing activity indicator with count: " + Count );
             return;
         }
@@ -83,12 +83,13 @@ public class UIUtils
                 using ( AndroidJavaClass helper = new AndroidJavaClass( "com.caldaro.jacks.ui.UIHelper" ) ) {
                     // Each string is wrapped as a java.lang.String so the static Java call
                     // receives real Java objects.
-                    AndroidJavaObject title = new AndroidJavaObject( "java.lang.String", "Rate Jacks 3D" );
-					AndroidJavaObject message = new AndroidJavaObject( "java.lang.String", ConstantText.RATE_GAME_MESSAGE );
-					AndroidJavaObject never = new AndroidJavaObject( "java.lang.String", ConstantText.RATE_GAME_BUTTON_NEVER );
-					AndroidJavaObject later = new AndroidJavaObject( "java.lang.String", ConstantText.RATE_GAME_BUTTON_LATER );
-					AndroidJavaObject now = new AndroidJavaObject( "java.lang.String", ConstantText.RATE_GAME_BUTTON_NOW );
-                    helper.CallStatic( "showRateDialog", obj, title, message, never, later, now );
+                    using ( AndroidJavaObject title = new AndroidJavaObject( "java.lang.String", "Rate Jacks 3D" ),
+						message = new AndroidJavaObject( "java.lang.String", ConstantText.RATE_GAME_MESSAGE ),
+						never = new AndroidJavaObject( "java.lang.String", ConstantText.RATE_GAME_BUTTON_NEVER ),
+						later = new AndroidJavaObject( "java.lang.String", ConstantText.RATE_GAME_BUTTON_LATER ),
+						now = new AndroidJavaObject( "java.lang.String", ConstantText.RATE_GAME_BUTTON_NOW ) ) {
+                        helper.CallStatic( "showRateDialog", obj, title, message, never, later, now );
+                    }
                 }
             }
         }

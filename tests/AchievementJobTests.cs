@@ -114,7 +114,7 @@ public class AchievementJobTests
     /// </summary>
     private static string Days(params double[] daysAgo)
     {
-        return Newtonsoft.Json.JsonConvert.SerializeObject(new { Keys = daysAgo.Select(d => DateTimeOffset.Now.AddDays(-d).ToString()), Values = daysAgo.Select(d => "5") });
+        return Newtonsoft.Json.JsonConvert.SerializeObject(new { Keys = daysAgo.Select(d => DateTimeOffset.Now.AddDays(-d).ToString(System.Globalization.CultureInfo.InvariantCulture)), Values = daysAgo.Select(d => "5") });
     }
 
     private static double[] Progress(params WebAchievement[] achievements)
@@ -130,7 +130,11 @@ public class AchievementJobTests
         WebAchievement catches = A(3, AchievementCategoryType.CATCH_BALL_X_TIMES_IN_Y_DAYS, 10, 1);
         catches.AdditionalInfo = Days(3);
         AchievementManagerClient manager = Manager(throws, meters, catches);
-        for (int i = 0; i < 3; i++)
+        // The first event of the day counts at once.
+        manager.ThrowComplete(2.5f);
+        manager.BallCaught();
+        Assert.Equal(new[] { 1, 2.5, 1 }, Progress(throws, meters, catches));
+        for (int i = 1; i < 3; i++)
         {
             manager.ThrowComplete(2.5f);
             manager.BallCaught();
@@ -180,7 +184,8 @@ public class AchievementJobTests
         WebAchievement completed = A(1, AchievementCategoryType.COMPLETE_X_GAMES_IN_Y_CASE, 10);
         WebAchievement won = A(2, AchievementCategoryType.WIN_X_GAMES_IN_Y_CASE, 10);
         WebAchievement wonAgainstRound5 = A(3, AchievementCategoryType.WIN_X_GAMES_WHILE_OPPONENT_ON_ROUND_Y, 10, 5);
-        AchievementManagerClient manager = Manager(completed, won, wonAgainstRound5);
+        WebAchievement wonToday = A(4, AchievementCategoryType.START_AND_WIN_X_GAMES_IN_Y_DAYS, 10, 1);
+        AchievementManagerClient manager = Manager(completed, won, wonAgainstRound5, wonToday);
 
         manager.WinGame(Game(10, 5));
         manager.LoseGame(Game(5, 10));
@@ -189,6 +194,13 @@ public class AchievementJobTests
         manager.LoseGame(Game(5, 11));
         manager.TieGame(Game(11, 11));
         Assert.Equal(new double[] { 3, 1, 1 }, Progress(completed, won, wonAgainstRound5));
+
+        // Two games started and won today count as two.
+        WebGameStatus startedToday = Game(11, 5);
+        startedToday.GameCreateTimestamp = DateTimeOffset.Now;
+        manager.WinGame(startedToday);
+        manager.WinGame(startedToday);
+        Assert.Equal(2, wonToday.Progress);
     }
 
     [Fact]
@@ -259,6 +271,10 @@ public class AchievementJobTests
         manager.SendChat();
         Assert.Equal(1, chatTwice.Progress);
         Assert.Equal(1f, CacheManager.GetAchievementUpdatesToSend(out int last).Single(c => c.PlayerAchievementId == 11).Progress);
+
+        // No repeatables at all reads as none active.
+        Player.CurrentPlayer.PlayerRepeatables = null;
+        manager.ResetRepeatableAchievements();
     }
 
     [Fact]

@@ -356,6 +356,13 @@ public class BackgroundJobTests
             Assert.False(MenuGameSummary.ShouldShowAd);
             Assert.Single(shown);
             Assert.Equal(1f, Time.timeScale);
+
+            // With no player loaded the cached ad shows, as one is loaded for no player, and time runs on after.
+            Player.CurrentPlayer = null;
+            MenuGameSummary.ShouldShowAd = true;
+            game.Run("wait 0.2");
+            Assert.Equal(2, shown.Count);
+            Assert.Equal(1f, Time.timeScale);
         }
         finally
         {

@@ -422,7 +422,16 @@ public class GameJobTests
 
         game.Run("press DialogError.PositiveActionPressed", "set MenuStartGameUsername.UsernameInput " + bc[0].Name + ", " + bc[1].Name, "press MenuStartGameUsername.CreateGameClicked");
         UntilScene(Scene.SCENE_SELECTION);
+        // (J24) A create that fails offers Retry; a level tapped while the retry runs makes no second game.
+        IList<WebPlayer> invited = MenuSceneSelection.createGameRequest.InvitedPlayers;
+        MenuSceneSelection.createGameRequest.InvitedPlayers = new List<WebPlayer> { new WebPlayer { DisplayName = "nobody-" + game.Id } };
+        game.Run("press MenuSceneSelection.MilitarySelected");
+        Shown("dialog DialogError");
+        MenuSceneSelection.createGameRequest.InvitedPlayers = invited;
+        game.Run("press DialogError.PositiveActionPressed");
         Pick("Military");
+        game.Run("wait 1");
+        Assert.Single(game.As<WebPlayerStatus>(bc[0], cb => WebServices.Player.GetPlayerStatus(new Storm.Jacks.Common.Entities.Webservices.Player.WebPlayerStatusRequest(), cb)).ActiveGames);
         WebGameStatus made = Status(MenuGameList.sSelectedGame.GameId);
         Assert.Equal(new[] { game.Id, bc[0].Id, bc[1].Id }, made.Players.Select(p => p.PlayerId));
         Assert.Equal((int)Scene.BARRACKS, made.SceneId);
@@ -664,10 +673,11 @@ public class GameJobTests
         QueueInvite("a");
         QueueInvite("b");
 
-        // What a restart reads back.
+        // What a restart reads back; a change queued first is numbered after the saved ones.
         game.Launch();
+        QueueAchievement(14);
         Assert.Equal(7, CacheManager.GetTurnRequest().GameId);
-        Assert.Equal(new[] { 3 }, CacheManager.GetAchievementUpdatesToSend(out last).Select(c => c.AchievementUpdateId));
+        Assert.Equal(new[] { 3, 4 }, CacheManager.GetAchievementUpdatesToSend(out last).Select(c => c.AchievementUpdateId));
         Assert.Equal(new[] { "a", "b" }, CacheManager.GetPendingFacebookInvites().Select(i => i.RequestId));
         CacheManager.ClearAchievementUpdatesToSend(last);
         QueueAchievement(13);

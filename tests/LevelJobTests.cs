@@ -308,10 +308,16 @@ public class LevelJobTests
         Throw(1);
         game.Run("press Level.CollectBall");
         Assert.True(game.Until(() => Level.LevelState == Level.GameState.WaitingForFling), game.Show());
+        // The chat goal done as well leaves no active goal for its cell, which is left empty.
+        for (int i = 0; i < 3; i++)
+        {
+            Storm.Jacks.Achievement.AchievementManagerClient.Instance().SendChat();
+        }
         Throw(0);
         Assert.True(game.Until(() => game.Active("ContinuousAchievementListGameObject")), game.Show());
         Assert.True(game.UntilShown("Achievement2/TitleLabel: Use 3 modifiers"), game.Show());
         Assert.DoesNotContain("15/15", game.Show());
+        Assert.True(game.UntilShown("Achievement3/ProgressLabel: 0/0"), game.Show());
     }
 
     [Fact]
@@ -393,7 +399,8 @@ public class LevelJobTests
             Rounds = new List<WebRound>
             {
                 new WebRound { ModifiersInvolved = new List<int> { (int)ModifierType.freeze, (int)ModifierType.earthquake } },
-                new WebRound { ModifiersInvolved = new List<int> { (int)ModifierType.freeze, (int)ModifierType.big_jacks } }
+                new WebRound { ModifiersInvolved = new List<int> { (int)ModifierType.freeze, (int)ModifierType.big_jacks } },
+                new WebRound { RoundNumber = 3 }
             }
         };
         Assert.Equal(new[] { "freeze:2", "big_jacks:1", "big_jacks:1", "bomb:1" }, turn.ModifiersPlayed.Select(m => m.ModType + ":" + m.Balance));
@@ -472,6 +479,8 @@ public class LevelJobTests
         UntilStep(TutorialScript.TutorialState.B1);
         game.Run("press b1/TutorialStep.ContinuePressed");
         Assert.Equal(TutorialScript.TutorialState.B2, Step);
+        // The free catch, and later the earthquake, that the tutorial gives are not the player's own.
+        Assert.All(Player.CurrentPlayer.Balance.ModifierBalance, b => Assert.Equal(0, b.Balance));
         game.Run("set SelfModifierFreeCatch/DialogPrepareAttackItem.SelectedToggle true");
         Assert.Equal(TutorialScript.TutorialState.B3, Step);
         game.Run("press DialogPrepare.PlayPressed");
@@ -491,6 +500,7 @@ public class LevelJobTests
         UntilStep(TutorialScript.TutorialState.C2);
         game.Run("set SelfModifierQuake/DialogPrepareAttackItem.SelectedToggle true");
         Assert.Equal(TutorialScript.TutorialState.C3, Step);
+        Assert.All(Player.CurrentPlayer.Balance.ModifierBalance, b => Assert.Equal(0, b.Balance));
         game.Run("press DialogAttack.AttackPressed");
         Assert.True(SettingsHelper.TutorialCompleted);
         Assert.True(game.UntilShown("Their Turn"), game.Show());

@@ -116,6 +116,24 @@ public class OwnCodeRuleTests
     }
 
     [Fact]
+    public void ATurnsPlayTimeReadsTheSameUnderAnotherCulture()
+    {
+        WebTurn turn = new WebTurn { TimePlayed = new DateTimeOffset(2026, 3, 4, 10, 0, 0, TimeSpan.Zero) };
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        try
+        {
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            string sent = Newtonsoft.Json.JsonConvert.SerializeObject(turn);
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+            Assert.Equal(turn.TimePlayed, Newtonsoft.Json.JsonConvert.DeserializeObject<WebTurn>(sent).TimePlayed);
+        }
+        finally
+        {
+            System.Globalization.CultureInfo.CurrentCulture = culture;
+        }
+    }
+
+    [Fact]
     public void AThrowHasOneEntryPerJackAndTheBombLast()
     {
         Vector3 spawn = new Vector3(1, 2, 3);

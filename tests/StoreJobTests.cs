@@ -88,6 +88,12 @@ public class StoreJobTests
         Assert.False(StoreObject("buttonOk").activeSelf);
         Assert.Contains("TitleLabel: Preview an item", game.Show());
 
+        // (J40) Equipping another jack meanwhile leaves the previewed one as it was.
+        InAppUtils.PurchaseItem(new WebStoreJackOption { StoreItemId = 1, UnlockableViaCoins = true, Owned = true });
+        Assert.True(game.Until(() => !UIUtils.Showing), game.Show());
+        Assert.False(MenuStore.sSelectedItem.Owned);
+        Assert.True(StoreObject("clickInterceptor").activeSelf);
+
         game.Run("key escape", "wait 3");
         Assert.False(StoreObject("clickInterceptor").activeSelf);
         Assert.Null(MenuStore.sSelectedItem);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Storm.Jacks.Common.Achievement;
 using Storm.Jacks.Common.Entities.Webservice.Game;
@@ -94,11 +95,11 @@ namespace Common.Achievements
         /// Brings the repeatable achievements in line with the current GetActiveRepeatables() set.
         /// Repeatables that are no longer active are dropped from every category, and newly active
         /// ones are added. Non-repeatable achievements are left alone. Membership uses
-        /// List.Contains, so it follows WebAchievement equality.
+        /// List.Contains, so it follows WebAchievement equality. A null set counts as none.
         /// </summary>
         public void ResetRepeatableAchievements()
         {
-            List<WebAchievement> repeatables = GetActiveRepeatables();
+            List<WebAchievement> repeatables = GetActiveRepeatables() ?? new List<WebAchievement>();
 
             string[] names = Enum.GetNames(typeof(AchievementCategory.AchievementCategoryType));
             count = names.Length;
@@ -545,6 +546,7 @@ namespace Common.Achievements
             // starts now.
             if (!foundItem)
             {
+                count += eventCountToAddToday;
                 achievementsToGo.Add(new KeyValuePair<DateTimeOffset, int>(today, eventCountToAddToday));
             }
             achievement.AdditionalInfo = GetStringFromEvents(achievementsToGo);
@@ -1298,11 +1300,11 @@ namespace Common.Achievements
                         achievementsToGo[i] =
                                 new KeyValuePair<DateTimeOffset, int>(timedAchievement.Key,
                                                                       timedAchievement.Value + 1);
-                        items++;
+                        items += timedAchievement.Value + 1;
                     }
                     else
                     {
-                        items++;
+                        items += timedAchievement.Value;
                     }
                 }
                 if (!foundItem)
@@ -1708,10 +1710,10 @@ namespace Common.Achievements
                         throws += timedAchievement.Value;
                     }
                 }
-                // A new throw entry is keyed at midnight and starts at 1. That first throw is not
-                // in this call's throws sum, so progress lags by one until the next throw.
+                // A new throw entry is keyed at midnight and starts at 1, which counts this throw.
                 if (!foundItem)
                 {
+                    throws++;
                     achievementsToGo.Add(new KeyValuePair<DateTimeOffset, int>(today.Date, 1));
                 }
                 ach.AdditionalInfo = GetStringFromEvents(achievementsToGo);
@@ -1750,9 +1752,8 @@ namespace Common.Achievements
 
                 for (int i = 0; i < Keys.Length; i++)
                 {
-                    // Parse uses the current culture, matching ToString when writing. Data written
-                    // under a different culture may fail to parse or parse differently.
-                    list.Add(new KeyValuePair<DateTimeOffset, int>(DateTimeOffset.Parse(Keys[i]), int.Parse(Values[i])));
+                    // Parse uses the invariant culture, matching ToString when writing.
+                    list.Add(new KeyValuePair<DateTimeOffset, int>(DateTimeOffset.Parse(Keys[i], CultureInfo.InvariantCulture), int.Parse(Values[i])));
                 }
 
                 return list;
@@ -1767,7 +1768,7 @@ namespace Common.Achievements
                 {
                     // DateTimeOffset.ToString without a format drops fractional seconds. Only
                     // whole seconds survive a round trip.
-                    helper.Keys[i] = list[i].Key.ToString();
+                    helper.Keys[i] = list[i].Key.ToString(CultureInfo.InvariantCulture);
                     helper.Values[i] = list[i].Value.ToString();
                 }
                 return helper;

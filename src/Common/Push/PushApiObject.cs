@@ -48,7 +48,7 @@ namespace Common.Push
          currentBuilder.Append(",");
          AppendKeyValue(currentBuilder, "title", "Jacks");
          currentBuilder.Append(",");
-         AppendKeyValue(currentBuilder, "jack_action", pushAction.ToString());
+         AppendKeyValue(currentBuilder, "jack_action", ((int)pushAction).ToString());
          currentBuilder.Append(",");
          AppendKeyValue(currentBuilder, "sound", "push_notification.caf");
          currentBuilder.Append(",");

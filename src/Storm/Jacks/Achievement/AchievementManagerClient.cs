@@ -128,15 +128,17 @@ namespace Storm.Jacks.Achievement
 
             Storm.Jacks.Logging.LoggingUtils.Log("Achievement earned! " + achievement.Name);
 
-            // With no listeners the delegate is null and its call throws. The catch swallows that,
-            // along with any error from the in-game display.
+            // The catch swallows any error from the in-game display; the listeners are told after it.
             try
             {
                 InGameAchievement.Instance.EarnAchievement(achievement);
-                AchievementCompleteListeners(achievement);
             }
             catch (Exception)
             {
+            }
+            if (AchievementCompleteListeners != null)
+            {
+                AchievementCompleteListeners(achievement);
             }
         }
 

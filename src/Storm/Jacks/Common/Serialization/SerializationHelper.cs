@@ -8,12 +8,13 @@ namespace Storm.Jacks.Common.Serialization
 	{
 		/// <summary>
 		/// Latin-1 gives one byte per character; characters above U+00FF become '?' when encoded.
+		/// Serialize uses it when the caller gives no encoding.
 		/// </summary>
 		private static readonly Encoding DefaultContentEncoding = Encoding.GetEncoding("ISO-8859-1");
 
 		public static byte[] Serialize(object content, Encoding contentEncoding = null)
 		{
-			return DefaultContentEncoding.GetBytes(JsonConvert.SerializeObject(content));
+			return (contentEncoding ?? DefaultContentEncoding).GetBytes(JsonConvert.SerializeObject(content));
 		}
 
 		public static TResult Deserialize<TResult>(string data)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Storm.Jacks.Common.Entities.Achievements;
 
 namespace Storm.Jacks.Common.Entities.Webservice.Game
@@ -32,9 +33,9 @@ namespace Storm.Jacks.Common.Entities.Webservice.Game
         public DateTimeOffset GameCreateTimestamp { get { return gameCreatedTimestamp; } set { gameCreatedTimestamp = value; } }
 
         /// <summary>
-        /// Culture-dependent round trip; a string that will not parse throws during
+        /// Round trip in the invariant culture; a string that will not parse throws during
         /// deserialisation.
         /// </summary>
-        public string GameCreateString { get { return gameCreatedTimestamp.ToString(); } set { gameCreatedTimestamp = DateTimeOffset.Parse(value); } }
+        public string GameCreateString { get { return gameCreatedTimestamp.ToString(CultureInfo.InvariantCulture); } set { gameCreatedTimestamp = DateTimeOffset.Parse(value, CultureInfo.InvariantCulture); } }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 
 namespace Storm.Jacks.Common.Entities.Webservice.Game
@@ -77,6 +78,6 @@ namespace Storm.Jacks.Common.Entities.Webservice.Game
         /// Writes the raw backing field, not the fallback, so an unset time is sent as MinValue
         /// text.
         /// </summary>
-        public string LastTurnTimeString { get { return lastTurnTime.ToString(); } set { lastTurnTime = DateTimeOffset.Parse(value); } }
+        public string LastTurnTimeString { get { return lastTurnTime.ToString(CultureInfo.InvariantCulture); } set { lastTurnTime = DateTimeOffset.Parse(value, CultureInfo.InvariantCulture); } }
     }
 }

@@ -23,10 +23,10 @@ namespace Storm.Jacks.Common.Entities.Webservices.Game
 		public System.DateTimeOffset Timestamp;
 
 		/// <summary>
-		/// The DateTimeOffset is ignored by Json.NET and travels as this string. ToString and Parse
-		/// follow the current culture, so both ends need compatible culture settings.
+		/// The DateTimeOffset is ignored by Json.NET and travels as this string, written and read in
+		/// the invariant culture.
 		/// </summary>
-		public string TimestampString { get { return Timestamp.ToString (); }
-			set { Timestamp = System.DateTimeOffset.Parse(value); } }
+		public string TimestampString { get { return Timestamp.ToString (System.Globalization.CultureInfo.InvariantCulture); }
+			set { Timestamp = System.DateTimeOffset.Parse(value, System.Globalization.CultureInfo.InvariantCulture); } }
 	}
 }

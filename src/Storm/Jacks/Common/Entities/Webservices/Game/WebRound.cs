@@ -10,17 +10,19 @@ namespace Storm.Jacks.Common.Entities.Webservices.Game
     {
         public WebRound()
         {
+            ModifiersInvolved = new List<int>();
         }
 
         public int RoundNumber { get; set; }
         public bool Finished { get; set; }
         public int JacksCollected { get; set; }
-        /// <summary>
-        /// Must be non-null, because WebTurn.ModifiersPlayed reads its Count without a null check.
-        /// </summary>
         public int FailReason { get; set; } //DropType value
         //Modifiers players used that did not result in a score.
         //Big jacks, and other useful modifier types go here.
+        /// <summary>
+        /// Made empty by the constructor, because WebTurn.ModifiersPlayed reads its Count without a
+        /// null check.
+        /// </summary>
         public List<int> ModifiersInvolved;
     }
 }

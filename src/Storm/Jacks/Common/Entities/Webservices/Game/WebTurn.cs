@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using Storm.Jacks.Common.Entities.Webservices.Currency;
 using Storm.Jacks.Common.Modifiers;
@@ -28,7 +29,7 @@ namespace Storm.Jacks.Common.Entities.Webservices.Game
 		public DateTimeOffset TimePlayed { get { return timePlayed; } set { timePlayed = value; } }
 		
 		//We aren't allowed to serialize a DateTimeOffset from WebGameStatus unfortunately
-		public string GameCreateString { get { return timePlayed.ToString(); } set { timePlayed = DateTimeOffset.Parse(value); } }
+		public string GameCreateString { get { return timePlayed.ToString(CultureInfo.InvariantCulture); } set { timePlayed = DateTimeOffset.Parse(value, CultureInfo.InvariantCulture); } }
 		
 		
 		/// <summary>
