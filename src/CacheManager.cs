@@ -54,7 +54,7 @@ public class CacheManager
 
     public static bool HasTurnToSend()
     {
-        return TurnRequest != null; ;
+        return TurnRequest != null;
     }
 
     public static WebPerformTurnRequest GetTurnRequest()

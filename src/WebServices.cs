@@ -128,9 +128,9 @@ public static class WebServices
     private const string GetRecentOpponentsUrl = "GetRecentOpponents";
     private const string ReportPlayerUrl = "ReportPlayer";
 
-    public static IEnumerator GetPlayerStatus (WebPlayerStatusRequest deviceInfo, Action<WebWrapper<WebPlayerStatus>, object, Exception> callback)
+    public static IEnumerator GetPlayerStatus (WebPlayerStatusRequest statusRequest, Action<WebWrapper<WebPlayerStatus>, object, Exception> callback)
     {
-      return SendRequest<WebPlayerStatus> (CategoryBaseUrl, GetStatusUrl, deviceInfo, callback);
+      return SendRequest<WebPlayerStatus> (CategoryBaseUrl, GetStatusUrl, statusRequest, callback);
     }
 
     /// <summary>

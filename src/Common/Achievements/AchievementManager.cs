@@ -461,13 +461,13 @@ namespace Common.Achievements
         /// </summary>
         private bool ListContainsAllMods(List<ModifierType> list, params ModifierType[] mods)
         {
-            List<int> list2 = new List<int>();
+            List<int> modValues = new List<int>();
             for (loopVarI = 0; loopVarI < list.Count; loopVarI++)
             {
                 ModifierType type = list[loopVarI];
-                list2.Add((int) type);
+                modValues.Add((int) type);
             }
-            return ListContainsAllMods(list2, mods);
+            return ListContainsAllMods(modValues, mods);
         }
 
         /// <summary>
@@ -1006,9 +1006,9 @@ namespace Common.Achievements
             }
 
             // Complete X Games in Y Rounds or Less
-            int numGames = 0;
+            int numTurns = 0;
             int maxRoundsCompleted = 0;
-            // MyTurns is filtered by the current player again in the loop below. numGames ends up
+            // MyTurns is filtered by the current player again in the loop below. numTurns ends up
             // as the number of the current player's turns.
             List<WebTurn> turns = gameStatus.MyTurns(CurrentPlayerId);
             for (loopVarI = 0; loopVarI < turns.Count; loopVarI++)
@@ -1017,7 +1017,7 @@ namespace Common.Achievements
                 if (turn.PlayerId == CurrentPlayerId)
                 {
                     maxRoundsCompleted = Math.Max(maxRoundsCompleted, turn.CurrentRound);
-                    numGames++;
+                    numTurns++;
                 }
             }
 
@@ -1026,7 +1026,7 @@ namespace Common.Achievements
                 WebAchievement ach = AchievementsDictionary[AchievementCategory.AchievementCategoryType.COMPLETE_X_GAMES_IN_Y_ROUNDS_OR_LESS][loopVarK];
                 // Counts only if the current player took no more than ExtraValue turns and reached
                 // a round beyond the game's MaxRounds.
-                if (numGames <= ach.ExtraValue)
+                if (numTurns <= ach.ExtraValue)
                 {
                     if (maxRoundsCompleted > gameStatus.MaxRounds)
                     {

@@ -188,11 +188,10 @@ namespace LanvoDor.Simplex
 
             // Uses realtimeSinceStartup so the timeout still runs when Time.timeScale is zero or
             // paused. The request gets 20 seconds from this point.
-            float currentTimeout = UnityEngine.Time.realtimeSinceStartup;
+            float waitStartTime = UnityEngine.Time.realtimeSinceStartup;
             while (request != null && !request.isDone)
             {
-                float current;
-                if ((current = UnityEngine.Time.realtimeSinceStartup) - currentTimeout < WebServiceRequest<T>.TIMEOUT)
+                if (UnityEngine.Time.realtimeSinceStartup - waitStartTime < WebServiceRequest<T>.TIMEOUT)
                 {
                     yield return null;
                 }

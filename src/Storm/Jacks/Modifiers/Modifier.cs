@@ -69,7 +69,7 @@ namespace Storm.Jacks.Modifiers
 
         #region Jacks with logic for the different game stages
 
-        public virtual void ModifyJack(MonoBehaviour behaviour, Transform gameObject)
+        public virtual void ModifyJack(MonoBehaviour behaviour, Transform jack)
         { }
 
         public virtual void PerformOneTimePerThrowEvent(MonoBehaviour behaviour)

@@ -49,8 +49,7 @@ namespace Storm.Jacks.Common.Modifiers
 			ModifierType r = ModifierType.none;
 			for(int i = 0; i < allMods.Count; i++)
 			{
-				ModifierType m = allMods[i];
-				r |= m;
+				r |= allMods[i];
 			}
 			return r;
 		}

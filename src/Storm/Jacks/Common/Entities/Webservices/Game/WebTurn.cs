@@ -69,10 +69,10 @@ namespace Storm.Jacks.Common.Entities.Webservices.Game
 		{
 		    for(int i = 0; i < modifierList.Count; i++)
 		    {
-		        WebModifierBalance test = modifierList[i];
-		        if(test.ModType == type)
+		        WebModifierBalance modifierBalance = modifierList[i];
+		        if(modifierBalance.ModType == type)
 		        {
-		            test.Balance += count;
+		            modifierBalance.Balance += count;
 		            return;
 		        }
 		    }
@@ -102,12 +102,12 @@ namespace Storm.Jacks.Common.Entities.Webservices.Game
 						var round = Rounds[i];
 						for(int j = 0; j < round.ModifiersInvolved.Count; j++)
 						{
-							var attack = (ModifierType)round.ModifiersInvolved[j];
-							if(attack == ModifierType.big_jacks || 
-							   attack == ModifierType.free_catch || 
-							   attack == ModifierType.freeze)
+							var modifier = (ModifierType)round.ModifiersInvolved[j];
+							if(modifier == ModifierType.big_jacks || 
+							   modifier == ModifierType.free_catch || 
+							   modifier == ModifierType.freeze)
 							{
-							    AddOrUpdateItemInList( ref r, attack, 1);
+							    AddOrUpdateItemInList( ref r, modifier, 1);
 							}
 						}
 					}
