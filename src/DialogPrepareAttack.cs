@@ -160,7 +160,7 @@ public abstract class DialogPrepareAttack : MonoBehaviour
         MenuHelp.ObjectToReEnable = levelObj;
         levelObj.SetActive(false);
         MenuHelp.FromGame = true;
-        Application.LoadLevelAdditive(3);
+        Application.LoadLevelAdditive((int)Constants.SceneIdentifier.HELP);
     }
 
     protected abstract void ContinuePressed();

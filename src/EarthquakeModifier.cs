@@ -56,9 +56,9 @@ public class EarthquakeModifier : Modifier
         while (Level.getInstance().LevelState == Level.GameState.Playing || 
                Level.getInstance().LevelState == Level.GameState.BallBouncedOnce)
         {
-            // Compares against 0.01, the same value as FreezeModifier.AdjustedTimeScale, so the
-            // shake pauses while time is frozen.
-            if (Time.timeScale == SHAKE_INTENSITY) 
+            // Compares against FreezeModifier.AdjustedTimeScale (0.01), so the shake pauses while
+            // time is frozen.
+            if (Time.timeScale == FreezeModifier.AdjustedTimeScale) 
             {
                 // Scaled wait, so every wait in this loop stretches with the time scale.
                 yield return new WaitForSeconds(Time.fixedDeltaTime * 2);

@@ -29,7 +29,7 @@ public class GameplayLoader
 				SelectedJackTexture = Player.CurrentPlayer.CurrentPlayer.SelectedJackTexture
 			};
 
-			// Only TUTORIAL and PRACTICE set PlayerProgress, to 4 and 1; any other non-PVP mode
+			// Only TUTORIAL and PRACTICE set PlayerProgress, to 4 and 1; any other non-NORMAL mode
 			// keeps the default.
 			if (gameModeType == Level.GameModeType.TUTORIAL) {
 				creatingPlayerScore.PlayerProgress = 4;
@@ -50,8 +50,8 @@ public class GameplayLoader
 				GameOverStatusRead = false,
 				LastTurnTime = DateTimeOffset.Now,
 				LevelId = LevelEnum.PIRATE,
-				MaxPlayers = 2,
-				MaxRounds = 10,
+				MaxPlayers = Constants.DEFAULT_PLAYER_COUNT,
+				MaxRounds = Constants.GAME_MAX_ROUNDS,
 				NegativeModifiers = 0,
 				Players = new List<WebPlayerGameScore>{ creatingPlayerScore },
 				PlayerTurn = Player.CurrentPlayer.CurrentPlayer.PlayerId,
@@ -66,7 +66,7 @@ public class GameplayLoader
 		// A fresh local game never sets SceneId, so it always falls back to 13; a resumed game
 		// keeps its own scene.
 		if (!MenuGameList.sSelectedGame.SceneId.HasValue) {
-			MenuGameList.sSelectedGame.SceneId = 13;
+			MenuGameList.sSelectedGame.SceneId = (int)Constants.SceneIdentifier.TORTUGA;
 		}
 
 		SceneStack.PushScene (MenuGameList.sSelectedGame.SceneId.Value, true, true);

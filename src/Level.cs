@@ -619,9 +619,9 @@ public class Level : MonoBehaviour
 	private void SlowForCatch()
 	{
 		LoggingUtils.Log("SlOWING FOR CATCH !!!");
-		foreach (Storm.Jacks.Modifiers.Modifier item in roundModifiers)
+		foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 		{
-			item.PerformCatchEvent(this, ball, BallCatchIndicator.gameObject, BallCamera);
+			modifier.PerformCatchEvent(this, ball, BallCatchIndicator.gameObject, BallCamera);
 		}
 		TimeUtils.AdjustTimeScale(SlowMotionSpeed, true);
 		AudioUtils.PlaySFXSound(AudioUtils.SoundType.SLOW_MOTION);
@@ -765,9 +765,9 @@ public class Level : MonoBehaviour
 		}
 		if (currentGameState == GameState.Playing)
 		{
-			foreach (Storm.Jacks.Modifiers.Modifier item in roundModifiers)
+			foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 			{
-				item.PerformBallBounceEvent(this, ball);
+				modifier.PerformBallBounceEvent(this, ball);
 			}
 			AudioUtils.PlaySFXSound(AudioUtils.SoundType.BALL_BOUNCE);
 			currentGameState = GameState.BallBouncedOnce;
@@ -783,9 +783,9 @@ public class Level : MonoBehaviour
 			{
 				return;
 			}
-			foreach (Storm.Jacks.Modifiers.Modifier item2 in roundModifiers)
+			foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 			{
-				if (item2.ShouldSaveMissedCatch(this))
+				if (modifier.ShouldSaveMissedCatch(this))
 				{
 					CollectBall(true);
 					return;
@@ -801,9 +801,9 @@ public class Level : MonoBehaviour
 		{
 			return;
 		}
-		foreach (Storm.Jacks.Modifiers.Modifier item in roundModifiers)
+		foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 		{
-			if (item.ShouldSaveMissedCatch(this))
+			if (modifier.ShouldSaveMissedCatch(this))
 			{
 				CollectBall(true);
 				return;
@@ -947,8 +947,8 @@ public class Level : MonoBehaviour
 		float percentOfMax = PowerAnimation.PercentOfMax;
 		// Power maps linearly between min and max force. Example: 0.5 of max with 150 and 250
 		// gives 200.
-		float num = Mathf.Clamp(percentOfMax * (MaxThrowForce - MinThrowForce) + MinThrowForce, MinThrowForce, MaxThrowForce);
-		ball.rigidbody.AddForce(Vector3.up * num);
+		float throwForce = Mathf.Clamp(percentOfMax * (MaxThrowForce - MinThrowForce) + MinThrowForce, MinThrowForce, MaxThrowForce);
+		ball.rigidbody.AddForce(Vector3.up * throwForce);
 		PowerBar.SetActive(false);
 		ThrowStarted();
 		QualityAdjuster.RunStep();
@@ -964,16 +964,16 @@ public class Level : MonoBehaviour
 		DisableJackColliders(levelSpawnPool);
 		// The bomb stays hidden and without colliders unless some modifier spawns it at the start.
 		// Then only the sphere collider is active.
-		bool flag = true;
-		foreach (Storm.Jacks.Modifiers.Modifier item in roundModifiers)
+		bool bombHidden = true;
+		foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 		{
-			LoggingUtils.Log("In start: " + item.ModType);
-			if (item.ShouldSpawnAdditionalObjectsAtStart())
+			LoggingUtils.Log("In start: " + modifier.ModType);
+			if (modifier.ShouldSpawnAdditionalObjectsAtStart())
 			{
-				flag = false;
+				bombHidden = false;
 			}
 		}
-		if (flag)
+		if (bombHidden)
 		{
 			bomb.GetComponent<MeshCollider>().enabled = false;
 			bomb.GetComponent<SphereCollider>().enabled = false;
@@ -983,9 +983,9 @@ public class Level : MonoBehaviour
 		{
 			bomb.GetComponent<SphereCollider>().enabled = true;
 		}
-		foreach (Storm.Jacks.Modifiers.Modifier item2 in roundModifiers)
+		foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 		{
-			item2.PerformOneTimePerThrowEvent(this);
+			modifier.PerformOneTimePerThrowEvent(this);
 		}
 	}
 
@@ -1042,12 +1042,12 @@ public class Level : MonoBehaviour
 				rotation = jackSpawnRotations[0];
 				force = jackSpawnForces[0];
 			}
-			Transform transform = LevelSpawnPool.Spawn("jack", position, rotation);
-			transform.rigidbody.isKinematic = false;
-			transform.GetComponent<MeshCollider>().enabled = true;
-			transform.rigidbody.velocity = Vector3.zero;
-			transform.rigidbody.AddForce(force);
-			transform.localScale = jackScale;
+			Transform jack = LevelSpawnPool.Spawn("jack", position, rotation);
+			jack.rigidbody.isKinematic = false;
+			jack.GetComponent<MeshCollider>().enabled = true;
+			jack.rigidbody.velocity = Vector3.zero;
+			jack.rigidbody.AddForce(force);
+			jack.localScale = jackScale;
 		}
 		PathologicalGames.SpawnPool spawnPool = PoolManager.Pools["jack"];
 		// The bomb reads MostRecentSpawnInfo, not spawnInfo.
@@ -1064,28 +1064,28 @@ public class Level : MonoBehaviour
 		bomb.GetComponent<SphereCollider>().enabled = true;
 		bomb.rigidbody.isKinematic = false;
 		bomb.rigidbody.AddForce(bombSpawnForce);
-		BombScript component = bomb.GetComponent<BombScript>();
+		BombScript bombScript = bomb.GetComponent<BombScript>();
 		// The bomb always exists in the pool but is only visible, and only carries BombScript,
 		// when a modifier asks for it.
 		bomb.renderer.enabled = false;
-		bool flag = false;
-		foreach (Storm.Jacks.Modifiers.Modifier item in roundModifiers)
+		bool bombShown = false;
+		foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 		{
-			LoggingUtils.Log("In start: " + item.ModType);
-			if (item.ShouldSpawnAdditionalObjectsAtStart())
+			LoggingUtils.Log("In start: " + modifier.ModType);
+			if (modifier.ShouldSpawnAdditionalObjectsAtStart())
 			{
-				if (component == null)
+				if (bombScript == null)
 				{
 					bomb.gameObject.AddComponent(typeof(BombScript));
 				}
 				bomb.renderer.enabled = true;
-				flag = true;
+				bombShown = true;
 				break;
 			}
 		}
-		if (!flag && component != null)
+		if (!bombShown && bombScript != null)
 		{
-			UnityEngine.Object.Destroy(component);
+			UnityEngine.Object.Destroy(bombScript);
 		}
 	}
 
@@ -1122,9 +1122,9 @@ public class Level : MonoBehaviour
 			}
 		}
 		SpawnObjects(MostRecentSpawnInfo, jackCount);
-		foreach (Storm.Jacks.Modifiers.Modifier item in roundModifiers)
+		foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 		{
-			if (item.ShouldModifierSpawnObjects())
+			if (modifier.ShouldModifierSpawnObjects())
 			{
 				StartCoroutine(AdjustJackSizes());
 				break;
@@ -1250,10 +1250,10 @@ public class Level : MonoBehaviour
 				AchievementManagerClient.Instance().ThrowComplete(maxHeight);
 				LoggingUtils.Log("top of throw");
 				NotifyTutorialListener(TutorialEventEnum.BALL_REACHED_TOP);
-				foreach (Storm.Jacks.Modifiers.Modifier item in roundModifiers)
+				foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 				{
-					LoggingUtils.Log("Top of throw for: " + item.ModType);
-					item.PerformTopOfThrowEvent(this, freezeSprite);
+					LoggingUtils.Log("Top of throw for: " + modifier.ModType);
+					modifier.PerformTopOfThrowEvent(this, freezeSprite);
 				}
 			}
 		}
@@ -1377,9 +1377,9 @@ public class Level : MonoBehaviour
 		}
 		if (roundModifiers != null)
 		{
-			foreach (Storm.Jacks.Modifiers.Modifier item in roundModifiers)
+			foreach (Storm.Jacks.Modifiers.Modifier modifier in roundModifiers)
 			{
-				item.Update();
+				modifier.Update();
 			}
 		}
 		Update_Tutorial();
@@ -1473,10 +1473,10 @@ public class Level : MonoBehaviour
 			// modifiers.
 			int negativeModifiers = modifiers.GetCombinedEnum() & 7;
 			AchievementManagerClient.Instance().ModifiersPlayed(GameStatus, negativeModifiers);
-			foreach (Storm.Jacks.Modifiers.Modifier item in modifiers)
+			foreach (Storm.Jacks.Modifiers.Modifier modifier in modifiers)
 			{
-				LoggingUtils.Log("In start with mods: " + item.ModType);
-				Round.ModifiersInvolved.Add((int)item.ModType);
+				LoggingUtils.Log("In start with mods: " + modifier.ModType);
+				Round.ModifiersInvolved.Add((int)modifier.ModType);
 			}
 		}
 		catch (Exception error)
@@ -1503,8 +1503,8 @@ public class Level : MonoBehaviour
 		{
 			Turn.NegativeModsPlayed = negativeModifiers;
 			// Play time is reported to achievements in hours.
-			float num = RealTime.time - PlayTimeStart;
-			AchievementManagerClient.Instance().AddPlayTime(num / 3600f);
+			float playTimeSeconds = RealTime.time - PlayTimeStart;
+			AchievementManagerClient.Instance().AddPlayTime(playTimeSeconds / 3600f);
 			SendScore();
 		}
 		else

@@ -28,11 +28,11 @@ public static class SpawnOptions
             float angle = randomize ? Random.Range(0f, 360f) : 360f * i / jackCount;
             float distance = JACK_RADIUS * spread * (randomize ? Random.Range(0.5f, 1f) : 1f);
             Quaternion turn = Quaternion.Euler(new Vector3(0, angle, 0));
-            Vector3 outwards = turn * new Vector3(0, 0, 1);
+            Vector3 outwards = turn * Vector3.forward;
             Quaternion rotation = randomize ? Quaternion.Euler(new Vector3(Random.Range(0f, 360f), angle, Random.Range(0f, 360f))) : turn;
             spawnInfo.AddSpawnInfo(spawnPosition + outwards * distance, rotation, outwards * (JACK_FORCE * spread));
         }
-        spawnInfo.AddSpawnInfo(spawnPosition, new Quaternion(0, 0, 0, 1), Vector3.zero);
+        spawnInfo.AddSpawnInfo(spawnPosition, Quaternion.identity, Vector3.zero);
         return spawnInfo;
     }
 }

@@ -132,13 +132,13 @@ public class WackyBallModifier : Modifier
                         // the catch area to the current ball bottom. For example, a catch top of
                         // 0, a ball bottom of 4 and a view from 0 to 10 give a range of 0 to 3.
                         float cameraRange = CameraTop - CameraBottom;
-                        float maxHeight = cameraRange * 0.9f + CameraBottom;
+                        float cameraMaxHeight = cameraRange * 0.9f + CameraBottom;
 
                         // Cap the bounce height. Always need to bounce higher than the catch area so you can reach it.
                         float catchAreaRange = ballBottom - TopOfCatchArea;
-                        float maxHeight2 = (catchAreaRange * 0.75f) + TopOfCatchArea;
+                        float catchAreaMaxHeight = (catchAreaRange * 0.75f) + TopOfCatchArea;
 
-                        PositionToBounceNext = UnityEngine.Random.Range(TopOfCatchArea, Mathf.Min(maxHeight2, maxHeight));
+                        PositionToBounceNext = UnityEngine.Random.Range(TopOfCatchArea, Mathf.Min(catchAreaMaxHeight, cameraMaxHeight));
                     }
                     else if (ballBottom < PositionToBounceNext)
                     {
@@ -208,21 +208,21 @@ public class WackyBallModifier : Modifier
     /// Projects the object to the screen and back at the bottom pixel row, keeping its depth, to
     /// get the world height of the view's lower edge there.
     /// </summary>
-    float FindCameraBottom(GameObject catchObject, Camera ballCamera)
+    float FindCameraBottom(GameObject ballObject, Camera ballCamera)
     {
-        Vector3 catchPositionScreen = ballCamera.WorldToScreenPoint(catchObject.transform.position);
-        Vector3 catchPositionWorld = ballCamera.ScreenToWorldPoint(new Vector3(catchPositionScreen.x, 0, catchPositionScreen.z));
-        return catchPositionWorld.y;
+        Vector3 ballPositionScreen = ballCamera.WorldToScreenPoint(ballObject.transform.position);
+        Vector3 ballPositionWorld = ballCamera.ScreenToWorldPoint(new Vector3(ballPositionScreen.x, 0, ballPositionScreen.z));
+        return ballPositionWorld.y;
     }
 
     /// <summary>
     /// Same as FindCameraBottom at Screen.height, the top edge of the view.
     /// </summary>
-    float FindCameraTop(GameObject catchObject, Camera ballCamera)
+    float FindCameraTop(GameObject ballObject, Camera ballCamera)
     {
-        Vector3 catchPositionScreen = ballCamera.WorldToScreenPoint(catchObject.transform.position);
-        Vector3 catchPositionWorld = ballCamera.ScreenToWorldPoint(new Vector3(catchPositionScreen.x, Screen.height, catchPositionScreen.z));
-        return catchPositionWorld.y;
+        Vector3 ballPositionScreen = ballCamera.WorldToScreenPoint(ballObject.transform.position);
+        Vector3 ballPositionWorld = ballCamera.ScreenToWorldPoint(new Vector3(ballPositionScreen.x, Screen.height, ballPositionScreen.z));
+        return ballPositionWorld.y;
     }
 
     /// <summary>
