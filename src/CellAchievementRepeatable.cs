@@ -161,11 +161,7 @@ public class CellAchievementRepeatable : CellAchievement
         var skipAmount = 50;
         Storm.Jacks.Achievement.AchievementManagerClient.Instance().CoinsSpent(skipAmount);
 
-        int category = (int) Analytics.CategoryType.ACHIEVEMENTS;
-        int actionType = (int) Analytics.ActionType.ACHIEVEMENT_SKIPPED;
-        string label = Achievement.AchievementId.ToString();
-        long value = 0;        
-        Analytics.RegisterEvent((Analytics.CategoryType) category, (Analytics.ActionType) actionType, label, value);
+        Analytics.RegisterEvent(Analytics.CategoryType.ACHIEVEMENTS, Analytics.ActionType.ACHIEVEMENT_SKIPPED, Achievement.AchievementId.ToString(), 0);
 
         var serverResponseAchievements = response.ResponseObject;
         // The server's list replaces the local one, but locally tracked progress and completion

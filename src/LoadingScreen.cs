@@ -21,7 +21,7 @@ public class LoadingScreen : MonoBehaviour
         if (_showLoadingScreen)
         {
             // Scene index 1 is the loading scene itself.
-            Application.LoadLevel(1);
+            Application.LoadLevel((int)Constants.SceneIdentifier.LOADING_SCREEN);
         }
         else
         {

@@ -69,7 +69,7 @@ public class MenuAchievementsRepeatable : MonoBehaviour {
 			} else {
 				FameLabel.text = Player.CurrentPlayer.CurrentPlayer.FamePercentile.ToString();
 				// Fame is scaled by 1000 into the fill range; for example, 250 fills to 0.25.
-				FameFiller.to = Player.CurrentPlayer.CurrentPlayer.FamePercentile / 1000f;
+				FameFiller.to = Player.CurrentPlayer.CurrentPlayer.FamePercentile / Constants.MAX_FAME_PERCENTILE;
 				FameFiller.enabled = true;
 				AnimatingFame = true;
 			}
@@ -115,18 +115,18 @@ public class MenuAchievementsRepeatable : MonoBehaviour {
 		newRepeatables.Sort(new PlayerAchievementIdSorter());
 		
 		for(int x = 0; x < newRepeatables.Count; x++){
-			WebAchievement cell = newRepeatables[x];
+			WebAchievement achievement = newRepeatables[x];
 			
 			// Only indexes 0 to 2 have a cell; later entries are only used as replacements below.
 			switch(x){
 				case 0:
-					Achievement1.SetAchievement(cell);
+					Achievement1.SetAchievement(achievement);
 					break;
 				case 1:
-					Achievement2.SetAchievement(cell);
+					Achievement2.SetAchievement(achievement);
 					break;
 				case 2:
-					Achievement3.SetAchievement(cell);
+					Achievement3.SetAchievement(achievement);
 					break;
 			}
 		}

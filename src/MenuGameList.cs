@@ -364,7 +364,7 @@ public class MenuGameList : Menu
             
             // FamePercentile is scaled from 0–1000 to the filler height. For example, 500 with
             // HeightTweenMax 97 gives (int)48.5 = 48.
-            FameFiller.to = (int)(PlayerStatus.CurrentPlayer.FamePercentile / 1000f * HeightTweenMax);
+            FameFiller.to = (int)(PlayerStatus.CurrentPlayer.FamePercentile / Constants.MAX_FAME_PERCENTILE * HeightTweenMax);
             FameFiller.enabled = true;
             CurrentStatus = Status.ANIMATING_FAME;
         }
@@ -469,12 +469,12 @@ public class MenuGameList : Menu
                 // The prefix digit fixes the section order and the four-digit index keeps the
                 // order inside a section when names are compared as text. For example, "1_0002"
                 // comes before "1_0010", which would not happen with "1_2" and "1_10".
-                string name_cell = string.Format("0_{0:0000}", i);
-                CellHeaderGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemHeader, "Invitations", name_cell);
+                string invitationsHeaderName = string.Format("0_{0:0000}", i);
+                CellHeaderGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemHeader, "Invitations", invitationsHeaderName);
             }
-            string name_celli = string.Format("1_{0:0000}", i);
+            string invitationCellName = string.Format("1_{0:0000}", i);
             CellGameActive.AttachToGrid(ListGridGames, ListScrollRoot, ListItemActive,
-                                        InvitationAccepted, InvitationDeclined, webGame, name_celli, i + 1 == pendingGames.Count, this);
+                                        InvitationAccepted, InvitationDeclined, webGame, invitationCellName, i + 1 == pendingGames.Count, this);
 
         }
         List<WebGameStatus> pastGames = new List<WebGameStatus>();
@@ -501,13 +501,13 @@ public class MenuGameList : Menu
         listIndex = 0;
         while (listIndex < PlayerStatus.PastGames.Count)
         {
-            WebGameStatus g = PlayerStatus.PastGames[listIndex];
-            if (g.Finished && !g.GameOverStatusRead)
+            WebGameStatus gameStatus = PlayerStatus.PastGames[listIndex];
+            if (gameStatus.Finished && !gameStatus.GameOverStatusRead)
             {
                 // Finished games whose result has not been read stay in My Turn.
-                myTurnGames.Add(g); // Cause it controls colors.
+                myTurnGames.Add(gameStatus); // Cause it controls colors.
             } else {
-                pastGames.Add(g);
+                pastGames.Add(gameStatus);
             }
 
             listIndex++;
@@ -528,38 +528,38 @@ public class MenuGameList : Menu
         AchievementManagerClient.Instance().ActiveGamesCount(myTurnGames.Count + theirTurnGames.Count);
 
         //render out my turn games and their turn games
-        string name_cell11 = string.Format("2_{0:0000}", 0);
-        CellHeaderGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemHeader, "My Turn", name_cell11);
+        string myTurnHeaderName = string.Format("2_{0:0000}", 0);
+        CellHeaderGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemHeader, "My Turn", myTurnHeaderName);
         // The My Turn and Their Turn headers are always added. An empty section gets a placeholder
         // cell that uses the same name prefix as its entries.
         if (myTurnGames.Count == 0)
         {
-            string name_cell4 = string.Format("3_{0:0000}", 0);
-            CellAwaitingMoves.AttachToGrid(ListGridGames, ListScrollRoot, ListItemAwaitingMoves, name_cell4);
+            string myTurnAwaitingName = string.Format("3_{0:0000}", 0);
+            CellAwaitingMoves.AttachToGrid(ListGridGames, ListScrollRoot, ListItemAwaitingMoves, myTurnAwaitingName);
         }
 
         for (int i = 0; i < myTurnGames.Count; i++)
         {
             WebGameStatus webGame = myTurnGames[i];
-            string name_cell3 = string.Format("3_{0:0000}", i);
+            string myTurnCellName = string.Format("3_{0:0000}", i);
             CellGameActive.AttachToGrid(ListGridGames, ListScrollRoot, ListItemActive,
-                                            InvitationAccepted, InvitationDeclined, webGame, name_cell3, i + 1 == myTurnGames.Count, this);
+                                            InvitationAccepted, InvitationDeclined, webGame, myTurnCellName, i + 1 == myTurnGames.Count, this);
         }
 
-        string name_cell22 = string.Format("4_{0:0000}", 0);
-        CellHeaderGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemHeader, "Their Turn", name_cell22);
+        string theirTurnHeaderName = string.Format("4_{0:0000}", 0);
+        CellHeaderGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemHeader, "Their Turn", theirTurnHeaderName);
 
         if (theirTurnGames.Count == 0)
         {
-            string name_cell4 = string.Format("5_{0:0000}", 0);
-            CellAwaitingMoves.AttachToGrid(ListGridGames, ListScrollRoot, ListItemAwaitingMoves,name_cell4);
+            string theirTurnAwaitingName = string.Format("5_{0:0000}", 0);
+            CellAwaitingMoves.AttachToGrid(ListGridGames, ListScrollRoot, ListItemAwaitingMoves,theirTurnAwaitingName);
         }
         for (int i = 0; i < theirTurnGames.Count; i++)
         {
             WebGameStatus webGame = theirTurnGames[i];
-            string name_cell2 = string.Format("5_{0:0000}", i);
+            string theirTurnCellName = string.Format("5_{0:0000}", i);
             CellGameActive.AttachToGrid(ListGridGames, ListScrollRoot, ListItemActive,
-                                            InvitationAccepted, InvitationDeclined, webGame, name_cell2, i + 1 == theirTurnGames.Count, this);
+                                            InvitationAccepted, InvitationDeclined, webGame, theirTurnCellName, i + 1 == theirTurnGames.Count, this);
         }
 
         //render out past turn games
@@ -568,11 +568,11 @@ public class MenuGameList : Menu
             WebGameStatus webGame = pastGames[i];
             if (i == 0)
             {
-                string name_cell333 = string.Format("6_{0:0000}", i);
-                CellHeaderGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemHeader, "Game Over", name_cell333);
+                string gameOverHeaderName = string.Format("6_{0:0000}", i);
+                CellHeaderGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemHeader, "Game Over", gameOverHeaderName);
             }
-            string name_cell44 = string.Format("7_{0:0000}", i);
-            CellGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemPrevious, webGame, name_cell44, this);
+            string gameOverCellName = string.Format("7_{0:0000}", i);
+            CellGameOver.AttachToGrid(ListGridGames, ListScrollRoot, ListItemPrevious, webGame, gameOverCellName, this);
         }
 
         // Wait one more frame so the new cells exist before the table lays them out. Toggling the
@@ -771,21 +771,21 @@ public class MenuGameList : Menu
 
         AchievementManagerClient.Instance().InviteReceived();
         WebPendingFacebookGameStatus statusGame = sSelectedGame as WebPendingFacebookGameStatus;
-        List<WebPlayer> invitedPlayerIds = new List<WebPlayer>();
+        List<WebPlayer> invitedPlayers = new List<WebPlayer>();
 
         // Can't invite yourself.
         for(int k = 0; k < statusGame.Players.Count; k ++) {
             WebPlayerGameScore playerInfo = statusGame.Players[k];
             if(playerInfo.PlayerId != Player.CurrentPlayer.CurrentPlayer.PlayerId) {
-                invitedPlayerIds.Add(playerInfo as WebPlayer);
+                invitedPlayers.Add(playerInfo);
             }
         }
 
         // The new game has 10 rounds and invites every listed player except the current one.
         WebCreateGameRequest createGameRequest = new WebCreateGameRequest
         {
-            MaxRounds = 10,
-            InvitedPlayers = invitedPlayerIds
+            MaxRounds = Constants.GAME_MAX_ROUNDS,
+            InvitedPlayers = invitedPlayers
         };
 
         CreateGameHelper.CreateGame(createGameRequest);

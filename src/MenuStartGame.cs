@@ -26,8 +26,8 @@ public class MenuStartGame : Menu
 
         webFacebookInvite = new Storm.Jacks.Common.Entities.Webservices.Game.WebFacebookInviteRequest();
         // Invite games are two-player and ten rounds, as for random games.
-        webFacebookInvite.MaxPlayers = 2;
-        webFacebookInvite.MaxRounds = 10;
+        webFacebookInvite.MaxPlayers = Constants.DEFAULT_PLAYER_COUNT;
+        webFacebookInvite.MaxRounds = Constants.GAME_MAX_ROUNDS;
         webFacebookInvite.FacebookRequestId = invite.request;
         webFacebookInvite.InvitedFacebookIds = invite.to;
 
@@ -98,8 +98,8 @@ public class MenuStartGame : Menu
         else
         {
             WebCreateGameRandomRequest createGameRequest = new WebCreateGameRandomRequest();
-            createGameRequest.MaxPlayers = 2;
-            createGameRequest.MaxRounds = 10;
+            createGameRequest.MaxPlayers = Constants.DEFAULT_PLAYER_COUNT;
+            createGameRequest.MaxRounds = Constants.GAME_MAX_ROUNDS;
 
             CreateGameHelper.CreateGame(createGameRequest);
         }

@@ -70,7 +70,7 @@ public class MenuStartGameUsername : Menu
             {
                 var webCreateGameRequest = new WebCreateGameRequest
                 {
-                    MaxRounds = 10,
+                    MaxRounds = Constants.GAME_MAX_ROUNDS,
                     InvitedPlayers = invitedPlayersList
                 };
                 CreateGameHelper.CreateGame(webCreateGameRequest);

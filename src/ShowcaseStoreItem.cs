@@ -114,33 +114,33 @@ public class ShowcaseStoreItem : MonoBehaviour
             }
 
             // Analytics section
-            Analytics.ActionType ait = Analytics.ActionType.BALL;
+            Analytics.ActionType actionType = Analytics.ActionType.BALL;
             // Balls spin about Y and jacks about Z. Bundles and coins get a zero rate, so they
             // stay still.
             switch (selectedOption.ItemType)
             {
                 case WebStoreOption.StoreItemType.BALL:
-                    ait = Analytics.ActionType.BALL;
+                    actionType = Analytics.ActionType.BALL;
                     AchievementManagerClient.Instance().ItemPreviewed(AchievementCategory.Extras.PreviewItemTypeYXTimes.BALL);
                     rotationsPerSecond = new Vector3(0, .1f, 0);
                     break;
                 case WebStoreOption.StoreItemType.JACK:
-                    ait = Analytics.ActionType.JACK;
+                    actionType = Analytics.ActionType.JACK;
                     AchievementManagerClient.Instance().ItemPreviewed(AchievementCategory.Extras.PreviewItemTypeYXTimes.JACK);
                     rotationsPerSecond = new Vector3(0, 0, .1f);
                     break;
                 case WebStoreOption.StoreItemType.MODIFIER_BUNDLE:
-                    ait = Analytics.ActionType.BUNDLE;
+                    actionType = Analytics.ActionType.BUNDLE;
                     rotationsPerSecond = new Vector3(0, 0, 0);
                     break;
                 case WebStoreOption.StoreItemType.COINS:
-                    ait = Analytics.ActionType.COIN;
+                    actionType = Analytics.ActionType.COIN;
                     rotationsPerSecond = new Vector3(0, 0, 0);
                     break;
                 default:
                     break;
             }
-            Analytics.RegisterEvent(Analytics.CategoryType.STORE_INQUERY, ait, selectedOption.StoreItemId + "", 0);
+            Analytics.RegisterEvent(Analytics.CategoryType.STORE_INQUERY, actionType, selectedOption.StoreItemId + "", 0);
          
         }
         
@@ -159,12 +159,12 @@ public class ShowcaseStoreItem : MonoBehaviour
         tweenPosition.to = locationInParentSpace;     
         // The delegate fields are stored so CloseShowcase can remove these exact instances; a
         // fresh EventDelegate would not match on Remove.
-        eventShowcaseBackground = new EventDelegate(tweenBackground, GetMethodSignature(tweenBackground.PlayForward));
-        eventShowcaseItemRotation = new EventDelegate(scriptShowcaseStoreItem, GetMethodSignature(scriptShowcaseStoreItem.StartRotation));
-        eventLights = new EventDelegate(scriptShowcaseStoreItem, GetMethodSignature(scriptShowcaseStoreItem.EnableLights));
-        eventButtonBuyOk = new EventDelegate(tweenContainerBuyOk, GetMethodSignature(tweenContainerBuyOk.PlayForward));
-        eventButtonBack = new EventDelegate(tweenButtonBack, GetMethodSignature(tweenButtonBack.PlayForward));       
-        eventButtonCloseShowcase = new EventDelegate(scriptShowcaseStoreItem, GetMethodSignature(scriptShowcaseStoreItem.CloseShowcase));
+        eventShowcaseBackground = new EventDelegate(tweenBackground, GetMethodName(tweenBackground.PlayForward));
+        eventShowcaseItemRotation = new EventDelegate(scriptShowcaseStoreItem, GetMethodName(scriptShowcaseStoreItem.StartRotation));
+        eventLights = new EventDelegate(scriptShowcaseStoreItem, GetMethodName(scriptShowcaseStoreItem.EnableLights));
+        eventButtonBuyOk = new EventDelegate(tweenContainerBuyOk, GetMethodName(tweenContainerBuyOk.PlayForward));
+        eventButtonBack = new EventDelegate(tweenButtonBack, GetMethodName(tweenButtonBack.PlayForward));       
+        eventButtonCloseShowcase = new EventDelegate(scriptShowcaseStoreItem, GetMethodName(scriptShowcaseStoreItem.CloseShowcase));
 
         // add all event delegates
         tweenPosition.onFinished.Add(eventShowcaseBackground);
@@ -204,12 +204,12 @@ public class ShowcaseStoreItem : MonoBehaviour
         buttonOfButtonBack.onClick.Remove(eventButtonCloseShowcase);
    
         // build reverse event delegates
-        eventLights = new EventDelegate(scriptShowcaseStoreItem, GetMethodSignature(scriptShowcaseStoreItem.DisableLights));
-        eventShowcaseItemRotation = new EventDelegate(scriptShowcaseStoreItem, GetMethodSignature(scriptShowcaseStoreItem.StopRotation));
-        eventShowcaseBackground = new EventDelegate(tweenBackground, GetMethodSignature(tweenBackground.PlayReverse));
-        eventShowcaseItemReturn = new EventDelegate(tweenPosition, GetMethodSignature(tweenPosition.PlayReverse));
-        eventClearEventDelegates = new EventDelegate(scriptShowcaseStoreItem, GetMethodSignature(scriptShowcaseStoreItem.ClearEventDelegates));
-        eventBuyOkAnimationDone = new EventDelegate(menuStore, GetMethodSignature(menuStore.StoreOkBuyAnimationDone));
+        eventLights = new EventDelegate(scriptShowcaseStoreItem, GetMethodName(scriptShowcaseStoreItem.DisableLights));
+        eventShowcaseItemRotation = new EventDelegate(scriptShowcaseStoreItem, GetMethodName(scriptShowcaseStoreItem.StopRotation));
+        eventShowcaseBackground = new EventDelegate(tweenBackground, GetMethodName(tweenBackground.PlayReverse));
+        eventShowcaseItemReturn = new EventDelegate(tweenPosition, GetMethodName(tweenPosition.PlayReverse));
+        eventClearEventDelegates = new EventDelegate(scriptShowcaseStoreItem, GetMethodName(scriptShowcaseStoreItem.ClearEventDelegates));
+        eventBuyOkAnimationDone = new EventDelegate(menuStore, GetMethodName(menuStore.StoreOkBuyAnimationDone));
 
         tweenButtonBack.onFinished.Add(eventLights);
         tweenButtonBack.onFinished.Add(eventShowcaseItemRotation);
@@ -255,7 +255,7 @@ public class ShowcaseStoreItem : MonoBehaviour
     /// NGUI EventDelegate binds by target plus method name, so only the name is taken from the
     /// delegate.
     /// </summary>
-    string GetMethodSignature(Action method)
+    string GetMethodName(Action method)
     {
         return method.Method.Name;
     }
