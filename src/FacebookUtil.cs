@@ -228,7 +228,6 @@ public class FacebookUtil
         LoggingUtils.Log("FacebookEvent: PostToWallCallback: " + ((result == null) ? "res_null" : result.Error));
 
         // The stored delegate receives the feed dialog's result. It is not cleared here.
-        Facebook.FacebookDelegate callback = sPostToWallCallback;
         FB.Feed(
             string.Empty/*toId*/,
             "http://webservices.jacks.example/",
@@ -241,7 +240,7 @@ public class FacebookUtil
             string.Empty,
             string.Empty/*mediaSource*/,
             null /*properties*/,
-            callback);
+            sPostToWallCallback);
     }
 
     public static void PostToWall(Facebook.FacebookDelegate callback)

@@ -7,7 +7,7 @@ public static class TimeUtils
         if ( AdjustPhysics ) {
             // Example: timeScale 0.5 gives fixedDeltaTime 0.01, which keeps 50 physics steps per
             // game-time second.
-            Time.fixedDeltaTime = 0.02f * Time.timeScale; //Time.fixedDeltaTime stores how many "real" seconds should pass between Physics Timesteps. We use this to adjust the physics during timepauses or timewarps.
+            Time.fixedDeltaTime = Constants.FixedDeltaTime * Time.timeScale; //Time.fixedDeltaTime stores how many "real" seconds should pass between Physics Timesteps. We use this to adjust the physics during timepauses or timewarps.
         }
     }
 }
